@@ -573,7 +573,7 @@ namespace MMO
                         MapData.Line line = toShapeLayer.NewLine();
                         for (int j = 0, jmax = fromStorage.GetFeatureCount(); j < jmax; j++)
                         {
-                            progressForm.ProgressPercentage = ((i + 1) * jmax + j) * 100 / max / jmax;
+                            progressForm.ProgressPercentage = (i * jmax + j) * 100 / max / jmax;
                             if (fromStorage.GetAttributes(j, ref attributes))
                             {
                                 if (fromStorage.GetGeometryType() == GeometryType.Point)
@@ -1655,6 +1655,8 @@ namespace MMO
             if (solutions.Count > 0)
             {
                 // Go thru all layers and update matching layers
+                foreach (ShapeLayer layer in map.ShapeLayers())
+                    BackupLayer(layer);
                 VectorCollection usedVectors = UpdatePostProcessingShapeLayers(solutions, events);
 
                 MapLayer newLayer = null;
@@ -1729,6 +1731,10 @@ namespace MMO
             // The vectors layers are removed before the shape layers are restored, so the restore
             // loop below sees only user layers.
             RemovePostProcessingLayer(Properties.Resources.Vectors);
+            // The Vectors layer is usually detached from the map, so its files are deleted here.
+            File.Delete(Path.Combine(MapFolderPath, Properties.Resources.Vectors + ".shp"));
+            foreach (string shapeCoExtension in shapeCoExtensions)
+                File.Delete(Path.Combine(MapFolderPath, Properties.Resources.Vectors + shapeCoExtension));
             RemovePostProcessingLayer(Properties.Resources.GoodVectors);
             RemovePostProcessingLayer(Properties.Resources.BadVectors);
 

@@ -36,12 +36,12 @@ namespace MMO
 			// ini.sirf, every other format uses ini.fentera.
 			if (roverFile.SourceFileFormat == RawDataFile.FileFormatType.SIRF)
 			{
-				string dir = Path.Combine(Application.StartupPath, @"ini.sirf\");
+				string dir = Path.Combine(System.Windows.Forms.Application.StartupPath, @"ini.sirf\");
 				mgp.SetProgramPath(dir);
 			}
 			else
 			{
-				string dir = Path.Combine(Application.StartupPath, @"ini.fentera\");
+				string dir = Path.Combine(System.Windows.Forms.Application.StartupPath, @"ini.fentera\");
 				mgp.SetProgramPath(dir);
 			}
 
