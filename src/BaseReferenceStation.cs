@@ -4,34 +4,18 @@ namespace MMO
 
     /// <summary>
     /// A reference raw-data file to import, with the station position when its source knows it
-    /// (a download names the station's position; a file picked by the user has none).
+    /// (a download does; a file picked by the user has Position.UnknownPosition).
     /// </summary>
     public class BaseReferenceStation
     {
-        private string fileName;
-        private Position position = Position.UnknownPosition;
-
-        public BaseReferenceStation(string fileName)
+        public BaseReferenceStation(string fileName, Position position = default(Position))
         {
-            this.fileName = fileName;
+            FileName = fileName;
+            Position = position;
         }
 
-        public BaseReferenceStation(string fileName, Position position)
-        {
-            this.fileName = fileName;
-            this.position = position;
-        }
+        public string FileName { get; }
 
-        public string FileName { get { return fileName; } }
-
-        public Position Position { get { return position; } }
-
-        /// <summary>
-        /// False when no position was given or it is Position.UnknownPosition.
-        /// </summary>
-        public bool HasPosition
-        {
-            get { return position.x != 0 || position.y != 0 || position.z != 0; }
-        }
+        public Position Position { get; }
     }
 }

@@ -27,113 +27,61 @@ namespace MMO
             this.unitComboBox = new System.Windows.Forms.ComboBox();
             this.okButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
-            ((System.ComponentModel.ISupportInitialize)(this.zoneNumericUpDown)).BeginInit();
             this.SuspendLayout();
-            // 
-            // geographicRadioButton
-            // 
+
             this.geographicRadioButton.AutoSize = true;
             this.geographicRadioButton.Location = new System.Drawing.Point(12, 12);
-            this.geographicRadioButton.Name = "geographicRadioButton";
-            this.geographicRadioButton.TabIndex = 0;
             this.geographicRadioButton.Text = global::MMO.Properties.Resources.GeographicWgs84;
             this.geographicRadioButton.CheckedChanged += new System.EventHandler(this.radioButton_CheckedChanged);
-            // 
-            // utmRadioButton
-            // 
+
             this.utmRadioButton.AutoSize = true;
             this.utmRadioButton.Location = new System.Drawing.Point(12, 40);
-            this.utmRadioButton.Name = "utmRadioButton";
-            this.utmRadioButton.TabIndex = 1;
             this.utmRadioButton.Text = global::MMO.Properties.Resources.UtmWgs84;
             this.utmRadioButton.CheckedChanged += new System.EventHandler(this.radioButton_CheckedChanged);
-            // 
-            // zoneLabel
-            // 
+
             this.zoneLabel.AutoSize = true;
             this.zoneLabel.Location = new System.Drawing.Point(32, 68);
-            this.zoneLabel.Name = "zoneLabel";
             this.zoneLabel.Text = global::MMO.Properties.Resources.Zone;
-            // 
-            // zoneNumericUpDown
-            // 
+
             this.zoneNumericUpDown.Location = new System.Drawing.Point(110, 66);
-            this.zoneNumericUpDown.Maximum = new decimal(new int[] { 60, 0, 0, 0 });
-            this.zoneNumericUpDown.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
-            this.zoneNumericUpDown.Name = "zoneNumericUpDown";
+            this.zoneNumericUpDown.Maximum = 60;
+            this.zoneNumericUpDown.Minimum = 1;
             this.zoneNumericUpDown.Size = new System.Drawing.Size(50, 20);
-            this.zoneNumericUpDown.TabIndex = 2;
-            this.zoneNumericUpDown.Value = new decimal(new int[] { 1, 0, 0, 0 });
-            // 
-            // hemisphereComboBox
-            // 
+
             this.hemisphereComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.hemisphereComboBox.Location = new System.Drawing.Point(170, 66);
-            this.hemisphereComboBox.Name = "hemisphereComboBox";
             this.hemisphereComboBox.Size = new System.Drawing.Size(90, 21);
-            this.hemisphereComboBox.TabIndex = 3;
-            // 
-            // fileRadioButton
-            // 
+
             this.fileRadioButton.AutoSize = true;
             this.fileRadioButton.Location = new System.Drawing.Point(12, 100);
-            this.fileRadioButton.Name = "fileRadioButton";
-            this.fileRadioButton.TabIndex = 4;
             this.fileRadioButton.Text = global::MMO.Properties.Resources.ProjectionFile;
             this.fileRadioButton.CheckedChanged += new System.EventHandler(this.radioButton_CheckedChanged);
-            // 
-            // fileTextBox
-            // 
+
             this.fileTextBox.Location = new System.Drawing.Point(32, 126);
-            this.fileTextBox.Name = "fileTextBox";
             this.fileTextBox.ReadOnly = true;
             this.fileTextBox.Size = new System.Drawing.Size(290, 20);
-            this.fileTextBox.TabIndex = 5;
-            // 
-            // browseButton
-            // 
+
             this.browseButton.Location = new System.Drawing.Point(328, 124);
-            this.browseButton.Name = "browseButton";
             this.browseButton.Size = new System.Drawing.Size(80, 23);
-            this.browseButton.TabIndex = 6;
             this.browseButton.Text = global::MMO.Properties.Resources.Browse;
             this.browseButton.Click += new System.EventHandler(this.browseButton_Click);
-            // 
-            // unitLabel
-            // 
+
             this.unitLabel.AutoSize = true;
             this.unitLabel.Location = new System.Drawing.Point(12, 164);
-            this.unitLabel.Name = "unitLabel";
             this.unitLabel.Text = global::MMO.Properties.Resources.LinearUnit;
-            // 
-            // unitComboBox
-            // 
+
             this.unitComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.unitComboBox.Location = new System.Drawing.Point(110, 161);
-            this.unitComboBox.Name = "unitComboBox";
             this.unitComboBox.Size = new System.Drawing.Size(150, 21);
-            this.unitComboBox.TabIndex = 7;
-            // 
-            // okButton
-            // 
+
             this.okButton.Location = new System.Drawing.Point(252, 200);
-            this.okButton.Name = "okButton";
-            this.okButton.Size = new System.Drawing.Size(75, 23);
-            this.okButton.TabIndex = 8;
             this.okButton.Text = global::MMO.Properties.Resources.OK;
             this.okButton.Click += new System.EventHandler(this.okButton_Click);
-            // 
-            // cancelButton
-            // 
+
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(333, 200);
-            this.cancelButton.Name = "cancelButton";
-            this.cancelButton.Size = new System.Drawing.Size(75, 23);
-            this.cancelButton.TabIndex = 9;
             this.cancelButton.Text = global::MMO.Properties.Resources.Cancel;
-            // 
-            // CoordinateSystemForm
-            // 
+
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
             this.ClientSize = new System.Drawing.Size(420, 235);
@@ -152,11 +100,9 @@ namespace MMO
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "CoordinateSystemForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::MMO.Properties.Resources.CoordinateSystem;
-            ((System.ComponentModel.ISupportInitialize)(this.zoneNumericUpDown)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

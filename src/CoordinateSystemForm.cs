@@ -8,15 +8,13 @@ namespace MMO
     using TransfoProxy;
 
     /// <summary>
-    /// Picks a map's coordinate system: geographic WGS 84, a WGS 84 UTM zone in one of the
-    /// linear units the program created, or the system of a projection file. The system the
-    /// given instance holds is preselected; OK sets the choice on it, Cancel leaves it as it was.
+    /// Picks a coordinate system: geographic WGS 84, a WGS 84 UTM zone in a created linear unit,
+    /// or a projection file's. The instance's system is preselected; OK sets the choice on it.
     /// </summary>
     public partial class CoordinateSystemForm : Form
     {
         private MCoordSystemEx coordSystem;
-        // The WKT of the file choice: the file last read, or the instance's own system when it
-        // is neither geographic WGS 84 nor a UTM zone.
+        // The file choice: the file last read, or the instance's system if not WGS 84 or UTM.
         private string fileWkt = "";
 
         public CoordinateSystemForm(MCoordSystemEx coordSystem)
@@ -24,24 +22,14 @@ namespace MMO
             InitializeComponent();
             this.coordSystem = coordSystem;
 
+            hemisphereComboBox.Items.AddRange(new object[] { Resources.North, Resources.South });
+            hemisphereComboBox.SelectedIndex = 0;
             foreach (KeyValuePair<string, double> unit in MCoordSystemEx.LinearUnits)
             {
                 unitComboBox.Items.Add(unit.Key);
             }
-            hemisphereComboBox.Items.AddRange(new object[] { Resources.North, Resources.South });
-            hemisphereComboBox.SelectedIndex = 0;
-            unitComboBox.SelectedIndex = unitComboBox.Items.Count > 0 ? 0 : -1;
-
-            // The unit of a projected system is looked up among the offered ones; a UTM zone can
-            // only be recognised in one of them.
-            if (!coordSystem.IsLatLon())
-            {
-                for (int i = 0; i < MCoordSystemEx.LinearUnits.Count; i++)
-                {
-                    if (Math.Abs(MCoordSystemEx.LinearUnits[i].Value - coordSystem.GetDefaultUnitsPerUnit()) < 1e-9)
-                        unitComboBox.SelectedIndex = i;
-                }
-            }
+            // The system's unit, when offered: a UTM zone is recognised in it.
+            unitComboBox.SelectedIndex = Math.Max(0, MCoordSystemEx.LinearUnits.FindIndex(unit => Math.Abs(unit.Value - coordSystem.GetDefaultUnitsPerUnit()) < 1e-9));
 
             if (coordSystem.Compare(MCoordSystemEx.GeographicWkt) || coordSystem.GetWkt().Length == 0)
             {
@@ -62,17 +50,14 @@ namespace MMO
         /// </summary>
         private bool SelectUtmZone()
         {
-            for (int zone = 1; zone <= 60 && unitComboBox.SelectedIndex >= 0; zone++)
+            for (int i = 0; i < 120; i++)
             {
-                for (int hemisphere = 0; hemisphere < 2; hemisphere++)
+                if (coordSystem.Compare(MCoordSystemEx.CreateUtmWkt(i / 2 + 1, i % 2 == 0, unitComboBox.SelectedIndex)))
                 {
-                    if (coordSystem.Compare(MCoordSystemEx.CreateUtmWkt(zone, hemisphere == 0, unitComboBox.SelectedIndex)))
-                    {
-                        zoneNumericUpDown.Value = zone;
-                        hemisphereComboBox.SelectedIndex = hemisphere;
-                        utmRadioButton.Checked = true;
-                        return true;
-                    }
+                    zoneNumericUpDown.Value = i / 2 + 1;
+                    hemisphereComboBox.SelectedIndex = i % 2;
+                    utmRadioButton.Checked = true;
+                    return true;
                 }
             }
             return false;
@@ -96,18 +81,15 @@ namespace MMO
         private void browseButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = Resources.ProjectionFilesFilter.TrimEnd(new char[] { '|' });
+            openFileDialog.Filter = Resources.ProjectionFilesFilter.TrimEnd('|');
             if (openFileDialog.ShowDialog() != DialogResult.OK)
                 return;
 
             string wkt = File.ReadAllText(openFileDialog.FileName).Trim();
-            using (MCoordSystemEx fileSystem = new MCoordSystemEx())
+            if (!new MCoordSystemEx().SetFromWKT(wkt, true))
             {
-                if (!fileSystem.SetFromWKT(wkt, true))
-                {
-                    MessageBox.Show(this, string.Format(Resources.InvalidProjectionFileFormat, openFileDialog.FileName), Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return;
-                }
+                MessageBox.Show(this, string.Format(Resources.InvalidProjectionFileFormat, openFileDialog.FileName), Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
             }
             fileWkt = wkt;
             fileTextBox.Text = openFileDialog.FileName;

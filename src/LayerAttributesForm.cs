@@ -6,30 +6,30 @@ namespace MMO
     using System.Windows.Forms;
     using MapData;
     using MMO.Properties;
+    using Definition = MMO.VectorLayer.MapLayerAttributeDefinition;
+    using Kind = MMO.VectorLayer.MapLayerAttributeType;
 
     /// <summary>
-    /// Edits the attribute definitions of a layer: the fields in order, each with its name, type
-    /// (text, number, yes/no or menu), width, decimals and, for a menu, its choices. The name box
-    /// offers the predefined attributes of the layer's geometry; a predefined name fixes the
-    /// type, width and decimals. The edits reach AttributeCollection only on OK (the caller then
-    /// saves it).
+    /// Edits the attribute definitions of a layer (name, type, width, decimals, menu choices). The
+    /// name box offers the predefined attributes of the layer's geometry, whose type, width and
+    /// decimals are fixed. AttributeCollection changes only on OK.
     /// </summary>
     public partial class LayerAttributesForm : Form
     {
-        private List<VectorLayer.MapLayerAttributeDefinition> definitions = new List<VectorLayer.MapLayerAttributeDefinition>();
+        private List<Definition> definitions = new List<Definition>();
         // Set while the editors are filled from a definition, so their events leave it alone.
         private bool updating;
 
         public LayerAttributesForm()
         {
             InitializeComponent();
-            // Item index = VectorLayer.MapLayerAttributeType value.
+            // Item index = Kind value.
             typeComboBox.Items.AddRange(new object[] { Resources.Text, Resources.Numeric, Resources.Boolean, Resources.Menu });
         }
 
         public VectorLayer.MapLayerAttributeCollection AttributeCollection { get; set; }
 
-        private VectorLayer.MapLayerAttributeDefinition Selected
+        private Definition Selected
         {
             get { return attributesListBox.SelectedIndex >= 0 ? definitions[attributesListBox.SelectedIndex] : null; }
         }
@@ -37,13 +37,10 @@ namespace MMO
         private void LayerAttributesForm_Load(object sender, EventArgs e)
         {
             nameComboBox.Items.AddRange(PredefinedAttributes.CurrentNameList.ToArray());
-            if (AttributeCollection != null)
+            foreach (Definition definition in AttributeCollection)
             {
-                foreach (VectorLayer.MapLayerAttributeDefinition definition in AttributeCollection)
-                {
-                    definitions.Add(new VectorLayer.MapLayerAttributeDefinition(definition));
-                    attributesListBox.Items.Add(definition.name);
-                }
+                definitions.Add(new Definition(definition));
+                attributesListBox.Items.Add(definition.name);
             }
             if (definitions.Count > 0)
                 attributesListBox.SelectedIndex = 0;
@@ -55,22 +52,23 @@ namespace MMO
         /// </summary>
         private void ShowSelected()
         {
-            VectorLayer.MapLayerAttributeDefinition definition = Selected;
+            bool selected = Selected != null;
+            Definition definition = Selected ?? new Definition();
             updating = true;
-            nameComboBox.Text = definition != null ? definition.name : "";
-            typeComboBox.SelectedIndex = definition != null ? (int)definition.LayerAttributeType : -1;
-            widthNumericUpDown.Value = definition != null ? Math.Max(widthNumericUpDown.Minimum, Math.Min(widthNumericUpDown.Maximum, definition.width)) : widthNumericUpDown.Minimum;
-            precisionNumericUpDown.Value = definition != null ? Math.Min(precisionNumericUpDown.Maximum, definition.precision) : 0;
-            menuTextBox.Text = definition != null ? string.Join(Environment.NewLine, definition.menuItems) : "";
+            nameComboBox.Text = definition.name;
+            typeComboBox.SelectedIndex = selected ? (int)definition.LayerAttributeType : -1;
+            widthNumericUpDown.Value = Math.Max(1, Math.Min(254, definition.width));
+            precisionNumericUpDown.Value = Math.Min(15, definition.precision);
+            menuTextBox.Text = string.Join(Environment.NewLine, definition.menuItems);
             updating = false;
 
-            VectorLayer.MapLayerAttributeType type = definition != null ? definition.LayerAttributeType : VectorLayer.MapLayerAttributeType.Text;
-            bool free = definition != null && PredefinedAttributes.IsPredefinedNameForCurrentLayer(definition.name) == null;
-            nameComboBox.Enabled = removeButton.Enabled = definition != null;
+            Kind type = definition.LayerAttributeType;
+            bool free = selected && PredefinedAttributes.IsPredefinedNameForCurrentLayer(definition.name) == null;
+            nameComboBox.Enabled = removeButton.Enabled = selected;
             typeComboBox.Enabled = free;
-            widthNumericUpDown.Enabled = free && type != VectorLayer.MapLayerAttributeType.Boolean;
-            precisionNumericUpDown.Enabled = free && type == VectorLayer.MapLayerAttributeType.Numeric;
-            menuTextBox.Enabled = definition != null && type == VectorLayer.MapLayerAttributeType.Menu;
+            widthNumericUpDown.Enabled = free && type != Kind.Boolean;
+            precisionNumericUpDown.Enabled = free && type == Kind.Numeric;
+            menuTextBox.Enabled = type == Kind.Menu;
         }
 
         private void attributesListBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -81,9 +79,9 @@ namespace MMO
 
         private void nameComboBox_TextChanged(object sender, EventArgs e)
         {
-            VectorLayer.MapLayerAttributeDefinition definition = Selected;
-            if (updating || definition == null)
+            if (updating)
                 return;
+            Definition definition = Selected;
             definition.name = nameComboBox.Text.Trim();
             PredefinedAttributeDefinition predefined = PredefinedAttributes.IsPredefinedNameForCurrentLayer(definition.name);
             if (predefined != null)
@@ -96,7 +94,7 @@ namespace MMO
             updating = true;
             attributesListBox.Items[attributesListBox.SelectedIndex] = definition.name;
             updating = false;
-            // Refilling the name box would move its caret: keep the text as typed.
+            // Refilling the name box would move its caret: keep it where it was.
             int caret = nameComboBox.SelectionStart;
             ShowSelected();
             nameComboBox.SelectionStart = caret;
@@ -107,32 +105,31 @@ namespace MMO
         /// </summary>
         private void typeComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            VectorLayer.MapLayerAttributeDefinition definition = Selected;
-            if (updating || definition == null)
+            if (updating)
                 return;
-            VectorLayer.MapLayerAttributeType type = (VectorLayer.MapLayerAttributeType)typeComboBox.SelectedIndex;
-            definition.isMenu = type == VectorLayer.MapLayerAttributeType.Menu;
-            definition.type = type == VectorLayer.MapLayerAttributeType.Numeric ? AttributeType.Number : type == VectorLayer.MapLayerAttributeType.Boolean ? AttributeType.Boolean : AttributeType.Text;
-            definition.width = type == VectorLayer.MapLayerAttributeType.Numeric ? 15 : type == VectorLayer.MapLayerAttributeType.Boolean ? 1 : 20;
-            definition.precision = type == VectorLayer.MapLayerAttributeType.Numeric ? 3 : 0;
+            int type = typeComboBox.SelectedIndex;
+            Selected.isMenu = type == (int)Kind.Menu;
+            Selected.type = new[] { AttributeType.Text, AttributeType.Number, AttributeType.Boolean, AttributeType.Text }[type];
+            Selected.width = new[] { 20, 15, 1, 20 }[type];
+            Selected.precision = type == (int)Kind.Numeric ? 3 : 0;
             ShowSelected();
         }
 
         private void widthNumericUpDown_ValueChanged(object sender, EventArgs e)
         {
-            if (!updating && Selected != null)
+            if (!updating)
                 Selected.width = (int)widthNumericUpDown.Value;
         }
 
         private void precisionNumericUpDown_ValueChanged(object sender, EventArgs e)
         {
-            if (!updating && Selected != null)
+            if (!updating)
                 Selected.precision = (int)precisionNumericUpDown.Value;
         }
 
         private void menuTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (!updating && Selected != null)
+            if (!updating)
                 Selected.menuItems = menuTextBox.Lines.Select(line => line.Trim()).Where(line => line.Length > 0).ToList();
         }
 
@@ -141,12 +138,11 @@ namespace MMO
         /// </summary>
         private void addButton_Click(object sender, EventArgs e)
         {
-            VectorLayer.MapLayerAttributeDefinition definition = new VectorLayer.MapLayerAttributeDefinition();
-            definition.width = 20;
-            int number = definitions.Count + 1;
-            while (definitions.Any(other => other.name == string.Format(Resources.NewAttributeFormat, number)))
-                number++;
-            definition.name = string.Format(Resources.NewAttributeFormat, number);
+            Definition definition = new Definition { width = 20 };
+            int number = definitions.Count;
+            do
+                definition.name = string.Format(Resources.NewAttributeFormat, ++number);
+            while (definitions.Any(other => other.name == definition.name));
             definitions.Add(definition);
             attributesListBox.Items.Add(definition.name);
             attributesListBox.SelectedIndex = definitions.Count - 1;
@@ -157,8 +153,6 @@ namespace MMO
         private void removeButton_Click(object sender, EventArgs e)
         {
             int index = attributesListBox.SelectedIndex;
-            if (index < 0)
-                return;
             definitions.RemoveAt(index);
             updating = true;
             attributesListBox.Items.RemoveAt(index);
@@ -168,7 +162,7 @@ namespace MMO
         }
 
         /// <summary>
-        /// Refuses an empty name and a name used twice (a field name is not case-sensitive).
+        /// Refuses an empty name and a name used twice (field names are not case-sensitive).
         /// </summary>
         private void okButton_Click(object sender, EventArgs e)
         {
@@ -179,8 +173,7 @@ namespace MMO
                 return;
             }
             AttributeCollection.Clear();
-            foreach (VectorLayer.MapLayerAttributeDefinition definition in definitions)
-                AttributeCollection.Add(definition);
+            definitions.ForEach(AttributeCollection.Add);
             DialogResult = DialogResult.OK;
         }
     }

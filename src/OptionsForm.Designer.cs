@@ -26,9 +26,6 @@ namespace MMO
             this.cancelButton = new System.Windows.Forms.Button();
             this.qualityGroupBox.SuspendLayout();
             this.SuspendLayout();
-            // 
-            // qualityGroupBox
-            // 
             this.qualityGroupBox.Controls.Add(this.maxHRMSLabel);
             this.qualityGroupBox.Controls.Add(this.maxHRMSTextBox);
             this.qualityGroupBox.Controls.Add(this.maxVRMSLabel);
@@ -36,72 +33,24 @@ namespace MMO
             this.qualityGroupBox.Controls.Add(this.maxPDOPLabel);
             this.qualityGroupBox.Controls.Add(this.maxPDOPTextBox);
             this.qualityGroupBox.Location = new System.Drawing.Point(12, 12);
-            this.qualityGroupBox.Name = "qualityGroupBox";
             this.qualityGroupBox.Size = new System.Drawing.Size(300, 110);
-            this.qualityGroupBox.TabIndex = 0;
-            this.qualityGroupBox.TabStop = false;
             this.qualityGroupBox.Text = global::MMO.Properties.Resources.QualityControl;
-            // 
-            // maxHRMSLabel
-            // 
             this.maxHRMSLabel.AutoSize = true;
             this.maxHRMSLabel.Location = new System.Drawing.Point(10, 25);
-            this.maxHRMSLabel.Name = "maxHRMSLabel";
-            // 
-            // maxHRMSTextBox
-            // 
             this.maxHRMSTextBox.Location = new System.Drawing.Point(190, 22);
-            this.maxHRMSTextBox.Name = "maxHRMSTextBox";
-            this.maxHRMSTextBox.Size = new System.Drawing.Size(95, 20);
-            this.maxHRMSTextBox.TabIndex = 0;
-            // 
-            // maxVRMSLabel
-            // 
             this.maxVRMSLabel.AutoSize = true;
             this.maxVRMSLabel.Location = new System.Drawing.Point(10, 53);
-            this.maxVRMSLabel.Name = "maxVRMSLabel";
-            // 
-            // maxVRMSTextBox
-            // 
             this.maxVRMSTextBox.Location = new System.Drawing.Point(190, 50);
-            this.maxVRMSTextBox.Name = "maxVRMSTextBox";
-            this.maxVRMSTextBox.Size = new System.Drawing.Size(95, 20);
-            this.maxVRMSTextBox.TabIndex = 1;
-            // 
-            // maxPDOPLabel
-            // 
             this.maxPDOPLabel.AutoSize = true;
             this.maxPDOPLabel.Location = new System.Drawing.Point(10, 81);
-            this.maxPDOPLabel.Name = "maxPDOPLabel";
             this.maxPDOPLabel.Text = global::MMO.Properties.Resources.MaxPDOP;
-            // 
-            // maxPDOPTextBox
-            // 
             this.maxPDOPTextBox.Location = new System.Drawing.Point(190, 78);
-            this.maxPDOPTextBox.Name = "maxPDOPTextBox";
-            this.maxPDOPTextBox.Size = new System.Drawing.Size(95, 20);
-            this.maxPDOPTextBox.TabIndex = 2;
-            // 
-            // okButton
-            // 
             this.okButton.Location = new System.Drawing.Point(156, 134);
-            this.okButton.Name = "okButton";
-            this.okButton.Size = new System.Drawing.Size(75, 23);
-            this.okButton.TabIndex = 1;
             this.okButton.Text = global::MMO.Properties.Resources.OK;
             this.okButton.Click += new System.EventHandler(this.okButton_Click);
-            // 
-            // cancelButton
-            // 
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(237, 134);
-            this.cancelButton.Name = "cancelButton";
-            this.cancelButton.Size = new System.Drawing.Size(75, 23);
-            this.cancelButton.TabIndex = 2;
             this.cancelButton.Text = global::MMO.Properties.Resources.Cancel;
-            // 
-            // OptionsForm
-            // 
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
             this.ClientSize = new System.Drawing.Size(324, 169);
@@ -111,7 +60,6 @@ namespace MMO
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "OptionsForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::MMO.Properties.Resources.Options;

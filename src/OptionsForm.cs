@@ -19,7 +19,6 @@ namespace MMO
 
         private void OptionsForm_Load(object sender, EventArgs e)
         {
-            // HRMS and VRMS are compared in the map's short distance units.
             maxHRMSLabel.Text = string.Format(Resources.MaxHRMSFormat, Map.GetShortDistUnitName());
             maxVRMSLabel.Text = string.Format(Resources.MaxVRMSFormat, Map.GetShortDistUnitName());
             maxHRMSTextBox.Text = qc.MaxHRMS.ToString();
@@ -29,22 +28,17 @@ namespace MMO
 
         private void okButton_Click(object sender, EventArgs e)
         {
-            QualityControl newQc = new QualityControl();
             try
             {
-                // The values are read in the current culture, the one the boxes accept keys for.
-                newQc.MaxHRMS = (double)maxHRMSTextBox.DecimalValue;
-                newQc.MaxVRMS = (double)maxVRMSTextBox.DecimalValue;
-                newQc.MaxPDOP = (double)maxPDOPTextBox.DecimalValue;
+                // Read in the current culture, the one the boxes accept keys for.
+                qc = new QualityControl { MaxHRMS = (double)maxHRMSTextBox.DecimalValue, MaxVRMS = (double)maxVRMSTextBox.DecimalValue, MaxPDOP = (double)maxPDOPTextBox.DecimalValue };
+                DialogResult = DialogResult.OK;
             }
             catch (Exception)
             {
                 // An empty or unreadable box keeps the dialog open.
                 MessageBox.Show(this, Resources.QualityLimitIsInvalid, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
             }
-            qc = newQc;
-            DialogResult = DialogResult.OK;
         }
     }
 }

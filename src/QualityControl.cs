@@ -6,34 +6,16 @@ namespace MMO
     /// </summary>
     public class QualityControl
     {
-        private double maxHRMS = 0.5;
-        private double maxVRMS = 1.0;
-        private double maxPDOP = 6.0;
-
-        public double MaxHRMS
-        {
-            get { return maxHRMS; }
-            set { maxHRMS = value; }
-        }
-
-        public double MaxVRMS
-        {
-            get { return maxVRMS; }
-            set { maxVRMS = value; }
-        }
-
-        public double MaxPDOP
-        {
-            get { return maxPDOP; }
-            set { maxPDOP = value; }
-        }
+        public double MaxHRMS { get; set; } = 0.5;
+        public double MaxVRMS { get; set; } = 1.0;
+        public double MaxPDOP { get; set; } = 6.0;
 
         /// <summary>
         /// True when all three values are within their limits; a value equal to its limit passes.
         /// </summary>
         public bool Check(double hrms, double vrms, double pdop)
         {
-            return hrms <= maxHRMS && vrms <= maxVRMS && pdop <= maxPDOP;
+            return hrms <= MaxHRMS && vrms <= MaxVRMS && pdop <= MaxPDOP;
         }
     }
 }

@@ -33,16 +33,16 @@ namespace MMO
 	using System.ComponentModel;
 	using System.Globalization;
 	using System.IO;
+	using System.Linq;
 	using System.Xml.Serialization;
 	using GppProxy;
 	using MMO.Properties;
 
 	/// <summary>
-	/// A rover or reference raw-data file of the map. Import copies it into the raw data folder and
-	/// converts it into its post-processing file; the `.raw` list stores it as XML, so everything
-	/// kept is a public read/write property. Every status goes to the manager set by
-	/// SetRawDataManager. In the property grid it is read-only and shows local times and the
-	/// position as latitude, longitude and height.
+	/// A rover or reference raw-data file of the map, stored as XML in the `.raw` list. Import
+	/// copies it into the raw data folder and converts it into its post-processing file; every
+	/// status goes to the manager set by SetRawDataManager. The property grid shows it read-only,
+	/// with local times and the position as latitude, longitude and height.
 	/// </summary>
 	public class RawDataFile : IRawDataManager
 	{
@@ -51,14 +51,14 @@ namespace MMO
 		public enum FileFormatType {Unknown, SIRF, ATOM, RINEX, FENTERA}
 
 		/// <summary>
-		/// Reference positions by station name, remembered from downloads and used for reference
-		/// files without a given position.
+		/// Reference positions by station name, used for reference files without a given position.
 		/// </summary>
 		public static KnownStationList knownStationList = new KnownStationList();
 
 		// The first letters a FENTERA file's companions put in place of its own first letter.
 		const string fenteraPrefixes = "PEDMSW";
 
+		static MCoordSystemEx wgs84;
 		private IRawDataManager rawDataManager;
 		private BaseReferenceStation baseStation;
 		private DateTime startTime;
@@ -68,20 +68,12 @@ namespace MMO
 		{
 		}
 
-		/// <summary>
-		/// A rover file; the format is found from the file itself.
-		/// </summary>
 		public RawDataFile(string filePath)
 		{
 			FileName = filePath;
-			FileType = DataType.Rover;
 			SourceFileFormat = GetRawDataFileFormat(filePath);
 		}
 
-		/// <summary>
-		/// A reference file; the station's position, when it has one, becomes the file's position
-		/// at import.
-		/// </summary>
 		public RawDataFile(BaseReferenceStation baseStation)
 			: this(baseStation.FileName)
 		{
@@ -90,7 +82,7 @@ namespace MMO
 		}
 
 		/// <summary>
-		/// The raw file: a full path until RemoveAbsolutePath, then the name in the raw data folder.
+		/// A full path until RemoveAbsolutePath, then the name in the raw data folder.
 		/// </summary>
 		[ResourceDisplayName("FileName"), ResourceCategory("RawDataFile"), ReadOnly(true)]
 		public string FileName { get; set; }
@@ -140,22 +132,25 @@ namespace MMO
 		[ResourceDisplayName("SourceFileFormat"), ResourceCategory("RawDataFile"), ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<FileFormatType>))]
 		public FileFormatType SourceFileFormat { get; set; }
 
-		[XmlIgnore, ResourceDisplayName("Latitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LatitudeConverter))]
+		[ResourceDisplayName("Latitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LatitudeConverter))]
 		public double Latitude
 		{
 			get { return Geodetic()[0]; }
 		}
 
-		[XmlIgnore, ResourceDisplayName("Longitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LongitudeConverter))]
+		[ResourceDisplayName("Longitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LongitudeConverter))]
 		public double Longitude
 		{
 			get { return Geodetic()[1]; }
 		}
 
-		[XmlIgnore, ResourceDisplayName("Height"), ResourceCategory("RawDataFile"), TypeConverter(typeof(DistanceConverter))]
+		/// <summary>
+		/// Height above the WGS 84 ellipsoid in the map's linear unit, which DistanceConverter names.
+		/// </summary>
+		[ResourceDisplayName("Height"), ResourceCategory("RawDataFile"), TypeConverter(typeof(DistanceConverter))]
 		public double Height
 		{
-			get { return Geodetic()[2]; }
+			get { return MainForm.coordSystem.MetersToUnits(Geodetic()[2]); }
 		}
 
 		static DateTime ToUtc(DateTime time)
@@ -164,27 +159,22 @@ namespace MMO
 		}
 
 		/// <summary>
-		/// Latitude and longitude in degrees and the height above the WGS 84 ellipsoid in metres
-		/// of X, Y, Z.
+		/// Latitude, longitude (degrees) and ellipsoidal height (metres) of X, Y, Z.
 		/// </summary>
 		double[] Geodetic()
 		{
-			const double a = 6378137.0, f = 1 / 298.257223563, e2 = f * (2 - f);
-			double p = Math.Sqrt(X * X + Y * Y);
-			double latitude = Math.Atan2(Z, p * (1 - e2)), n = a;
-			for (int i = 0; i < 5; i++)
+			if (wgs84 == null)
 			{
-				double sin = Math.Sin(latitude);
-				n = a / Math.Sqrt(1 - e2 * sin * sin);
-				latitude = Math.Atan2(Z + e2 * n * sin, p);
+				wgs84 = new MCoordSystemEx();
+				wgs84.SetFromWKT(MCoordSystemEx.GeographicWkt);
 			}
-			double height = Math.Abs(latitude) < Math.PI / 4 ? p / Math.Cos(latitude) - n : Z / Math.Sin(latitude) - n * (1 - e2);
-			return new double[] { latitude * 180 / Math.PI, Math.Atan2(Y, X) * 180 / Math.PI, height };
+			double[] geodetic = new double[3];
+			wgs84.WgsToLocal(X, Y, Z, ref geodetic[1], ref geodetic[0], ref geodetic[2]);
+			return geodetic;
 		}
 
 		/// <summary>
-		/// The span both files cover: the later start and the earlier end. The end is before the
-		/// start when they do not overlap.
+		/// The span both files cover; the end is before the start when they do not overlap.
 		/// </summary>
 		public static void GetCommonTimeSpan(RawDataFile file1, RawDataFile file2, out DateTime startTime, out DateTime endTime)
 		{
@@ -192,9 +182,6 @@ namespace MMO
 			endTime = file1.EndTime < file2.EndTime ? file1.EndTime : file2.EndTime;
 		}
 
-		/// <summary>
-		/// The length of the common span; zero or negative when the files do not overlap.
-		/// </summary>
 		public static TimeSpan GetCommonTimeSpan(RawDataFile file1, RawDataFile file2)
 		{
 			DateTime startTime, endTime;
@@ -203,55 +190,42 @@ namespace MMO
 		}
 
 		/// <summary>
-		/// SIRF and RINEX are recognised by content (see RawDataReader.GetFormat). ATOM and FENTERA
-		/// are proprietary and recognised by name, from the companion files that name them: an
-		/// ATOM file has an event file "a" + its name without the first letter beside it; a
-		/// FENTERA file has a companion with P, E, D, M, S or W in place of its first letter.
-		/// Files starting with those letters are companions themselves, not raw files.
+		/// SIRF and RINEX are recognised by content. ATOM and FENTERA are proprietary and
+		/// recognised by their companions: an ATOM file has an event file "a" + its name without
+		/// the first letter beside it; a FENTERA file has a companion with P, E, D, M, S or W in
+		/// place of its first letter (files starting with those letters are companions).
 		/// </summary>
 		public static FileFormatType GetRawDataFileFormat(string filePath)
 		{
-			switch (RawDataReader.GetFormat(filePath))
-			{
-				case RawDataReader.Format.SIRF:
-					return FileFormatType.SIRF;
-				case RawDataReader.Format.RINEX:
-					return FileFormatType.RINEX;
-			}
-			string folder = Path.GetDirectoryName(filePath);
-			string name = Path.GetFileName(filePath);
+			RawDataReader.Format format = RawDataReader.GetFormat(filePath);
+			if (format != RawDataReader.Format.Unknown)
+				return format == RawDataReader.Format.SIRF ? FileFormatType.SIRF : FileFormatType.RINEX;
+			string folder = Path.GetDirectoryName(filePath), name = Path.GetFileName(filePath);
 			if (name.Length < 2 || !File.Exists(filePath))
 				return FileFormatType.Unknown;
 			if (char.ToLower(name[0]) != 'a' && File.Exists(Path.Combine(folder, "a" + name.Substring(1))))
 				return FileFormatType.ATOM;
-			if (fenteraPrefixes.IndexOf(char.ToUpper(name[0])) < 0)
-				foreach (char prefix in fenteraPrefixes)
-					if (File.Exists(Path.Combine(folder, prefix + name.Substring(1))))
-						return FileFormatType.FENTERA;
+			if (fenteraPrefixes.IndexOf(char.ToUpper(name[0])) < 0 && fenteraPrefixes.Any(prefix => File.Exists(Path.Combine(folder, prefix + name.Substring(1)))))
+				return FileFormatType.FENTERA;
 			return FileFormatType.Unknown;
 		}
 
 		/// <summary>
-		/// Copies the file and its companions (SIRF: the .crw event file; RINEX: the files whose
-		/// extension ends in n, m, g, l, p, h, b, c or s instead of o) into the raw data folder,
-		/// replacing files of the same name, then imports the copy.
+		/// Copies the file and its companions (SIRF: the .crw event file; RINEX: the same name
+		/// with n, m, g, l, p, h, b, c or s in place of the extension's o) into the raw data
+		/// folder, replacing files of the same name, then imports the copy.
 		/// </summary>
 		public bool Import(string rawDataFolderPath)
 		{
 			if (!CheckFormat())
 				return false;
-
-			List<string> filePaths = new List<string>();
-			filePaths.Add(FileName);
-			string folder = Path.GetDirectoryName(FileName);
-			string name = Path.GetFileName(FileName);
+			string name = Path.GetFileName(FileName), stem = Path.Combine(Path.GetDirectoryName(FileName), Path.GetFileNameWithoutExtension(name));
+			List<string> filePaths = new List<string> { FileName };
 			if (SourceFileFormat == FileFormatType.SIRF)
-				filePaths.Add(Path.Combine(folder, Path.GetFileNameWithoutExtension(name) + ".crw"));
+				filePaths.Add(stem + ".crw");
 			else
 				foreach (char suffix in "nmglphbcs")
-					filePaths.Add(Path.Combine(folder, Path.GetFileNameWithoutExtension(name) + Path.GetExtension(name).ToLower().Replace('d', 'o').Replace('o', suffix)));
-
-			string copyPath = Path.Combine(rawDataFolderPath, name);
+					filePaths.Add(stem + Path.GetExtension(name).ToLower().Replace('d', 'o').Replace('o', suffix));
 			try
 			{
 				foreach (string filePath in filePaths)
@@ -267,7 +241,7 @@ namespace MMO
 				OnImportFileError(new RawDataImportFileStatus(name, RawDataImportFileStatus.StatusCode.CannotCopy, exception.Message));
 				return false;
 			}
-			FileName = copyPath;
+			FileName = Path.Combine(rawDataFolderPath, name);
 			return Convert();
 		}
 
@@ -280,32 +254,26 @@ namespace MMO
 		}
 
 		/// <summary>
-		/// A file can be imported when its format is readable here (SIRF, RINEX) and of its data
-		/// type (rover: SIRF, ATOM; reference: RINEX, FENTERA).
+		/// Only SIRF rovers and RINEX references can be read here.
 		/// </summary>
 		bool CheckFormat()
 		{
 			string name = Path.GetFileName(FileName);
 			if (SourceFileFormat == FileFormatType.Unknown)
-			{
 				OnImportFileError(new RawDataImportFileStatus(name, RawDataImportFileStatus.StatusCode.UnknownFormat, null));
-				return false;
-			}
-			DataType formatType = SourceFileFormat == FileFormatType.SIRF || SourceFileFormat == FileFormatType.ATOM ? DataType.Rover : DataType.Reference;
-			if (SourceFileFormat == FileFormatType.ATOM || SourceFileFormat == FileFormatType.FENTERA || formatType != FileType)
-			{
+			else if (SourceFileFormat != (FileType == DataType.Rover ? FileFormatType.SIRF : FileFormatType.RINEX))
 				OnImportFileError(new RawDataImportFileStatus(name, RawDataImportFileStatus.StatusCode.UnsupportedFormat, Resources.ResourceManager.GetString(FileType.ToString())));
-				return false;
-			}
-			return true;
+			else
+				return true;
+			return false;
 		}
 
 		/// <summary>
 		/// Writes the post-processing file beside the raw file, named after it with ".pp" made
 		/// unique in the list, and takes over times, epochs, station name and position. A
-		/// reference without a station name in its header is named by the first 4 letters of the
-		/// file name; its position is the given one (then remembered for its station), else the
-		/// known one of its station, else the header's.
+		/// reference without a station name is named by the first 4 letters of the file name; its
+		/// position is the given one (then remembered for its station), else the known one of its
+		/// station, else the header's.
 		/// </summary>
 		bool Convert()
 		{
@@ -321,24 +289,20 @@ namespace MMO
 				OnImportFileError(new RawDataImportFileStatus(name, RawDataImportFileStatus.StatusCode.CannotConvert, exception.Message));
 				return false;
 			}
-
 			PostProcessingFileName = postProcessingFilePath;
 			StartTime = summary.FirstEpoch;
 			EndTime = summary.LastEpoch;
 			Measurements = string.Format(Resources.EpochsFormat, summary.Epochs);
 			StationName = summary.StationName;
-			Position position = summary.Position;
+			Position position = summary.Position, known;
 			if (FileType == DataType.Reference)
 			{
 				if (StationName.Length == 0)
 					StationName = name.Substring(0, Math.Min(4, name.Length));
-				if (baseStation != null && baseStation.HasPosition)
-				{
-					position = baseStation.Position;
-					knownStationList.SetPosition(StationName, position);
-				}
-				else
-					knownStationList.TryGetPosition(StationName, ref position);
+				if (!baseStation.Position.Equals(Position.UnknownPosition))
+					knownStationList[StationName] = position = baseStation.Position;
+				else if (knownStationList.TryGetValue(StationName, out known))
+					position = known;
 			}
 			X = position.x;
 			Y = position.y;
@@ -362,69 +326,51 @@ namespace MMO
 
 		public void OnImportFile(RawDataImportFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnImportFile(status);
+			rawDataManager?.OnImportFile(status);
 		}
 
 		public void OnImportFileError(RawDataImportFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnImportFileError(status);
+			rawDataManager?.OnImportFileError(status);
 		}
 
 		public void OnProcessFile(RawDataProcessFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnProcessFile(status);
+			rawDataManager?.OnProcessFile(status);
 		}
 
 		public void OnProcessFileError(RawDataProcessFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnProcessFileError(status);
+			rawDataManager?.OnProcessFileError(status);
 		}
 
 		public void OnUpdateShapeFile(RawDataUpdateShapeFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnUpdateShapeFile(status);
+			rawDataManager?.OnUpdateShapeFile(status);
 		}
 
 		public void OnUpdateShapeFileError(RawDataUpdateShapeFileStatus status)
 		{
-			if (rawDataManager != null)
-				rawDataManager.OnUpdateShapeFileError(status);
+			rawDataManager?.OnUpdateShapeFileError(status);
+		}
+
+		public class KnownStation
+		{
+			public string Name;
+			public double X, Y, Z;
 		}
 
 		/// <summary>
 		/// Reference station positions (Earth-centred X, Y, Z) by station name, any case; stored
 		/// as an XML file.
 		/// </summary>
-		public class KnownStationList
+		public class KnownStationList : Dictionary<string, Position>
 		{
-			private Dictionary<string, Position> positions = new Dictionary<string, Position>(StringComparer.OrdinalIgnoreCase);
+			static readonly XmlSerializer serializer = new XmlSerializer(typeof(KnownStation[]));
 
-			public class KnownStation
+			public KnownStationList()
+				: base(StringComparer.OrdinalIgnoreCase)
 			{
-				public string Name;
-				public double X, Y, Z;
-			}
-
-			/// <summary>
-			/// Leaves position unchanged for an unknown station.
-			/// </summary>
-			public bool TryGetPosition(string stationName, ref Position position)
-			{
-				Position known;
-				if (!positions.TryGetValue(stationName, out known))
-					return false;
-				position = known;
-				return true;
-			}
-
-			public void SetPosition(string stationName, Position position)
-			{
-				positions[stationName] = position;
 			}
 
 			/// <summary>
@@ -432,12 +378,12 @@ namespace MMO
 			/// </summary>
 			public bool Load(string filePath)
 			{
-				positions.Clear();
+				Clear();
 				try
 				{
 					using (StreamReader reader = new StreamReader(filePath))
-						foreach (KnownStation station in (KnownStation[])new XmlSerializer(typeof(KnownStation[])).Deserialize(reader))
-							positions[station.Name] = new Position(station.X, station.Y, station.Z);
+						foreach (KnownStation station in (KnownStation[])serializer.Deserialize(reader))
+							this[station.Name] = new Position(station.X, station.Y, station.Z);
 					return true;
 				}
 				catch (Exception)
@@ -448,13 +394,10 @@ namespace MMO
 
 			public bool Save(string filePath)
 			{
-				List<KnownStation> stations = new List<KnownStation>();
-				foreach (KeyValuePair<string, Position> pair in positions)
-					stations.Add(new KnownStation { Name = pair.Key, X = pair.Value.x, Y = pair.Value.y, Z = pair.Value.z });
 				try
 				{
 					using (StreamWriter writer = new StreamWriter(filePath))
-						new XmlSerializer(typeof(KnownStation[])).Serialize(writer, stations.ToArray());
+						serializer.Serialize(writer, this.Select(pair => new KnownStation { Name = pair.Key, X = pair.Value.x, Y = pair.Value.y, Z = pair.Value.z }).ToArray());
 					return true;
 				}
 				catch (Exception)
@@ -477,9 +420,6 @@ namespace MMO
 			}
 		}
 
-		/// <summary>
-		/// A property grid name read from the resources.
-		/// </summary>
 		class ResourceDisplayNameAttribute : DisplayNameAttribute
 		{
 			public ResourceDisplayNameAttribute(string resourceName)
@@ -488,9 +428,6 @@ namespace MMO
 			}
 		}
 
-		/// <summary>
-		/// A property grid category read from the resources.
-		/// </summary>
 		class ResourceCategoryAttribute : CategoryAttribute
 		{
 			public ResourceCategoryAttribute(string resourceName)

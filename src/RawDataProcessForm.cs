@@ -6,8 +6,8 @@ namespace MMO
 
     /// <summary>
     /// The progress window of raw-data import, post-processing and layer updates: it shows each
-    /// status it receives (job, step, percentage), keeps the errors for ReportErrors and passes
-    /// every status on to the manager set by SetRawDataManager, if any.
+    /// status, keeps the errors for ReportErrors and passes every status on to the manager set by
+    /// SetRawDataManager, if any.
     /// </summary>
     public class RawDataProcessForm : RunningForm, IRawDataManager
     {
@@ -15,12 +15,12 @@ namespace MMO
         private IRawDataManager rawDataManager;
 
         /// <summary>
-        /// Lists the errors received so far in one message box; nothing is shown without errors.
+        /// Lists the errors received so far in one message box, if there are any.
         /// </summary>
         public void ReportErrors()
         {
             if (errors.Count > 0)
-                MessageBoxEx.Show(string.Join(Environment.NewLine, errors.ToArray()));
+                MessageBoxEx.Show(string.Join(Environment.NewLine, errors));
         }
 
         private void ShowStatus(RawDataStatus status)
@@ -40,43 +40,37 @@ namespace MMO
         public void OnImportFile(RawDataImportFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnImportFile(status);
+            rawDataManager?.OnImportFile(status);
         }
 
         public void OnImportFileError(RawDataImportFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnImportFileError(status);
+            rawDataManager?.OnImportFileError(status);
         }
 
         public void OnProcessFile(RawDataProcessFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnProcessFile(status);
+            rawDataManager?.OnProcessFile(status);
         }
 
         public void OnProcessFileError(RawDataProcessFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnProcessFileError(status);
+            rawDataManager?.OnProcessFileError(status);
         }
 
         public void OnUpdateShapeFile(RawDataUpdateShapeFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnUpdateShapeFile(status);
+            rawDataManager?.OnUpdateShapeFile(status);
         }
 
         public void OnUpdateShapeFileError(RawDataUpdateShapeFileStatus status)
         {
             ShowStatus(status);
-            if (rawDataManager != null)
-                rawDataManager.OnUpdateShapeFileError(status);
+            rawDataManager?.OnUpdateShapeFileError(status);
         }
     }
 }

@@ -3,89 +3,51 @@ namespace MMO
     using MMO.Properties;
 
     /// <summary>
-    /// One report of raw-data work to an IRawDataManager: the step under way with its progress
-    /// percentage, or an error. Message is the text a user reads; Operation names the whole job.
+    /// One report of raw-data work to an IRawDataManager: the job (Operation), the step or error
+    /// a user reads (Message) and the progress percentage, 100 for an error.
     /// </summary>
     public abstract class RawDataStatus
     {
-        private int percentage;
-        private bool isError;
-
-        protected RawDataStatus(int percentage)
+        protected RawDataStatus(string operation, int percentage, string message)
         {
-            this.percentage = percentage;
+            Operation = operation;
+            Percentage = percentage;
+            Message = message;
         }
 
-        /// <summary>
-        /// An error status; its percentage is 100, the step being over.
-        /// </summary>
-        protected RawDataStatus()
+        protected RawDataStatus(string operation, string message)
+            : this(operation, 100, message)
         {
-            percentage = 100;
-            isError = true;
+            IsError = true;
         }
 
-        public int Percentage { get { return percentage; } }
+        public string Operation { get; }
 
-        public bool IsError { get { return isError; } }
+        public int Percentage { get; }
 
-        public abstract string Operation { get; }
+        public bool IsError { get; }
 
-        public abstract string Message { get; }
+        public string Message { get; }
     }
 
     public class RawDataImportFileStatus : RawDataStatus
     {
         /// <summary>
-        /// UnknownFormat: neither content nor name is a raw-data format; UnsupportedFormat: a
-        /// format that cannot be read here or not of the file's data type; CannotCopy: the copy
-        /// into the raw data folder failed; CannotConvert: no post-processing file could be made.
+        /// UnknownFormat: neither content nor name is a raw-data format; UnsupportedFormat: not
+        /// readable here or not of the file's data type (reason: the data type); CannotCopy and
+        /// CannotConvert: reason is the cause.
         /// </summary>
         public enum StatusCode { UnknownFormat, UnsupportedFormat, CannotCopy, CannotConvert }
 
-        private string fileName;
-        private StatusCode statusCode;
-        private string reason;
-
         public RawDataImportFileStatus(string fileName, int percentage)
-            : base(percentage)
+            : base(Resources.RawDataImport, percentage, string.Format(Resources.ImportingFileFormat, fileName))
         {
-            this.fileName = fileName;
         }
 
-        /// <summary>
-        /// reason completes the message: the data type for UnsupportedFormat, the cause of the
-        /// failure for CannotCopy and CannotConvert.
-        /// </summary>
         public RawDataImportFileStatus(string fileName, StatusCode statusCode, string reason)
+            : base(Resources.RawDataImport, string.Format(new[] { Resources.ImportUnknownFormatFormat, Resources.ImportUnsupportedFormatFormat,
+                Resources.ImportCannotCopyFormat, Resources.ImportCannotConvertFormat }[(int)statusCode], fileName, reason))
         {
-            this.fileName = fileName;
-            this.statusCode = statusCode;
-            this.reason = reason;
-        }
-
-        public StatusCode Code { get { return statusCode; } }
-
-        public override string Operation { get { return Resources.RawDataImport; } }
-
-        public override string Message
-        {
-            get
-            {
-                if (!IsError)
-                    return string.Format(Resources.ImportingFileFormat, fileName);
-                switch (statusCode)
-                {
-                    case StatusCode.UnknownFormat:
-                        return string.Format(Resources.ImportUnknownFormatFormat, fileName, reason);
-                    case StatusCode.UnsupportedFormat:
-                        return string.Format(Resources.ImportUnsupportedFormatFormat, fileName, reason);
-                    case StatusCode.CannotCopy:
-                        return string.Format(Resources.ImportCannotCopyFormat, fileName, reason);
-                    default:
-                        return string.Format(Resources.ImportCannotConvertFormat, fileName, reason);
-                }
-            }
         }
     }
 
@@ -93,36 +55,15 @@ namespace MMO
     {
         public enum StatusCode { Failed, NoVectors }
 
-        private string roverFileName;
-        private string referenceFileName;
-        private StatusCode statusCode;
-
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, int percentage)
-            : base(percentage)
+            : base(Resources.RawDataPostProcessing, percentage, string.Format(Resources.ProcessingFileFormat, roverFileName, referenceFileName))
         {
-            this.roverFileName = roverFileName;
-            this.referenceFileName = referenceFileName;
         }
 
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, StatusCode statusCode)
+            : base(Resources.RawDataPostProcessing, string.Format(statusCode == StatusCode.Failed ? Resources.ProcessFailedFormat : Resources.ProcessNoVectorsFormat,
+                roverFileName, referenceFileName))
         {
-            this.roverFileName = roverFileName;
-            this.referenceFileName = referenceFileName;
-            this.statusCode = statusCode;
-        }
-
-        public StatusCode Code { get { return statusCode; } }
-
-        public override string Operation { get { return Resources.RawDataPostProcessing; } }
-
-        public override string Message
-        {
-            get
-            {
-                string format = !IsError ? Resources.ProcessingFileFormat
-                    : statusCode == StatusCode.Failed ? Resources.ProcessFailedFormat : Resources.ProcessNoVectorsFormat;
-                return string.Format(format, roverFileName, referenceFileName);
-            }
         }
     }
 
@@ -131,42 +72,16 @@ namespace MMO
         public enum OperationStep { UpdatingLayer, CreatingVectors }
         public enum StatusCode { CannotCreateLayerPP, CannotCreateVectors }
 
-        private OperationStep step;
-        private string layerName;
-        private string fileName;
-        private StatusCode statusCode;
-
         public RawDataUpdateShapeFileStatus(OperationStep step, string layerName, string fileName, int percentage)
-            : base(percentage)
+            : base(Resources.RawDataLayerUpdate, percentage, string.Format(step == OperationStep.UpdatingLayer ? Resources.UpdatingLayerFormat : Resources.CreatingVectorsFormat,
+                layerName, fileName))
         {
-            this.step = step;
-            this.layerName = layerName;
-            this.fileName = fileName;
         }
 
         public RawDataUpdateShapeFileStatus(OperationStep step, string layerName, string fileName, StatusCode statusCode)
+            : base(Resources.RawDataLayerUpdate, string.Format(statusCode == StatusCode.CannotCreateLayerPP ? Resources.CannotCreateLayerPPFormat : Resources.CannotCreateVectorsFormat,
+                layerName, fileName))
         {
-            this.step = step;
-            this.layerName = layerName;
-            this.fileName = fileName;
-            this.statusCode = statusCode;
-        }
-
-        public StatusCode Code { get { return statusCode; } }
-
-        public override string Operation { get { return Resources.RawDataLayerUpdate; } }
-
-        public override string Message
-        {
-            get
-            {
-                string format;
-                if (!IsError)
-                    format = step == OperationStep.UpdatingLayer ? Resources.UpdatingLayerFormat : Resources.CreatingVectorsFormat;
-                else
-                    format = statusCode == StatusCode.CannotCreateLayerPP ? Resources.CannotCreateLayerPPFormat : Resources.CannotCreateVectorsFormat;
-                return string.Format(format, layerName, fileName);
-            }
         }
     }
 }

@@ -4,9 +4,8 @@ namespace MMO
     using System.Windows.Forms;
 
     /// <summary>
-    /// A small modeless window showing the progress of a long job: Text names the job, StatusText
-    /// the step and ProgressPercentage how far it is. The jobs run on the UI thread without
-    /// pumping messages, so every change repaints the window at once.
+    /// A small modeless progress window: Text names the job, StatusText the step. The jobs run on
+    /// the UI thread without pumping messages, so every change repaints the window at once.
     /// </summary>
     public partial class RunningForm : Form
     {
@@ -28,15 +27,11 @@ namespace MMO
             }
         }
 
-        /// <summary>
-        /// Values outside 0 to 100 are clamped.
-        /// </summary>
         public int ProgressPercentage
         {
             get { return progressBar.Value; }
             set
             {
-                value = Math.Max(0, Math.Min(100, value));
                 if (progressBar.Value != value)
                 {
                     progressBar.Value = value;
@@ -46,8 +41,8 @@ namespace MMO
         }
 
         /// <summary>
-        /// Paints the window and its controls now. Update paints a single window (under Mono the
-        /// children are windows of their own), so each control is updated too.
+        /// Under Mono the controls are windows of their own, which Update of the form leaves
+        /// unpainted.
         /// </summary>
         public override void Refresh()
         {
@@ -57,8 +52,7 @@ namespace MMO
         }
 
         /// <summary>
-        /// A modeless window is placed over its owner here, as CenterParent only applies to
-        /// ShowDialog.
+        /// Centres the window over its owner: CenterParent only applies to ShowDialog.
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {

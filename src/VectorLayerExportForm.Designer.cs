@@ -23,67 +23,40 @@ namespace MMO
             this.okButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
-            // 
-            // formatLabel
-            // 
+
             this.formatLabel.AutoSize = true;
             this.formatLabel.Location = new System.Drawing.Point(12, 12);
-            this.formatLabel.Name = "formatLabel";
-            // 
-            // layersListView
-            // 
-            this.layersListView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-            | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+
+            this.layersListView.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom
+                | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             this.layersListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.layerColumnHeader,
             this.featuresColumnHeader,
             this.fileColumnHeader});
             this.layersListView.FullRowSelect = true;
-            this.layersListView.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.layersListView.Location = new System.Drawing.Point(12, 36);
-            this.layersListView.Name = "layersListView";
             this.layersListView.Size = new System.Drawing.Size(496, 180);
-            this.layersListView.TabIndex = 0;
             this.layersListView.View = System.Windows.Forms.View.Details;
-            // 
-            // layerColumnHeader
-            // 
+
             this.layerColumnHeader.Text = global::MMO.Properties.Resources.Layer;
             this.layerColumnHeader.Width = 130;
-            // 
-            // featuresColumnHeader
-            // 
+
             this.featuresColumnHeader.Text = global::MMO.Properties.Resources.Features;
             this.featuresColumnHeader.Width = 70;
-            // 
-            // fileColumnHeader
-            // 
+
             this.fileColumnHeader.Text = global::MMO.Properties.Resources.File;
             this.fileColumnHeader.Width = 290;
-            // 
-            // okButton
-            // 
-            this.okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+
+            this.okButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.okButton.Location = new System.Drawing.Point(352, 228);
-            this.okButton.Name = "okButton";
-            this.okButton.Size = new System.Drawing.Size(75, 23);
-            this.okButton.TabIndex = 1;
             this.okButton.Text = global::MMO.Properties.Resources.OK;
             this.okButton.Click += new System.EventHandler(this.okButton_Click);
-            // 
-            // cancelButton
-            // 
-            this.cancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+
+            this.cancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(433, 228);
-            this.cancelButton.Name = "cancelButton";
-            this.cancelButton.Size = new System.Drawing.Size(75, 23);
-            this.cancelButton.TabIndex = 2;
             this.cancelButton.Text = global::MMO.Properties.Resources.Cancel;
-            // 
-            // VectorLayerExportForm
-            // 
+
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
             this.ClientSize = new System.Drawing.Size(520, 263);
@@ -93,7 +66,6 @@ namespace MMO
             this.Controls.Add(this.cancelButton);
             this.MinimizeBox = false;
             this.MaximizeBox = false;
-            this.Name = "VectorLayerExportForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::MMO.Properties.Resources.ExportLayers;

@@ -4,6 +4,7 @@ namespace MMO
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
+    using System.Linq;
     using System.Text;
     using System.Windows.Forms;
     using System.Xml;
@@ -23,8 +24,6 @@ namespace MMO
 
         private VectorLayerCollection layers;
         private string fileName;
-        private ExportType exportFormat = ExportType.KML;
-        private List<string> exportFileNames = new List<string>();
         // Earth-centred WGS 84 to WGS 84 longitude, latitude and height.
         private MCoordSystemEx wgs84 = new MCoordSystemEx();
 
@@ -36,49 +35,44 @@ namespace MMO
             wgs84.SetFromWKT(MCoordSystemEx.GeographicWkt);
         }
 
-        public ExportType ExportFormat
-        {
-            get { return exportFormat; }
-            set { exportFormat = value; }
-        }
+        public ExportType ExportFormat { get; set; }
 
         /// <summary>
         /// The files written, once OK wrote them.
         /// </summary>
-        public List<string> ExportFileNames { get { return exportFileNames; } }
+        public List<string> ExportFileNames { get; } = new List<string>();
 
         private void VectorLayerExportForm_Load(object sender, EventArgs e)
         {
-            formatLabel.Text = string.Format(Resources.ExportFormatFormat, exportFormat);
-            for (int i = 0; i < layers.Count; i++)
+            formatLabel.Text = string.Format(Resources.ExportFormatFormat, ExportFormat);
+            foreach (VectorLayer layer in layers)
             {
-                layersListView.Items.Add(new ListViewItem(new string[] { layers[i].GetName(), layers[i].GetStorage().GetFeatureCount().ToString(), GetFilePath(layers[i]) }));
+                layersListView.Items.Add(new ListViewItem(new[] { layer.GetName(), layer.GetStorage().GetFeatureCount().ToString(), GetFilePath(layer) }));
             }
         }
 
         private void okButton_Click(object sender, EventArgs e)
         {
-            exportFileNames.Clear();
+            ExportFileNames.Clear();
             try
             {
-                if (exportFormat == ExportType.ASCII)
+                if (ExportFormat == ExportType.ASCII)
                 {
-                    for (int i = 0; i < layers.Count; i++)
+                    foreach (VectorLayer layer in layers)
                     {
-                        WriteAscii(layers[i], GetFilePath(layers[i]));
-                        exportFileNames.Add(GetFilePath(layers[i]));
+                        WriteAscii(layer);
                     }
                 }
                 else
                 {
                     using (XmlWriter writer = XmlWriter.Create(fileName, new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) }))
                     {
-                        if (exportFormat == ExportType.KML)
+                        if (ExportFormat == ExportType.KML)
                             WriteKml(writer);
                         else
                             WriteGpx(writer);
                     }
-                    exportFileNames.Add(fileName);
+                    ExportFileNames.Add(fileName);
                 }
             }
             catch (Exception exception)
@@ -90,34 +84,32 @@ namespace MMO
         }
 
         /// <summary>
-        /// The chosen file for KML and GPX; for ASCII the chosen name followed by _ and the
-        /// layer name.
+        /// The chosen file; for ASCII its name followed by _ and the layer name.
         /// </summary>
         private string GetFilePath(VectorLayer layer)
         {
-            if (exportFormat != ExportType.ASCII)
+            if (ExportFormat != ExportType.ASCII)
                 return fileName;
             return Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + "_" + layer.GetName() + Path.GetExtension(fileName));
         }
 
         private void WriteKml(XmlWriter writer)
         {
-            const string ns = "http://www.opengis.net/kml/2.2";
-            writer.WriteStartElement("kml", ns);
+            writer.WriteStartElement("kml", "http://www.opengis.net/kml/2.2");
             writer.WriteStartElement("Document");
             writer.WriteElementString("name", Path.GetFileNameWithoutExtension(fileName));
-            for (int i = 0; i < layers.Count; i++)
+            foreach (VectorLayer layer in layers)
             {
-                VectorLayer layer = layers[i];
-                VectorStorage storage = layer.GetStorage();
+                GeometryType type = layer.GetStorage().GetGeometryType();
+                // The geometry's elements, outermost first.
+                string[] geometry = type == GeometryType.Point ? new[] { "Point" } : type == GeometryType.Line ? new[] { "LineString" } : new[] { "Polygon", "outerBoundaryIs", "LinearRing" };
                 writer.WriteStartElement("Folder");
                 writer.WriteElementString("name", layer.GetName());
-                for (int j = 0; j < storage.GetFeatureCount(); j++)
+                for (int j = 0; j < layer.GetStorage().GetFeatureCount(); j++)
                 {
                     List<double[]> points = GetWgs84Points(layer, j);
                     if (points.Count == 0)
                         continue;
-
                     writer.WriteStartElement("Placemark");
                     writer.WriteElementString("name", layer.GetName() + " " + (j + 1));
                     writer.WriteStartElement("ExtendedData");
@@ -129,41 +121,20 @@ namespace MMO
                         writer.WriteEndElement();
                     }
                     writer.WriteEndElement();
-
-                    StringBuilder coordinates = new StringBuilder();
-                    foreach (double[] point in points)
+                    foreach (string element in geometry)
                     {
-                        coordinates.AppendFormat(CultureInfo.InvariantCulture, "{0:0.000000000},{1:0.000000000},{2:0.000} ", point[0], point[1], point[2]);
+                        writer.WriteStartElement(element);
                     }
-                    string text = coordinates.ToString().TrimEnd();
-                    switch (storage.GetGeometryType())
+                    writer.WriteElementString("coordinates", string.Join(" ", points.Select(point =>
+                        string.Format(CultureInfo.InvariantCulture, "{0:0.000000000},{1:0.000000000},{2:0.000}", point[0], point[1], point[2]))));
+                    for (int k = 0; k <= geometry.Length; k++)
                     {
-                        case GeometryType.Point:
-                            writer.WriteStartElement("Point");
-                            writer.WriteElementString("coordinates", text);
-                            writer.WriteEndElement();
-                            break;
-                        case GeometryType.Line:
-                            writer.WriteStartElement("LineString");
-                            writer.WriteElementString("coordinates", text);
-                            writer.WriteEndElement();
-                            break;
-                        case GeometryType.Polygon:
-                            writer.WriteStartElement("Polygon");
-                            writer.WriteStartElement("outerBoundaryIs");
-                            writer.WriteStartElement("LinearRing");
-                            writer.WriteElementString("coordinates", text);
-                            writer.WriteEndElement();
-                            writer.WriteEndElement();
-                            writer.WriteEndElement();
-                            break;
+                        writer.WriteEndElement();
                     }
-                    writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
             }
-            writer.WriteEndElement();
-            writer.WriteEndElement();
+            writer.WriteEndDocument();
         }
 
         /// <summary>
@@ -172,43 +143,29 @@ namespace MMO
         /// </summary>
         private void WriteGpx(XmlWriter writer)
         {
-            const string ns = "http://www.topografix.com/GPX/1/1";
-            writer.WriteStartElement("gpx", ns);
+            writer.WriteStartElement("gpx", "http://www.topografix.com/GPX/1/1");
             writer.WriteAttributeString("version", "1.1");
             writer.WriteAttributeString("creator", "MMO");
-            for (int i = 0; i < layers.Count; i++)
+            foreach (VectorLayer layer in layers)
             {
-                VectorLayer layer = layers[i];
-                VectorStorage storage = layer.GetStorage();
-                bool isPoint = storage.GetGeometryType() == GeometryType.Point;
-                for (int j = 0; j < storage.GetFeatureCount(); j++)
+                bool isPoint = layer.GetStorage().GetGeometryType() == GeometryType.Point;
+                for (int j = 0; j < layer.GetStorage().GetFeatureCount(); j++)
                 {
                     List<double[]> points = GetWgs84Points(layer, j);
                     if (points.Count == 0)
                         continue;
-
-                    List<string> description = new List<string>();
-                    foreach (KeyValuePair<string, string> attribute in GetAttributes(layer, j))
-                    {
-                        description.Add(attribute.Key + "=" + attribute.Value);
-                    }
-
+                    writer.WriteStartElement(isPoint ? "wpt" : "trk");
                     if (isPoint)
-                    {
-                        WriteGpxPoint(writer, "wpt", points[0]);
-                    }
-                    else
-                    {
-                        writer.WriteStartElement("trk");
-                    }
+                        WritePosition(writer, points[0]);
                     writer.WriteElementString("name", layer.GetName() + " " + (j + 1));
-                    writer.WriteElementString("desc", string.Join("; ", description));
+                    writer.WriteElementString("desc", string.Join("; ", GetAttributes(layer, j).Select(attribute => attribute.Key + "=" + attribute.Value)));
                     if (!isPoint)
                     {
                         writer.WriteStartElement("trkseg");
                         foreach (double[] point in points)
                         {
-                            WriteGpxPoint(writer, "trkpt", point);
+                            writer.WriteStartElement("trkpt");
+                            WritePosition(writer, point);
                             writer.WriteEndElement();
                         }
                         writer.WriteEndElement();
@@ -216,15 +173,11 @@ namespace MMO
                     writer.WriteEndElement();
                 }
             }
-            writer.WriteEndElement();
+            writer.WriteEndDocument();
         }
 
-        /// <summary>
-        /// Opens a GPX point element with its position and height; the caller closes it.
-        /// </summary>
-        private static void WriteGpxPoint(XmlWriter writer, string element, double[] point)
+        private static void WritePosition(XmlWriter writer, double[] point)
         {
-            writer.WriteStartElement(element);
             writer.WriteAttributeString("lat", point[1].ToString("0.000000000", CultureInfo.InvariantCulture));
             writer.WriteAttributeString("lon", point[0].ToString("0.000000000", CultureInfo.InvariantCulture));
             writer.WriteElementString("ele", point[2].ToString("0.000", CultureInfo.InvariantCulture));
@@ -234,37 +187,26 @@ namespace MMO
         /// One row per vertex: feature and vertex numbers, the map coordinates, then the
         /// feature's attribute values.
         /// </summary>
-        private void WriteAscii(VectorLayer layer, string filePath)
+        private void WriteAscii(VectorLayer layer)
         {
-            VectorStorage storage = layer.GetStorage();
+            string filePath = GetFilePath(layer);
             bool isLatLon = MainForm.coordSystem.IsLatLon();
-            string format = isLatLon ? "0.000000000" : "0.000";
-            using (StreamWriter writer = new StreamWriter(filePath, false, new UTF8Encoding(false)))
+            string row = isLatLon ? "{0}\t{1}\t{2:0.000000000}\t{3:0.000000000}\t{4:0.000}{5}" : "{0}\t{1}\t{2:0.000}\t{3:0.000}\t{4:0.000}{5}";
+            using (StreamWriter writer = new StreamWriter(filePath))
             {
-                List<string> header = new List<string> { Resources.Feature, Resources.Vertex,
-                    isLatLon ? Resources.Longitude : Resources.Easting, isLatLon ? Resources.Latitude : Resources.Northing, Resources.Height };
-                foreach (VectorLayer.MapLayerAttributeDefinition definition in layer.LayerAttributes)
+                writer.WriteLine(string.Join("\t", new[] { Resources.Feature, Resources.Vertex, isLatLon ? Resources.Longitude : Resources.Easting,
+                    isLatLon ? Resources.Latitude : Resources.Northing, Resources.Height }.Concat(layer.LayerAttributes.Select(definition => definition.LayerAttributeName))));
+                for (int j = 0; j < layer.GetStorage().GetFeatureCount(); j++)
                 {
-                    header.Add(definition.LayerAttributeName);
-                }
-                writer.WriteLine(string.Join("\t", header));
-
-                for (int j = 0; j < storage.GetFeatureCount(); j++)
-                {
-                    List<string> values = new List<string>();
-                    foreach (KeyValuePair<string, string> attribute in GetAttributes(layer, j))
-                    {
-                        values.Add(attribute.Value.Replace('\t', ' '));
-                    }
+                    string values = string.Concat(GetAttributes(layer, j).Select(attribute => "\t" + attribute.Value.Replace('\t', ' ')));
                     List<double[]> points = GetPoints(layer, j);
                     for (int k = 0; k < points.Count; k++)
                     {
-                        writer.WriteLine(string.Join("\t", (j + 1).ToString(), (k + 1).ToString(),
-                            points[k][0].ToString(format, CultureInfo.InvariantCulture), points[k][1].ToString(format, CultureInfo.InvariantCulture),
-                            points[k][2].ToString("0.000", CultureInfo.InvariantCulture)) + (values.Count > 0 ? "\t" + string.Join("\t", values) : ""));
+                        writer.WriteLine(string.Format(CultureInfo.InvariantCulture, row, j + 1, k + 1, points[k][0], points[k][1], points[k][2], values));
                     }
                 }
             }
+            ExportFileNames.Add(filePath);
         }
 
         /// <summary>
@@ -281,7 +223,6 @@ namespace MMO
                     points.Add(new double[] { x, y, z });
                 return points;
             }
-
             Line line = layer.NewLine();
             if (storage.GetLine(index, line))
             {
@@ -291,11 +232,9 @@ namespace MMO
                         points.Add(new double[] { x, y, z });
                 }
             }
-            if (storage.GetGeometryType() == GeometryType.Polygon && points.Count > 0 &&
-                (points[0][0] != points[points.Count - 1][0] || points[0][1] != points[points.Count - 1][1]))
-            {
+            // The storage gives a ring without its closing vertex.
+            if (storage.GetGeometryType() == GeometryType.Polygon && points.Count > 0)
                 points.Add(points[0]);
-            }
             return points;
         }
 
@@ -311,9 +250,7 @@ namespace MMO
                 double wgsX = 0, wgsY = 0, wgsZ = 0, lon = 0, lat = 0, height = 0;
                 if (MainForm.coordSystem.LocalToWgs(point[0], point[1], point[2], ref wgsX, ref wgsY, ref wgsZ) &&
                     wgs84.WgsToLocal(wgsX, wgsY, wgsZ, ref lon, ref lat, ref height))
-                {
                     points.Add(new double[] { lon, lat, height });
-                }
             }
             return points;
         }
@@ -323,16 +260,10 @@ namespace MMO
         /// </summary>
         private static List<KeyValuePair<string, string>> GetAttributes(VectorLayer layer, int index)
         {
-            List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
             AttributeCollection attributes = new AttributeCollection();
-            if (layer.GetStorage().GetAttributes(index, ref attributes))
-            {
-                for (int k = 0; k < layer.LayerAttributes.Count; k++)
-                {
-                    list.Add(new KeyValuePair<string, string>(layer.LayerAttributes[k].LayerAttributeName, attributes.GetText(k)));
-                }
-            }
-            return list;
+            if (!layer.GetStorage().GetAttributes(index, ref attributes))
+                return new List<KeyValuePair<string, string>>();
+            return layer.LayerAttributes.Select((definition, k) => new KeyValuePair<string, string>(definition.LayerAttributeName, attributes.GetText(k))).ToList();
         }
     }
 }

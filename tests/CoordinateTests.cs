@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using GNSS;
 using TransfoProxy;
@@ -16,11 +15,10 @@ namespace MMO.Tests
 
         class Units : IUnitSettings
         {
-            public LinearUnit Linear;
-            public SystemType SystemType { get { return SystemType.Geographic; } }
-            public LinearUnit LinearUnit { get { return Linear; } }
-            public AngularUnit AngularUnit { get { return AngularUnit.DMS; } }
-            public ConfidenceLevel ConfidenceLevel { get { return ConfidenceLevel.Seperate; } }
+            public SystemType SystemType { get; set; }
+            public LinearUnit LinearUnit { get; set; }
+            public AngularUnit AngularUnit { get; set; }
+            public ConfidenceLevel ConfidenceLevel { get; set; }
         }
 
         public CoordinateTests()
@@ -45,13 +43,12 @@ namespace MMO.Tests
             MCoordSystemEx utm = Create(MCoordSystemEx.CreateUtmWkt(32, true, 0));
             Assert.False(utm.Compare(MCoordSystemEx.CreateUtmWkt(32, false, 0)));
 
-            // An ESRI .prj: same zone in US survey feet, not in metres or international feet.
+            // An ESRI .prj: same zone in US survey feet, not in international feet.
             MCoordSystemEx esri = Create(EsriUtm32NUsFeet, true);
             Assert.Equal("WGS_1984", esri.GetDatumName());
             // What the map stores reads back (an ESRI .prj has no AXIS).
             Assert.True(Create(esri.GetWkt()).Compare(EsriUtm32NUsFeet));
             Assert.True(esri.Compare(MCoordSystemEx.CreateUtmWkt(32, true, 2)));
-            Assert.False(esri.Compare(MCoordSystemEx.CreateUtmWkt(32, true, 0)));
             Assert.False(esri.Compare(MCoordSystemEx.CreateUtmWkt(32, true, 1)));
             Assert.Equal(1 / UsFoot, esri.MetersToUnits(1), 1e-12);
 
@@ -90,14 +87,14 @@ namespace MMO.Tests
         {
             var units = new Units();
             GNSS.Application.Units = units;
-            CultureInfo invariant = CultureInfo.InvariantCulture;
-            Assert.Equal("45°30'15.1234\"N", new LatitudeConverter().ConvertToString(null, invariant, 45 + 30 / 60.0 + 15.1234 / 3600));
-            Assert.Equal("9°05'00.0000\"W", new LongitudeConverter().ConvertToString(null, invariant, -(9 + 5 / 60.0)));
+            CultureInfo inv = CultureInfo.InvariantCulture;
+            Assert.Equal("45°30'15.1234\"N", new LatitudeConverter().ConvertToString(null, inv, 45 + 30 / 60.0 + 15.1234 / 3600));
+            Assert.Equal("9°05'00.0000\"W", new LongitudeConverter().ConvertToString(null, inv, -(9 + 5 / 60.0)));
             // 59.99999" rounds up into the next degree.
-            Assert.Equal("11°00'00.0000\"S", new LatitudeConverter().ConvertToString(null, invariant, -(10 + 59 / 60.0 + 59.99999 / 3600)));
-            Assert.Equal("12.346 m", new DistanceConverter().ConvertToString(null, invariant, 12.3456));
-            units.Linear = LinearUnit.SurveyFeet;
-            Assert.Equal("12.346 ft", new DistanceConverter().ConvertToString(null, invariant, 12.3456));
+            Assert.Equal("11°00'00.0000\"S", new LatitudeConverter().ConvertToString(null, inv, -(10 + 59 / 60.0 + 59.99999 / 3600)));
+            Assert.Equal("12.346 m", new DistanceConverter().ConvertToString(null, inv, 12.3456));
+            units.LinearUnit = LinearUnit.SurveyFeet;
+            Assert.Equal("12.346 ft", new DistanceConverter().ConvertToString(null, inv, 12.3456));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 namespace MMO.Tests
 {
     /// <summary>
-    /// The rules of the baseline engine stand-in, GPS time, east-north-up errors, quality limits.
+    /// The baseline engine stand-in, GPS time, east-north-up errors, quality limits.
     /// </summary>
     public class EngineTests
     {
@@ -28,8 +28,7 @@ namespace MMO.Tests
         }
 
         /// <summary>
-        /// Runs the engine over a reference spanning 990 to 1100 s, polled as ProcessBaseline
-        /// polls it (busy, no sleep).
+        /// Runs the engine as ProcessBaseline does, by default against a reference of 990-1100 s.
         /// </summary>
         static int Run(string folder, string rover, List<MDGPSSolution> solutions, double stop = 5000, string reference = null)
         {
@@ -98,8 +97,7 @@ namespace MMO.Tests
             var after = new GpsTime(new DateTime(2017, 1, 1, 0, 0, 0, DateTimeKind.Utc));
             var before = new GpsTime(new DateTime(2016, 12, 31, 23, 59, 59, DateTimeKind.Utc));
             Assert.Equal(new double[] { 1930, 18, 1930, 16 }, new double[] { after.Week, after.Time, before.Week, before.Time });
-            Assert.Equal(new DateTime(2017, 1, 1, 0, 0, 0), (DateTime)new GpsTime(1930, 18));
-            Assert.Equal(new DateTime(2016, 12, 31, 23, 59, 59), (DateTime)new GpsTime(1930, 16));
+            Assert.Equal(new[] { new DateTime(2017, 1, 1), new DateTime(2016, 12, 31, 23, 59, 59) }, new[] { (DateTime)new GpsTime(1930, 18), (DateTime)new GpsTime(1930, 16) });
         }
 
         [Fact]

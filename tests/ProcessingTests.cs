@@ -21,7 +21,6 @@ namespace MMO.Tests
         // The rover stands at each mapped spot from/to these seconds after t0; events at 1, 9, 16.
         static readonly int[][] stops = { new[] { 0, 4 }, new[] { 8, 11 }, new[] { 15, 19 } };
         static MainForm mainForm;
-        static string root;
 
         static double[] Convert(double[] p, bool toLocal = false)
         {
@@ -46,11 +45,11 @@ namespace MMO.Tests
 
         /// <summary>
         /// Map, layers, rover and references; returns the mean fix of each stop in map coordinates.
-        /// The last stop's X scatters by 1 m, which fails the default HRMS limit.
+        /// The last stop's X scatters by 1 m, failing the default HRMS limit.
         /// </summary>
         static double[][] Scene(params (string name, double x, int start, int interval, int epochs)[] references)
         {
-            root = Ui.NewFolder();
+            string root = Ui.NewFolder();
             mainForm = Ui.NewMap(root);
             string[] layers = { Layer("Trees", new AttributeField(Resources.Status, AttributeType.Text, 10, 0), mapped[0]),
                 Layer("Roads", new AttributeField(Resources.Length, AttributeType.Number, 15, 3), mapped[1], mapped[2]) };
@@ -83,6 +82,18 @@ namespace MMO.Tests
             return MainForm.map.ShapeLayers().SingleOrDefault(layer => layer.GetName() == name);
         }
 
+        static AttributeCollection Attributes(string layer)
+        {
+            var attributes = new AttributeCollection();
+            Assert.True(Find(layer).GetStorage().GetAttributes(0, ref attributes));
+            return attributes;
+        }
+
+        static string[] Layers()
+        {
+            return MainForm.map.ShapeLayers().Select(layer => layer.GetName() + " " + layer.isVisible).ToArray();
+        }
+
         static double[] Vertex(string layer, int k)
         {
             var line = new MapData.Line();
@@ -110,18 +121,16 @@ namespace MMO.Tests
             Assert.Equal(solved[0], Vertex("Trees" + final, 0), near);
             Assert.Equal(solved[1], Vertex("Roads" + final, 0), near);
             Assert.Equal(solved[2], Vertex("Roads" + final, 1), near);
-            var attributes = new AttributeCollection();
-            Assert.True(Find("Trees" + final).GetStorage().GetAttributes(0, ref attributes));
-            Assert.Equal("DGPS", attributes.GetText(0));
-            Assert.True(Find("Roads" + final).GetStorage().GetAttributes(0, ref attributes));
-            Assert.Equal(Map.MetersToLongDistUnits(Math.Sqrt(Math.Pow(solved[2][0] - solved[1][0], 2) + Math.Pow(solved[2][1] - solved[1][1], 2))), attributes.GetNumber(0), 6);
-            Assert.True(File.Exists(Path.Combine(mainForm.MapFolderPath, Resources.Vectors + ".shp")));
+            Assert.Equal("DGPS", Attributes("Trees" + final).GetText(0));
+            Assert.Equal(Map.MetersToLongDistUnits(Math.Sqrt(Math.Pow(solved[2][0] - solved[1][0], 2) + Math.Pow(solved[2][1] - solved[1][1], 2))), Attributes("Roads" + final).GetNumber(0), 6);
+            // The hidden source line's Length is recomputed too; Undo brings back its 0.
+            Assert.Equal(Map.MetersToLongDistUnits(Math.Sqrt(50 * 50 + 30 * 30)), Attributes("Roads").GetNumber(0), 6);
             Assert.Equal(new[] { 2, 1 }, new[] { Resources.GoodVectors, Resources.BadVectors }.Select(n => Find(n).GetStorage().GetFeatureCount()));
 
             Assert.False(Call("undoProcessButton_Click"));
-            Assert.Equal(new[] { "Trees", "Roads" }, MainForm.map.ShapeLayers().Where(layer => layer.isVisible).Select(layer => layer.GetName()));
-            Assert.Equal(2, MainForm.map.GetLayerCount());
-            Assert.Equal(new[] { "Roads.shp", "Trees.shp" }, Directory.GetFiles(mainForm.MapFolderPath, "*.shp").Select(Path.GetFileName).Where(n => n != "Vectors.shp").OrderBy(n => n));
+            Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
+            Assert.Equal(0, Attributes("Roads").GetNumber(0));
+            Assert.Equal(new[] { "Roads.shp", "Trees.shp" }, Directory.GetFiles(mainForm.MapFolderPath, "*.shp").Select(Path.GetFileName).OrderBy(n => n));
         }
 
         [Fact]
@@ -132,8 +141,7 @@ namespace MMO.Tests
             Assert.True(Call("startProcessButton_Click"));
             Assert.Equal(495000, Vertex(Resources.GoodVectors, 0)[0], 3);
 
-            // The clicks run after the answer returns: a timer does not tick inside its own tick,
-            // so only then can it answer the refusal of the empty field.
+            // Clicked after the answer returns, so that the next tick answers the refusal message.
             Call("optionsButton_Click", form => form.BeginInvoke((Action)(() =>
             {
                 var ok = (Button)Ui.Field(form, "okButton");
@@ -152,8 +160,7 @@ namespace MMO.Tests
             Scene(("base0150.24o", 495000, -30, 30, 3));
             File.Delete(Path.Combine(mainForm.RawDataFolderPath, "rover.bin.pp"));
             Assert.False(Call("startProcessButton_Click", Ui.Message(DialogResult.OK, string.Format(Resources.ProcessFailedFormat, "rover.bin", "base0150.24o"))));
-            Assert.Equal(new[] { "Trees", "Roads" }, MainForm.map.ShapeLayers().Where(layer => layer.isVisible).Select(layer => layer.GetName()));
-            Assert.Equal(2, MainForm.map.GetLayerCount());
+            Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
@@ -6,16 +5,17 @@ using Xunit;
 
 namespace MMO.Tests
 {
-    /// <summary>
-    /// The ribbon stand-in's parts MainForm relies on, driven through the Windows Forms strips
-    /// that show the items.
-    /// </summary>
+    /// <summary>The ribbon stand-in's parts MainForm relies on, driven through the strips showing the items.</summary>
     public class RibbonTests
     {
-        /// <summary>The strip item showing the given item.</summary>
         static T View<T>(Control host, BaseItem item) where T : ToolStripItem
         {
             return host.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).OfType<T>().Single(v => v.Tag == item);
+        }
+
+        static string[] Texts(ToolStripItemCollection items)
+        {
+            return items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
         }
 
         [Fact]
@@ -24,7 +24,7 @@ namespace MMO.Tests
             var point = new ButtonItem { Text = "Point Layer" };
             var create = new ButtonItem { Text = "Create Layer" };
             create.SubItems.Add(point);
-            var add = new ButtonItem { Text = "Add Layers", AutoExpandOnClick = true };
+            var add = new ButtonItem { Text = "Add Layers" };
             add.SubItems.AddRange(new BaseItem[] { create, new ButtonItem { Text = "Import Layers" } });
             var bar = new RibbonBar();
             bar.Items.Add(add);
@@ -33,7 +33,7 @@ namespace MMO.Tests
 
             var button = View<ToolStripDropDownButton>(bar, add);
             button.ShowDropDown();
-            Assert.Equal(new[] { "Create Layer", "Import Layers" }, button.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "Create Layer", "Import Layers" }, Texts(button.DropDownItems));
             var pointEntry = ((ToolStripMenuItem)button.DropDownItems[0]).DropDownItems[0];
             Assert.Equal("Point Layer", pointEntry.Text);
             pointEntry.PerformClick();
@@ -64,26 +64,24 @@ namespace MMO.Tests
                 var button = View<ToolStripDropDownButton>(ribbon, start);
                 button.ShowDropDown();
                 // Invisible items are left out of the application menu
-                Assert.Equal(new[] { "Recent Maps", "&1. a.map" }, button.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "Recent Maps", "&1. a.map" }, Texts(button.DropDownItems));
                 Assert.Equal("/maps/a.map", button.DropDownItems[1].ToolTipText);
                 button.HideDropDown();
             }
         }
 
-        /// <summary>A ribbon with one tab of one ribbon bar and a start button, as MainForm's.</summary>
+        /// <summary>A ribbon as MainForm's: a tab of one ribbon bar, a start button with a menu, the customize item.</summary>
         static RibbonControl NewRibbon()
         {
             var ribbon = new RibbonControl();
             var panel = new RibbonPanel();
             var bar = new RibbonBar();
-            bar.Items.AddRange(new BaseItem[] { new ButtonItem { Name = "exportButton" }, new ButtonItem { Name = "deleteButton" } });
+            bar.Items.Add(new ButtonItem { Name = "exportButton" });
             panel.Controls.Add(bar);
             ribbon.Controls.Add(panel);
-            ribbon.Items.Add(new RibbonTabItem { Name = "homeRibbonTab", Panel = panel, Checked = true });
+            ribbon.Items.Add(new RibbonTabItem { Name = "homeRibbonTab", Panel = panel });
             var start = new Office2007StartButton { CanCustomize = false };
-            var container = new ItemContainer();
-            container.SubItems.AddRange(new BaseItem[] { new ButtonItem { Name = "newButton" }, new ButtonItem { Name = "mruButton1", CanCustomize = false } });
-            start.SubItems.Add(container);
+            start.SubItems.AddRange(new BaseItem[] { new ButtonItem { Name = "newButton" }, new ButtonItem { Name = "mruButton1", CanCustomize = false } });
             ribbon.QuickToolbarItems.AddRange(new BaseItem[] { start, new QatCustomizeItem() });
             return ribbon;
         }
@@ -99,8 +97,7 @@ namespace MMO.Tests
             // Unknown names and items that cannot be customized are skipped
             second.QatLayout = first.QatLayout + ",gone,mruButton1";
             Assert.Equal(first.QatLayout, second.QatLayout);
-            BaseItem export = second.QatFrequentCommands[0];
-            Assert.NotNull(View<ToolStripButton>(second, export));
+            Assert.NotNull(View<ToolStripButton>(second, second.QatFrequentCommands[0]));
         }
 
         [Fact]
@@ -112,7 +109,6 @@ namespace MMO.Tests
             int changes = 0;
             slider.ValueChanged += (s, e) => changes++;
 
-            slider.Value = slider.Minimum = 0;
             slider.Maximum = 9;
             slider.Value = 4;
             slider.Value = 4;

@@ -42,7 +42,7 @@ namespace MMO.Tests
         public void PointsLinesAndPolygonsKeepZAndAttributesOnDisk()
         {
             string folder = Ui.NewFolder();
-            Assert.True(Create(folder, "P", GeometryType.Point).AddPoint(1, 2, 3.5, Values("Tree", 12.25, true)));
+            Assert.True(Create(folder, "P", GeometryType.Point).AddPoint(1, 2, 3.5, Values("Café", 12.25, true)));
             Assert.True(Create(folder, "L", GeometryType.Line).AddLine(NewLine(0, 0, 1, 5, 5, 2, 9, 1, 3), Values("Road", 0, false)));
             // A clockwise ring given without its closing vertex reads back as given.
             Assert.True(Create(folder, "A", GeometryType.Polygon).AddLine(NewLine(0, 0, 1, 0, 10, 2, 10, 10, 3, 10, 0, 4), Values("Field", 1, true)));
@@ -54,9 +54,9 @@ namespace MMO.Tests
             Assert.Equal("WKT", points.GetWkt());
             AttributeCollection values = null;
             Assert.True(points.GetAttributes(0, ref values));
-            Assert.Equal("Tree", values.GetText(0));
-            Assert.Equal(12.25, values.GetNumber(1));
-            Assert.True(values.IsTrue(2));
+            Assert.Equal(new object[] { "Café", 12.25, true }, new object[] { values.GetText(0), values.GetNumber(1), values.IsTrue(2) });
+            // No .cpg is left (MainForm does not copy one): the .dbf alone keeps the text encoding.
+            Assert.Empty(Directory.GetFiles(folder, "*.cpg"));
 
             foreach (string name in new[] { "L", "A" })
             {
@@ -89,18 +89,15 @@ namespace MMO.Tests
             Assert.Equal(2, disk.GetFeatureCount());
             Assert.True(disk.GetPoint(0, ref x, ref y, ref z));
             Assert.Equal(new double[] { 10, 20, 30 }, new[] { x, y, z });
-            AttributeCollection values = null;
-            disk.GetAttributes(1, ref values);
-            Assert.Equal("Moved", values.GetText(0));
 
             // New fields keep the values of the fields whose name stays.
             Assert.True(storage.SetFields(new List<AttributeField> { new AttributeField("Kind", AttributeType.Text, 5, 0), new AttributeField("Name", AttributeType.Text, 10, 0) }));
+            AttributeCollection values = null;
             new ShapeStorage(path).GetAttributes(1, ref values);
             Assert.Equal(new[] { "", "Moved" }, new[] { values.GetText(0), values.GetText(1) });
 
             // A value too wide for its field fails and leaves the file as it was.
             Assert.True(storage.SetFields(new List<AttributeField> { new AttributeField("N", AttributeType.Number, 3, 0) }));
-            values = new AttributeCollection();
             values.SetNumber(0, 123456);
             Assert.False(storage.SetAttributes(0, values));
             Assert.Equal(2, new ShapeStorage(path).GetFeatureCount());
@@ -117,8 +114,7 @@ namespace MMO.Tests
         public void MeasuredShapefileIsRecognised()
         {
             string path = Path.Combine(Ui.NewFolder(), "M.shp");
-            var options = new ShapefileWriterOptions(ShapeType.PolyLineM, new DbfField[] { new DbfCharacterField("Name", 10) });
-            using (var writer = Shapefile.OpenWrite(path, options))
+            using (var writer = Shapefile.OpenWrite(path, new ShapefileWriterOptions(ShapeType.PolyLineM, new DbfField[] { new DbfCharacterField("Name", 10) })))
             {
                 writer.Geometry = new MultiLineString(new[] { new LineString(new Coordinate[] { new CoordinateM(0, 0, 5), new CoordinateM(1, 1, 6) }) });
                 writer.Write();

@@ -1,6 +1,5 @@
-// Stand-in for the commercial DevComponents DotNetBar ribbon library: the docked bar (status
-// bar, panel title strips) and the splitter, on Windows Forms controls, coloured by the
-// current Office 2007 scheme.
+// Stand-in for the commercial DevComponents DotNetBar ribbon library: the docked bar (status bar,
+// panel title strips) and the splitter, coloured by the current Office 2007 scheme.
 
 using System;
 using System.ComponentModel;
@@ -21,18 +20,18 @@ namespace DevComponents.DotNetBar
             strip.Dock = DockStyle.Fill;
             strip.AutoSize = false;
             Controls.Add(strip);
-            Office2007Palette.Changed += Palette_Changed;
-            Palette_Changed(null, EventArgs.Empty);
+            Office2007Palette.Follow(this, () => strip.ForeColor = Office2007Palette.Current.Text);
         }
 
         public SubItemsCollection Items { get; }
+        // Accepted, no effect here
         public eBarType BarType { get; set; }
         public eDockSide DockSide { get; set; }
         public eGrabHandleStyle GrabHandleStyle { get; set; }
         public bool Stretch { get; set; }
         public eDotNetBarStyle Style { get; set; }
 
-        /// <summary>Space in pixels between items.</summary>
+        /// <summary>Space in pixels at both ends of the bar.</summary>
         public int ItemSpacing
         {
             get { return strip.Padding.Left; }
@@ -43,11 +42,7 @@ namespace DevComponents.DotNetBar
         {
             BaseItem.ReleaseViews(strip.Items);
             foreach (BaseItem item in Items)
-            {
-                ToolStripItem view = item.CreateView(ViewKind.Small);
-                view.Margin = new Padding(ItemSpacing, 1, ItemSpacing, 1);
-                strip.Items.Add(view);
-            }
+                strip.Items.Add(item.CreateView(ViewKind.Small));
         }
 
         public void BeginInit()
@@ -59,29 +54,11 @@ namespace DevComponents.DotNetBar
         {
             strip.ResumeLayout();
         }
-
-        private void Palette_Changed(object sender, EventArgs e)
-        {
-            strip.ForeColor = Office2007Palette.Current.Text;
-            Invalidate(true);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Office2007Palette.Changed -= Palette_Changed;
-            base.Dispose(disposing);
-        }
     }
 
-    /// <summary>
-    /// A splitter that resizes its ExpandableControl (docked on the same side) when dragged.
-    /// Colours with a scheme part come from the current scheme; the hot colours show while the
-    /// mouse is over it.
-    /// </summary>
+    /// <summary>A splitter that resizes its ExpandableControl (docked on the same side) when dragged.</summary>
     public class ExpandableSplitter : Control
     {
-        private bool hot;
         private Point dragStart;
         private Size startSize;
         private bool dragging;
@@ -89,10 +66,11 @@ namespace DevComponents.DotNetBar
         public ExpandableSplitter()
         {
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
-            Office2007Palette.Changed += Palette_Changed;
+            Office2007Palette.Follow(this, Invalidate);
         }
 
         public Control ExpandableControl { get; set; }
+        // Colours of the commercial splitter: accepted; the stand-in takes its colours from the scheme
         public eSplitterStyle Style { get; set; }
         public Color BackColor2 { get; set; }
         public eColorSchemePart BackColorSchemePart { get; set; }
@@ -129,12 +107,9 @@ namespace DevComponents.DotNetBar
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Button == MouseButtons.Left && ExpandableControl != null)
-            {
-                dragging = true;
-                dragStart = Control.MousePosition;
-                startSize = ExpandableControl.Size;
-            }
+            dragging = e.Button == MouseButtons.Left;
+            dragStart = MousePosition;
+            startSize = ExpandableControl.Size;
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -142,8 +117,7 @@ namespace DevComponents.DotNetBar
             base.OnMouseMove(e);
             if (!dragging)
                 return;
-            Point position = Control.MousePosition;
-            int dx = position.X - dragStart.X, dy = position.Y - dragStart.Y;
+            int dx = MousePosition.X - dragStart.X, dy = MousePosition.Y - dragStart.Y;
             // The control grows away from the side it is docked to
             switch (Dock)
             {
@@ -160,55 +134,19 @@ namespace DevComponents.DotNetBar
             dragging = false;
         }
 
-        protected override void OnMouseEnter(EventArgs e)
-        {
-            base.OnMouseEnter(e);
-            hot = true;
-            Invalidate();
-        }
-
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            base.OnMouseLeave(e);
-            hot = false;
-            Invalidate();
-        }
-
+        /// <summary>A gradient from the scheme's background to its border, with a grip of nine dots in the middle.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             Office2007Palette palette = Office2007Palette.Current;
-            Color back = hot ? palette.Resolve(HotBackColor, HotBackColorSchemePart) : palette.Resolve(BackColor, BackColorSchemePart);
-            Color back2 = hot ? palette.Resolve(HotBackColor2, HotBackColor2SchemePart) : palette.Resolve(BackColor2, BackColor2SchemePart);
-            Color gripDark = hot ? palette.Resolve(HotGripDarkColor, HotGripDarkColorSchemePart) : palette.Resolve(GripDarkColor, GripDarkColorSchemePart);
-            Color gripLight = hot ? palette.Resolve(HotGripLightColor, HotGripLightColorSchemePart) : palette.Resolve(GripLightColor, GripLightColorSchemePart);
             if (Width <= 0 || Height <= 0)
                 return;
-            using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, back, back2, Vertical ? LinearGradientMode.Horizontal : LinearGradientMode.Vertical))
+            using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, palette.Back, palette.Border, Vertical ? LinearGradientMode.Horizontal : LinearGradientMode.Vertical))
                 e.Graphics.FillRectangle(brush, ClientRectangle);
-            // A grip of nine dots in the middle
-            using (SolidBrush dark = new SolidBrush(gripDark))
-            using (SolidBrush light = new SolidBrush(gripLight))
+            using (SolidBrush dark = new SolidBrush(palette.Text))
             {
                 for (int i = -4; i <= 4; i++)
-                {
-                    int x = Vertical ? Width / 2 - 1 : Width / 2 + i * 4;
-                    int y = Vertical ? Height / 2 + i * 4 : Height / 2 - 1;
-                    e.Graphics.FillRectangle(light, x + 1, y + 1, 2, 2);
-                    e.Graphics.FillRectangle(dark, x, y, 2, 2);
-                }
+                    e.Graphics.FillRectangle(dark, Vertical ? Width / 2 - 1 : Width / 2 + i * 4, Vertical ? Height / 2 + i * 4 : Height / 2 - 1, 2, 2);
             }
-        }
-
-        private void Palette_Changed(object sender, EventArgs e)
-        {
-            Invalidate();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Office2007Palette.Changed -= Palette_Changed;
-            base.Dispose(disposing);
         }
     }
 }

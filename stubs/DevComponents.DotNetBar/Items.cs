@@ -1,8 +1,5 @@
-// Stand-in for the commercial DevComponents DotNetBar ribbon library: the items (buttons,
-// labels, containers, slider, progress bar) that ribbon bars, bars and menus show. Items are
-// components, not controls: each strip that shows an item asks it for a Windows Forms
-// ToolStripItem (a view) and the item keeps its views up to date when its state changes.
-// Menus are built afresh from the items each time they open.
+// Stand-in for the commercial DevComponents DotNetBar ribbon library: the items strips and menus
+// show. An item is a component; each strip showing it gets a ToolStripItem view the item keeps up to date.
 
 using System;
 using System.Collections.Generic;
@@ -17,10 +14,7 @@ namespace DevComponents.DotNetBar
     /// <summary>How a view is shown: a large ribbon button, a small strip item or a menu entry.</summary>
     internal enum ViewKind { Large, Small, Menu }
 
-    /// <summary>
-    /// A list of items. The owning item (if any) becomes the parent of the items added, and the
-    /// changed callback lets the strip showing the list rebuild its views.
-    /// </summary>
+    /// <summary>A list of items; the owner becomes their Parent, Changed lets the showing strip rebuild.</summary>
     public class SubItemsCollection : Collection<BaseItem>
     {
         private readonly BaseItem owner;
@@ -58,48 +52,45 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    /// <summary>Style settings of the commercial library; only the style class name is kept.</summary>
     public class ElementStyle
     {
-        public string Class { get; set; } = "";
+        public string Class { get; set; }
     }
 
     public class BaseItem : Component
     {
         private string text = "";
-        private string tooltip = "";
+        private string tooltip;
         private bool visible = true;
         private bool enabled = true;
-        /// <summary>The strip items currently showing this item (menu entries excluded).</summary>
+        /// <summary>The strip items showing this item (menu entries are built afresh each time).</summary>
         internal readonly List<ToolStripItem> views = new List<ToolStripItem>();
+        internal BaseItem Parent;
 
         public BaseItem()
         {
             SubItems = new SubItemsCollection(this);
         }
 
-        public string Name { get; set; } = "";
+        public event EventHandler Click;
+        public string Name { get; set; }
         public SubItemsCollection SubItems { get; }
-        /// <summary>The item whose SubItems hold this item, null at the top of a strip.</summary>
-        public BaseItem Parent { get; internal set; }
         /// <summary>False keeps the item off the quick-access toolbar.</summary>
         public bool CanCustomize { get; set; } = true;
-        public bool Stretch { get; set; }
         /// <summary>Far puts the item, and the items after it, at the right end of the strip.</summary>
         public eItemAlignment ItemAlignment { get; set; }
-
-        public event EventHandler Click;
+        public bool Stretch { get; set; }
 
         public string Text
         {
             get { return text; }
-            set { text = value ?? ""; UpdateViews(); }
+            set { text = value; UpdateViews(); }
         }
 
         public string Tooltip
         {
             get { return tooltip; }
-            set { tooltip = value ?? ""; UpdateViews(); }
+            set { tooltip = value; UpdateViews(); }
         }
 
         public bool Visible
@@ -114,7 +105,6 @@ namespace DevComponents.DotNetBar
             set { enabled = value; UpdateViews(); }
         }
 
-        /// <summary>What a click on one of the item's views does: raise Click.</summary>
         internal virtual void OnItemClick()
         {
             Click?.Invoke(this, EventArgs.Empty);
@@ -126,7 +116,6 @@ namespace DevComponents.DotNetBar
                 UpdateView(view);
         }
 
-        /// <summary>Creates a strip item showing this item; strip views are kept up to date.</summary>
         internal ToolStripItem CreateView(ViewKind kind)
         {
             ToolStripItem view = NewView(kind);
@@ -137,10 +126,10 @@ namespace DevComponents.DotNetBar
             return view;
         }
 
-        /// <summary>Removes and disposes the strip's views before the strip is rebuilt.</summary>
+        /// <summary>Removes and disposes a strip's views before the strip is rebuilt.</summary>
         internal static void ReleaseViews(ToolStripItemCollection strip)
         {
-            List<ToolStripItem> old = new List<ToolStripItem>(strip.Cast<ToolStripItem>());
+            List<ToolStripItem> old = strip.Cast<ToolStripItem>().ToList();
             strip.Clear();
             foreach (ToolStripItem view in old)
             {
@@ -154,7 +143,6 @@ namespace DevComponents.DotNetBar
             return new ToolStripLabel();
         }
 
-        /// <summary>The text a view shows.</summary>
         internal virtual string ViewText(ToolStripItem view)
         {
             return text;
@@ -162,8 +150,8 @@ namespace DevComponents.DotNetBar
 
         internal virtual void UpdateView(ToolStripItem view)
         {
+            // Mono ToolStrip workaround: the text is set in one step, in its final form
             view.Text = ViewText(view);
-            // Only an item with a tooltip shows one
             view.AutoToolTip = false;
             view.ToolTipText = tooltip;
             view.Enabled = enabled;
@@ -171,15 +159,13 @@ namespace DevComponents.DotNetBar
         }
 
         /// <summary>
-        /// Adds menu entries for the visible items; an ItemContainer adds its own items, set
-        /// apart from the entries before and after it by separators.
+        /// Adds menu entries for the visible items; an ItemContainer adds its own items between
+        /// separators.
         /// </summary>
         internal static void FillMenu(ToolStripItemCollection menu, IEnumerable<BaseItem> items)
         {
-            foreach (BaseItem item in items)
+            foreach (BaseItem item in items.Where(i => i.Visible))
             {
-                if (!item.Visible)
-                    continue;
                 if (item is ItemContainer)
                 {
                     AddSeparator(menu);
@@ -187,26 +173,22 @@ namespace DevComponents.DotNetBar
                     AddSeparator(menu);
                 }
                 else
-                {
                     menu.Add(item.CreateView(ViewKind.Menu));
-                }
             }
-            // No separator ends a menu
             if (menu.Count > 0 && menu[menu.Count - 1] is ToolStripSeparator)
                 menu.RemoveAt(menu.Count - 1);
-        }
-
-        /// <summary>Menus use the scheme's renderer and show the items' tooltips.</summary>
-        internal static void PrepareMenu(ToolStripDropDown menu)
-        {
-            menu.Renderer = Office2007Palette.Renderer;
-            menu.ShowItemToolTips = true;
         }
 
         private static void AddSeparator(ToolStripItemCollection menu)
         {
             if (menu.Count > 0 && !(menu[menu.Count - 1] is ToolStripSeparator))
                 menu.Add(new ToolStripSeparator());
+        }
+
+        internal static void PrepareMenu(ToolStripDropDown menu)
+        {
+            menu.Renderer = Office2007Palette.Renderer;
+            menu.ShowItemToolTips = true;
         }
     }
 
@@ -215,17 +197,20 @@ namespace DevComponents.DotNetBar
         private Image image;
         private bool isChecked;
 
+        /// <summary>Top makes a large ribbon button show its image above its text.</summary>
         public eImagePosition ImagePosition { get; set; }
+        /// <summary>False hides the drop-down arrow of a button with sub-items.</summary>
+        public bool ShowSubItems { get; set; } = true;
+        /// <summary>Buttons of one option group are checked one at a time, by a click.</summary>
+        public string OptionGroup { get; set; } = "";
+        // Looks of the commercial library: accepted, no effect here
         public eButtonStyle ButtonStyle { get; set; }
         public eButtonColor ColorTable { get; set; }
         public eHotTrackingStyle HotTrackingStyle { get; set; }
         public bool AutoExpandOnClick { get; set; }
-        public bool ShowSubItems { get; set; } = true;
         public int ImagePaddingHorizontal { get; set; }
         public int ImagePaddingVertical { get; set; }
         public int SubItemsExpandWidth { get; set; }
-        /// <summary>Buttons of one option group are checked one at a time, by a click.</summary>
-        public string OptionGroup { get; set; } = "";
 
         public Image Image
         {
@@ -233,7 +218,6 @@ namespace DevComponents.DotNetBar
             set { image = value; UpdateViews(); }
         }
 
-        /// <summary>Checking a button of an option group unchecks the other buttons of the group.</summary>
         public bool Checked
         {
             get { return isChecked; }
@@ -242,19 +226,14 @@ namespace DevComponents.DotNetBar
                 isChecked = value;
                 if (value && OptionGroup != "" && Parent != null)
                 {
-                    foreach (BaseItem sibling in Parent.SubItems)
+                    foreach (ButtonItem button in Parent.SubItems.OfType<ButtonItem>())
                     {
-                        if (sibling is ButtonItem button && button != this && button.OptionGroup == OptionGroup)
+                        if (button != this && button.OptionGroup == OptionGroup)
                             button.Checked = false;
                     }
                 }
-                OnCheckedChanged();
                 UpdateViews();
             }
-        }
-
-        internal virtual void OnCheckedChanged()
-        {
         }
 
         internal override void OnItemClick()
@@ -264,8 +243,14 @@ namespace DevComponents.DotNetBar
             base.OnItemClick();
         }
 
+        /// <summary>Called before the item's menu opens.</summary>
+        internal virtual void OnExpanding()
+        {
+        }
+
         internal override ToolStripItem NewView(ViewKind kind)
         {
+            ToolStripItem view;
             if (kind == ViewKind.Menu)
             {
                 ToolStripMenuItem menuItem = new ToolStripMenuItem();
@@ -279,13 +264,11 @@ namespace DevComponents.DotNetBar
                     menuItem.Click += delegate { OnItemClick(); };
                 return menuItem;
             }
-            ToolStripItem view;
             if (SubItems.Count > 0)
             {
-                ToolStripDropDownButton dropDownButton = new ToolStripDropDownButton();
-                dropDownButton.ShowDropDownArrow = ShowSubItems;
+                ToolStripDropDownButton dropDownButton = new ToolStripDropDownButton { ShowDropDownArrow = ShowSubItems };
                 PrepareMenu(dropDownButton.DropDown);
-                // The menu is built when it opens, so it shows the items' current state
+                // Built when it opens, so it shows the items' current state
                 dropDownButton.DropDownOpening += delegate
                 {
                     OnExpanding();
@@ -299,20 +282,14 @@ namespace DevComponents.DotNetBar
                 view = new ToolStripButton();
                 view.Click += delegate { OnItemClick(); };
             }
-            // Room for the text after the image in small buttons
             if (kind == ViewKind.Small)
                 view.Padding = new Padding(0, 0, 4, 0);
-            if (kind == ViewKind.Large && ImagePosition == eImagePosition.Top)
+            else if (ImagePosition == eImagePosition.Top)
             {
                 view.TextImageRelation = TextImageRelation.ImageAboveText;
                 view.ImageScaling = ToolStripItemImageScaling.None;
             }
             return view;
-        }
-
-        /// <summary>Called before the item's menu opens.</summary>
-        internal virtual void OnExpanding()
-        {
         }
 
         /// <summary>A large ribbon button shows its text on two lines, broken at the middle space.</summary>
@@ -352,42 +329,16 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    /// <summary>A ribbon tab; checking it shows its panel and unchecks the other tabs.</summary>
+    /// <summary>A ribbon tab; the ribbon has one, so its panel always shows.</summary>
     public class RibbonTabItem : ButtonItem
     {
-        private RibbonPanel panel;
-
-        public RibbonPanel Panel
-        {
-            get { return panel; }
-            set { panel = value; OnCheckedChanged(); }
-        }
-
-        internal override void OnCheckedChanged()
-        {
-            if (panel != null)
-                panel.Visible = Checked;
-        }
-
-        internal override void OnItemClick()
-        {
-            RibbonControl ribbon = panel?.Parent as RibbonControl;
-            if (ribbon != null)
-            {
-                foreach (BaseItem item in ribbon.Items)
-                {
-                    if (item is RibbonTabItem tab && tab != this)
-                        tab.Checked = false;
-                }
-            }
-            Checked = true;
-            base.OnItemClick();
-        }
+        public RibbonPanel Panel { get; set; }
     }
 
     /// <summary>Groups items; in a menu its items follow one another between separators.</summary>
     public class ItemContainer : BaseItem
     {
+        // Layout of the commercial library: accepted, no effect here
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public eOrientation LayoutOrientation { get; set; }
         public eHorizontalItemsAlignment HorizontalItemAlignment { get; set; }
@@ -399,7 +350,9 @@ namespace DevComponents.DotNetBar
     {
         private Font font;
 
+        /// <summary>Bottom makes the label a bold heading in a menu.</summary>
         public eBorderSide BorderSide { get; set; }
+        // Accepted, no effect here
         public eBorderType BorderType { get; set; }
         public int PaddingTop { get; set; }
         public int PaddingBottom { get; set; }
@@ -413,7 +366,6 @@ namespace DevComponents.DotNetBar
         internal override ToolStripItem NewView(ViewKind kind)
         {
             ToolStripLabel label = new ToolStripLabel();
-            // A label heading a menu part (the one with a bottom border) is bold
             if (kind == ViewKind.Menu && BorderSide == eBorderSide.Bottom)
                 label.Font = new Font(SystemFonts.MenuFont, FontStyle.Bold);
             return label;
@@ -422,45 +374,14 @@ namespace DevComponents.DotNetBar
         internal override void UpdateView(ToolStripItem view)
         {
             base.UpdateView(view);
-            view.Padding = new Padding(0, PaddingTop, 0, PaddingBottom);
             if (font != null)
                 view.Font = font;
         }
     }
 
-    /// <summary>The quick-access toolbar's menu: unchecking a command removes it from the toolbar.</summary>
+    /// <summary>Marks where the quick-access commands show: just before it.</summary>
     public class QatCustomizeItem : BaseItem
     {
-        internal override ToolStripItem NewView(ViewKind kind)
-        {
-            ToolStripDropDownButton button = new ToolStripDropDownButton();
-            PrepareMenu(button.DropDown);
-            button.DropDownOpening += delegate
-            {
-                button.DropDownItems.Clear();
-                RibbonControl ribbon = RibbonControl.Find(button.Owner);
-                if (ribbon == null)
-                    return;
-                button.DropDownItems.Add(new ToolStripLabel(ribbon.SystemText.QatCustomizeMenuLabel) { Font = new Font(SystemFonts.MenuFont, FontStyle.Bold) });
-                foreach (BaseItem item in ribbon.QatFrequentCommands)
-                {
-                    BaseItem command = item;
-                    ToolStripMenuItem entry = new ToolStripMenuItem(command.Text) { Checked = true };
-                    entry.Click += delegate { ribbon.QatFrequentCommands.Remove(command); };
-                    button.DropDownItems.Add(entry);
-                }
-            };
-            return button;
-        }
-
-        internal override void UpdateView(ToolStripItem view)
-        {
-            base.UpdateView(view);
-            view.DisplayStyle = ToolStripItemDisplayStyle.None;
-            view.AutoSize = false;
-            view.Width = 14;
-            view.Margin = new Padding(4, 1, 0, 2);
-        }
     }
 
     /// <summary>A track bar; ValueChanged is raised whether the user or the code changes Value.</summary>
@@ -534,6 +455,7 @@ namespace DevComponents.DotNetBar
 
     public class ProgressBarItem : BaseItem
     {
+        // Accepted, no effect here
         public float ChunkGradientAngle { get; set; }
         public eMenuVisibility MenuVisibility { get; set; }
         public bool RecentlyUsed { get; set; }

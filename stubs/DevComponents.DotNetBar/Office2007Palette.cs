@@ -1,7 +1,5 @@
 // Stand-in for the commercial DevComponents DotNetBar ribbon library: the Office 2007 colour
-// schemes. One scheme is current for the whole program (as the commercial library's global
-// renderer is); the ribbon, bars and splitters take their colours from it and repaint when
-// it changes.
+// schemes. One scheme is current for the whole program, as with the library's global renderer.
 
 using System;
 using System.Drawing;
@@ -12,16 +10,8 @@ namespace DevComponents.DotNetBar
 {
     internal sealed class Office2007Palette
     {
-        /// <summary>Background of the ribbon and its panels.</summary>
-        public Color Back;
-        /// <summary>Top and bottom of the strip gradient.</summary>
-        public Color Light, Dark;
-        public Color Border;
-        public Color Text;
-        /// <summary>Band behind a ribbon bar's caption.</summary>
-        public Color Caption;
-        /// <summary>Background of a checked button (the selected tab).</summary>
-        public Color Checked;
+        /// <summary>Back: ribbon and panels; Light, Dark: strip gradient; Caption: behind a ribbon bar's text; Checked: a checked button.</summary>
+        public Color Back, Light, Dark, Border, Text, Caption, Checked;
 
         private static readonly Office2007Palette blue = new Office2007Palette
         {
@@ -45,62 +35,43 @@ namespace DevComponents.DotNetBar
         /// <summary>Hot (mouse over) and pressed colours, the same in every scheme.</summary>
         public static readonly Color Hot = Color.FromArgb(255, 215, 100), Pressed = Color.FromArgb(252, 151, 61), Pressed2 = Color.FromArgb(255, 184, 94);
 
-        private static eOffice2007ColorScheme scheme = eOffice2007ColorScheme.Blue;
-
-        public static Office2007Palette Current { get; private set; } = blue;
+        private static eOffice2007ColorScheme scheme;
+        private static event EventHandler Changed;
 
         /// <summary>Renders strips and menus in the current scheme.</summary>
         public static readonly ToolStripRenderer Renderer = new ToolStripProfessionalRenderer(new PaletteColorTable()) { RoundedEdges = false };
 
-        /// <summary>Raised after the current scheme changed.</summary>
-        public static event EventHandler Changed;
+        public static Office2007Palette Current => scheme == eOffice2007ColorScheme.Black ? black : scheme == eOffice2007ColorScheme.Silver ? silver : blue;
 
         public static eOffice2007ColorScheme Scheme
         {
             get { return scheme; }
-            set
-            {
-                scheme = value;
-                Current = value == eOffice2007ColorScheme.Black ? black : value == eOffice2007ColorScheme.Silver ? silver : blue;
-                Changed?.Invoke(null, EventArgs.Empty);
-            }
+            set { scheme = value; Changed?.Invoke(null, EventArgs.Empty); }
         }
 
-        /// <summary>The colour a scheme part stands for, or the given colour without a part.</summary>
-        public Color Resolve(Color color, eColorSchemePart part)
+        /// <summary>Runs apply and repaints the control now and whenever the scheme changes, until the control is disposed.</summary>
+        public static void Follow(Control control, Action apply)
         {
-            switch (part)
+            EventHandler handler = delegate
             {
-                case eColorSchemePart.ItemText: return Text;
-                case eColorSchemePart.BarBackground: return Light;
-                case eColorSchemePart.PanelBorder: return Border;
-                case eColorSchemePart.PanelBackground: return Back;
-                case eColorSchemePart.ItemPressedBackground: return Pressed;
-                case eColorSchemePart.ItemPressedBackground2: return Pressed2;
-                default: return color;
-            }
+                apply();
+                control.Invalidate(true);
+            };
+            Changed += handler;
+            control.Disposed += delegate { Changed -= handler; };
+            apply();
         }
 
         /// <summary>The Windows Forms colour table read by the strip renderer.</summary>
         private sealed class PaletteColorTable : ProfessionalColorTable
         {
-            private static readonly Color menuBack = Color.FromArgb(250, 250, 250), menuMargin = Color.FromArgb(233, 238, 238);
-
             public override Color ToolStripGradientBegin => Current.Light;
             public override Color ToolStripGradientMiddle => Current.Light;
             public override Color ToolStripGradientEnd => Current.Dark;
             public override Color ToolStripBorder => Current.Border;
-            public override Color StatusStripGradientBegin => Current.Light;
-            public override Color StatusStripGradientEnd => Current.Dark;
-            public override Color GripDark => Current.Border;
-            public override Color GripLight => Current.Light;
             public override Color SeparatorDark => Current.Border;
             public override Color SeparatorLight => Current.Light;
-            public override Color ToolStripDropDownBackground => menuBack;
             public override Color MenuBorder => Current.Border;
-            public override Color ImageMarginGradientBegin => menuMargin;
-            public override Color ImageMarginGradientMiddle => menuMargin;
-            public override Color ImageMarginGradientEnd => menuMargin;
             public override Color MenuItemBorder => Pressed;
             public override Color MenuItemSelected => Hot;
             public override Color MenuItemSelectedGradientBegin => Hot;
@@ -109,21 +80,16 @@ namespace DevComponents.DotNetBar
             public override Color MenuItemPressedGradientMiddle => Pressed2;
             public override Color MenuItemPressedGradientEnd => Pressed2;
             public override Color ButtonSelectedBorder => Pressed;
-            public override Color ButtonSelectedHighlight => Hot;
-            public override Color ButtonSelectedGradientBegin => Color.FromArgb(255, 244, 204);
+            public override Color ButtonSelectedGradientBegin => Hot;
             public override Color ButtonSelectedGradientMiddle => Hot;
             public override Color ButtonSelectedGradientEnd => Hot;
-            public override Color ButtonPressedHighlight => Pressed;
             public override Color ButtonPressedGradientBegin => Pressed2;
             public override Color ButtonPressedGradientMiddle => Pressed;
             public override Color ButtonPressedGradientEnd => Pressed2;
-            public override Color ButtonCheckedHighlight => Pressed2;
             public override Color ButtonCheckedGradientBegin => Current.Checked;
             public override Color ButtonCheckedGradientMiddle => Current.Checked;
             public override Color ButtonCheckedGradientEnd => Current.Checked;
             public override Color CheckBackground => Pressed2;
-            public override Color CheckSelectedBackground => Pressed;
-            public override Color CheckPressedBackground => Pressed;
         }
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the commercial DevComponents DotNetBar ribbon library: the ribbon (caption row
-// with the application button and the quick-access toolbar, tab row, tab panels of ribbon
-// bars) and the form that hosts it, built on Windows Forms tool strips.
+// Stand-in for the commercial DevComponents DotNetBar ribbon library: the ribbon (caption row with
+// the application button and quick-access toolbar, tab row, tab panel of ribbon bars) on tool strips.
 
 using System;
 using System.Collections.Generic;
@@ -11,22 +10,19 @@ using DevComponents.DotNetBar.Rendering;
 
 namespace DevComponents.DotNetBar
 {
-    /// <summary>The form that hosts a ribbon.</summary>
     public class Office2007RibbonForm : Form
     {
     }
 
-    /// <summary>
-    /// The texts of the ribbon's own menus. The stand-in shows the quick-access toolbar ones;
-    /// the others name parts of the commercial ribbon it does not have (dialog, placement).
-    /// </summary>
+    /// <summary>The texts of the ribbon's own menus; the stand-in shows the quick-access add and remove ones.</summary>
     public class RibbonLocalization
     {
-        public string MaximizeRibbonText { get; set; }
-        public string MinimizeRibbonText { get; set; }
         public string QatAddItemText { get; set; } = "Add to Quick Access Toolbar";
         public string QatRemoveItemText { get; set; } = "Remove from Quick Access Toolbar";
-        public string QatCustomizeMenuLabel { get; set; } = "Customize Quick Access Toolbar";
+        // Texts of parts the stand-in does not have: accepted, not shown
+        public string MaximizeRibbonText { get; set; }
+        public string MinimizeRibbonText { get; set; }
+        public string QatCustomizeMenuLabel { get; set; }
         public string QatCustomizeText { get; set; }
         public string QatDialogAddButton { get; set; }
         public string QatDialogRemoveButton { get; set; }
@@ -52,23 +48,26 @@ namespace DevComponents.DotNetBar
             // Docked top in reverse order: the caption row above the tab row
             Controls.Add(tabStrip);
             Controls.Add(captionStrip);
-            // Keeps the text of the rightmost item clear of the edge
             tabStrip.Padding = new Padding(0, 0, 8, 0);
             captionStrip.Paint += CaptionStrip_Paint;
             AttachQatMenu(captionStrip);
             AttachQatMenu(tabStrip);
-            Office2007Palette.Changed += Palette_Changed;
-            Palette_Changed(null, EventArgs.Empty);
+            Office2007Palette.Follow(this, () =>
+            {
+                BackColor = Office2007Palette.Current.Back;
+                captionStrip.ForeColor = tabStrip.ForeColor = Office2007Palette.Current.Text;
+            });
         }
 
         /// <summary>The tab row: tabs, then the other items (Far ones at the right).</summary>
         public SubItemsCollection Items { get; }
-        /// <summary>The caption row: application button and quick-access toolbar customize item.</summary>
+        /// <summary>The caption row: application button, then the quick-access toolbar.</summary>
         public SubItemsCollection QuickToolbarItems { get; }
-        /// <summary>The commands on the quick-access toolbar.</summary>
         public SubItemsCollection QatFrequentCommands { get; }
         public RibbonLocalization SystemText { get; } = new RibbonLocalization();
+        /// <summary>True shows the form's title in the caption row.</summary>
         public bool CaptionVisible { get; set; }
+        // Accepted, no effect here
         public bool EnableQatPlacement { get; set; }
         public Font KeyTipsFont { get; set; }
         public eDotNetBarStyle Style { get; set; }
@@ -97,14 +96,6 @@ namespace DevComponents.DotNetBar
             }
         }
 
-        /// <summary>The ribbon a strip belongs to, or null.</summary>
-        internal static RibbonControl Find(Control control)
-        {
-            while (control != null && !(control is RibbonControl))
-                control = control.Parent;
-            return (RibbonControl)control;
-        }
-
         internal static ToolStrip NewStrip()
         {
             return new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Renderer = Office2007Palette.Renderer, ShowItemToolTips = true, CanOverflow = false };
@@ -118,26 +109,24 @@ namespace DevComponents.DotNetBar
         {
             strip.MouseUp += (sender, e) =>
             {
-                RibbonControl ribbon = Find(strip);
+                Control control = strip;
+                while (control != null && !(control is RibbonControl))
+                    control = control.Parent;
+                RibbonControl ribbon = (RibbonControl)control;
                 BaseItem item = strip.GetItemAt(e.Location)?.Tag as BaseItem;
                 if (e.Button != MouseButtons.Right || ribbon == null || item == null || !item.CanCustomize || item is RibbonTabItem || item is QatCustomizeItem)
                     return;
                 ContextMenuStrip menu = new ContextMenuStrip();
                 BaseItem.PrepareMenu(menu);
                 if (strip == ribbon.captionStrip)
-                {
                     menu.Items.Add(ribbon.SystemText.QatRemoveItemText, null, delegate { ribbon.QatFrequentCommands.Remove(item); });
-                }
                 else
-                {
-                    ToolStripItem add = menu.Items.Add(ribbon.SystemText.QatAddItemText, null, delegate { ribbon.QatFrequentCommands.Add(item); });
-                    add.Enabled = !ribbon.QatFrequentCommands.Contains(item);
-                }
+                    menu.Items.Add(ribbon.SystemText.QatAddItemText, null, delegate { ribbon.QatFrequentCommands.Add(item); }).Enabled = !ribbon.QatFrequentCommands.Contains(item);
                 menu.Show(strip, e.Location);
             };
         }
 
-        /// <summary>Every item of the ribbon: rows, menus and the tabs' ribbon bars.</summary>
+        /// <summary>Every item of the ribbon: rows, menus and the tab panels' ribbon bars.</summary>
         private IEnumerable<BaseItem> AllItems()
         {
             Stack<BaseItem> stack = new Stack<BaseItem>(Items.Concat(QuickToolbarItems));
@@ -181,27 +170,18 @@ namespace DevComponents.DotNetBar
         private void RebuildCaption()
         {
             BaseItem.ReleaseViews(captionStrip.Items);
-            bool qatShown = false;
             foreach (BaseItem item in QuickToolbarItems)
             {
                 if (item is QatCustomizeItem)
                 {
-                    AddQatCommands();
-                    qatShown = true;
+                    foreach (BaseItem command in QatFrequentCommands)
+                        captionStrip.Items.Add(command.CreateView(ViewKind.Small));
                 }
                 captionStrip.Items.Add(item.CreateView(ViewKind.Small));
             }
-            if (!qatShown)
-                AddQatCommands();
         }
 
-        private void AddQatCommands()
-        {
-            foreach (BaseItem item in QatFrequentCommands)
-                captionStrip.Items.Add(item.CreateView(ViewKind.Small));
-        }
-
-        /// <summary>Adds a tab panel; it fills the space below the two rows.</summary>
+        /// <summary>A tab panel fills the space below the two rows.</summary>
         protected override void OnControlAdded(ControlEventArgs e)
         {
             base.OnControlAdded(e);
@@ -212,36 +192,16 @@ namespace DevComponents.DotNetBar
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            // Sub-items added after the items themselves change how the items show
+            // Sub-items added after the items change how the items show
             RebuildTabs();
             RebuildCaption();
-            Form form = FindForm();
-            if (form != null)
-                form.TextChanged += delegate { captionStrip.Invalidate(); };
+            FindForm().TextChanged += delegate { captionStrip.Invalidate(); };
         }
 
-        /// <summary>Shows the form's title in the middle of the caption row.</summary>
         private void CaptionStrip_Paint(object sender, PaintEventArgs e)
         {
-            Form form = FindForm();
-            if (!CaptionVisible || form == null)
-                return;
-            TextRenderer.DrawText(e.Graphics, form.Text, captionStrip.Font, captionStrip.ClientRectangle, Office2007Palette.Current.Text,
-                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
-        }
-
-        private void Palette_Changed(object sender, EventArgs e)
-        {
-            BackColor = Office2007Palette.Current.Back;
-            captionStrip.ForeColor = tabStrip.ForeColor = Office2007Palette.Current.Text;
-            Invalidate(true);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Office2007Palette.Changed -= Palette_Changed;
-            base.Dispose(disposing);
+            if (CaptionVisible)
+                TextRenderer.DrawText(e.Graphics, FindForm().Text, captionStrip.Font, captionStrip.ClientRectangle, Office2007Palette.Current.Text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
         }
     }
 
@@ -250,23 +210,10 @@ namespace DevComponents.DotNetBar
     {
         public RibbonPanel()
         {
-            Office2007Palette.Changed += Palette_Changed;
-            Palette_Changed(null, EventArgs.Empty);
+            Office2007Palette.Follow(this, () => BackColor = Office2007Palette.Current.Back);
         }
 
         public eDotNetBarStyle ColorSchemeStyle { get; set; }
-
-        private void Palette_Changed(object sender, EventArgs e)
-        {
-            BackColor = Office2007Palette.Current.Back;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Office2007Palette.Changed -= Palette_Changed;
-            base.Dispose(disposing);
-        }
     }
 
     /// <summary>A group of large ribbon buttons with its caption (Text) below them.</summary>
@@ -282,14 +229,21 @@ namespace DevComponents.DotNetBar
             strip.AutoSize = false;
             Controls.Add(strip);
             RibbonControl.AttachQatMenu(strip);
-            Office2007Palette.Changed += Palette_Changed;
-            Palette_Changed(null, EventArgs.Empty);
+            Office2007Palette.Follow(this, () =>
+            {
+                BackColor = Office2007Palette.Current.Light;
+                strip.ForeColor = Office2007Palette.Current.Text;
+            });
         }
 
         public SubItemsCollection Items { get; }
+        // Accepted, no effect here
         public bool AutoOverflowEnabled { get; set; }
         public string LicenseKey { get; set; }
         public eDotNetBarStyle Style { get; set; }
+
+        /// <summary>The buttons use the space above the caption, inside the border.</summary>
+        public override Rectangle DisplayRectangle => new Rectangle(1, 1, Width - 2, Height - CaptionHeight - 1);
 
         /// <summary>Shows the items, and makes the bar as wide as they and the caption need.</summary>
         private void Rebuild()
@@ -300,22 +254,10 @@ namespace DevComponents.DotNetBar
             Width = Math.Max(strip.GetPreferredSize(Size.Empty).Width + 2, TextRenderer.MeasureText(Text, Font).Width + 12);
         }
 
-        /// <summary>The buttons use the space above the caption, inside the border.</summary>
-        public override Rectangle DisplayRectangle
-        {
-            get { return new Rectangle(1, 1, Width - 2, Height - CaptionHeight - 1); }
-        }
-
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
             Rebuild();
-        }
-
-        protected override void OnTextChanged(EventArgs e)
-        {
-            base.OnTextChanged(e);
-            Invalidate();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -328,20 +270,6 @@ namespace DevComponents.DotNetBar
             TextRenderer.DrawText(e.Graphics, Text, Font, caption, palette.Text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             using (Pen pen = new Pen(palette.Border))
                 e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
-        }
-
-        private void Palette_Changed(object sender, EventArgs e)
-        {
-            BackColor = Office2007Palette.Current.Light;
-            strip.ForeColor = Office2007Palette.Current.Text;
-            Invalidate(true);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-                Office2007Palette.Changed -= Palette_Changed;
-            base.Dispose(disposing);
         }
     }
 }

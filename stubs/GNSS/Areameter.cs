@@ -7,16 +7,12 @@ namespace GNSS
 {
     public class Areameter
     {
-        const double A = 6378137.0;
-        const double F = 1 / 298.257223563;
-        static readonly double E2 = F * (2 - F);
+        const double A = 6378137.0, F = 1 / 298.257223563, B = A * (1 - F), E2 = F * (2 - F);
         static readonly double E = Math.Sqrt(E2);
 
         private int count;
         private bool latLon;
-        private double firstNorth, firstEast, lastNorth, lastEast;
-        private double length;
-        private double areaSum;
+        private double firstNorth, firstEast, lastNorth, lastEast, length, areaSum;
 
         public void Reset()
         {
@@ -30,7 +26,7 @@ namespace GNSS
         /// </summary>
         public void Step(double latitudeOrNorthing, double longitudeOrEasting, bool isLatLon)
         {
-            if (count == 0)
+            if (count++ == 0)
             {
                 latLon = isLatLon;
                 firstNorth = latitudeOrNorthing;
@@ -43,19 +39,15 @@ namespace GNSS
             }
             lastNorth = latitudeOrNorthing;
             lastEast = longitudeOrEasting;
-            count++;
         }
 
-        /// <summary>
-        /// Metres along the vertices in order.
-        /// </summary>
         public double GetLength()
         {
             return length;
         }
 
         /// <summary>
-        /// Metres along the vertices and back to the first one.
+        /// The length and back to the first vertex.
         /// </summary>
         public double GetPerimeter()
         {
@@ -63,8 +55,7 @@ namespace GNSS
         }
 
         /// <summary>
-        /// Square metres enclosed by the vertices, positive when they turn counter-clockwise
-        /// (north up, east right).
+        /// Square metres, positive when the vertices turn counter-clockwise (north up, east right).
         /// </summary>
         public double GetArea()
         {
@@ -75,7 +66,7 @@ namespace GNSS
         {
             if (!latLon)
                 return Math.Sqrt((north2 - north1) * (north2 - north1) + (east2 - east1) * (east2 - east1));
-            return Geodesic(north1 * Math.PI / 180, east1 * Math.PI / 180, north2 * Math.PI / 180, east2 * Math.PI / 180);
+            return Geodesic(north1 * Math.PI / 180, north2 * Math.PI / 180, (east2 - east1) * Math.PI / 180);
         }
 
         /// <summary>
@@ -87,13 +78,12 @@ namespace GNSS
         {
             if (!latLon)
                 return (east1 * north2 - east2 * north1) / 2;
-            double dLon = Math.IEEERemainder(east2 - east1, 360) * Math.PI / 180;
-            return -A * A / 2 * dLon * (Q(north1 * Math.PI / 180) + Q(north2 * Math.PI / 180)) / 2;
+            return -A * A / 4 * Math.IEEERemainder(east2 - east1, 360) * Math.PI / 180 * (Q(north1) + Q(north2));
         }
 
-        private static double Q(double lat)
+        private static double Q(double latitude)
         {
-            double s = Math.Sin(lat);
+            double s = Math.Sin(latitude * Math.PI / 180);
             return (1 - E2) * (s / (1 - E2 * s * s) + Math.Log((1 + E * s) / (1 - E * s)) / (2 * E));
         }
 
@@ -101,18 +91,17 @@ namespace GNSS
         /// Geodesic distance on the ellipsoid (Vincenty's inverse formula, sub-millimetre except
         /// for nearly antipodal points).
         /// </summary>
-        private static double Geodesic(double lat1, double lon1, double lat2, double lon2)
+        private static double Geodesic(double lat1, double lat2, double l)
         {
-            double b = A * (1 - F);
             double u1 = Math.Atan((1 - F) * Math.Tan(lat1)), u2 = Math.Atan((1 - F) * Math.Tan(lat2));
             double sinU1 = Math.Sin(u1), cosU1 = Math.Cos(u1), sinU2 = Math.Sin(u2), cosU2 = Math.Cos(u2);
-            double l = lon2 - lon1, lambda = l, previous;
-            double sinSigma, cosSigma, sigma, cos2Alpha, cos2SigmaM;
+            double lambda = l, previous, sinSigma, cosSigma, sigma, cos2Alpha, cos2SigmaM;
             int iterations = 0;
             do
             {
                 double sinLambda = Math.Sin(lambda), cosLambda = Math.Cos(lambda);
-                sinSigma = Math.Sqrt((cosU2 * sinLambda) * (cosU2 * sinLambda) + (cosU1 * sinU2 - sinU1 * cosU2 * cosLambda) * (cosU1 * sinU2 - sinU1 * cosU2 * cosLambda));
+                double t = cosU1 * sinU2 - sinU1 * cosU2 * cosLambda;
+                sinSigma = Math.Sqrt(cosU2 * sinLambda * cosU2 * sinLambda + t * t);
                 if (sinSigma == 0)
                     return 0;
                 cosSigma = sinU1 * sinU2 + cosU1 * cosU2 * cosLambda;
@@ -127,11 +116,11 @@ namespace GNSS
             }
             while (Math.Abs(lambda - previous) > 1e-12 && ++iterations < 200);
 
-            double uSq = cos2Alpha * (A * A - b * b) / (b * b);
+            double uSq = cos2Alpha * (A * A - B * B) / (B * B);
             double bigA = 1 + uSq / 16384 * (4096 + uSq * (-768 + uSq * (320 - 175 * uSq)));
             double bigB = uSq / 1024 * (256 + uSq * (-128 + uSq * (74 - 47 * uSq)));
             double deltaSigma = bigB * sinSigma * (cos2SigmaM + bigB / 4 * (cosSigma * (-1 + 2 * cos2SigmaM * cos2SigmaM) - bigB / 6 * cos2SigmaM * (-3 + 4 * sinSigma * sinSigma) * (-3 + 4 * cos2SigmaM * cos2SigmaM)));
-            return b * bigA * (sigma - deltaSigma);
+            return B * bigA * (sigma - deltaSigma);
         }
     }
 }

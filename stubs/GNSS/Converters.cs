@@ -6,61 +6,52 @@ using System.Globalization;
 
 namespace GNSS
 {
-    /// <summary>
-    /// Writes a latitude in degrees, e.g. 45°30'15.1234"N.
-    /// </summary>
-    public class LatitudeConverter : TypeConverter
+    public abstract class UnitConverter : TypeConverter
     {
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType == typeof(string) && value is double)
-                return AngleText.Format((double)value, 'N', 'S', culture);
-            return base.ConvertTo(context, culture, value, destinationType);
+            return destinationType == typeof(string) && value is double ? Format((double)value, culture) : base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        protected abstract string Format(double value, CultureInfo culture);
+
+        /// <summary>
+        /// Degrees in DMS (Application.Units' angular unit) to 1/10000 of a second, then the
+        /// hemisphere letter, e.g. 45°30'15.1234"N.
+        /// </summary>
+        protected static string Dms(double degrees, char positive, char negative, CultureInfo culture)
+        {
+            // Round once on the whole value so that 59.99995" carries into the minutes.
+            long tenThousandths = (long)Math.Round(Math.Abs(degrees) * 3600 * 10000), seconds = tenThousandths / 10000;
+            return string.Format(culture, "{0}°{1:00}'{2:00.0000}\"{3}", seconds / 3600, seconds / 60 % 60,
+                seconds % 60 + tenThousandths % 10000 / 10000.0, degrees < 0 ? negative : positive);
         }
     }
 
-    /// <summary>
-    /// Writes a longitude in degrees, e.g. 9°05'00.0000"E.
-    /// </summary>
-    public class LongitudeConverter : TypeConverter
+    public class LatitudeConverter : UnitConverter
     {
-        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        protected override string Format(double value, CultureInfo culture)
         {
-            if (destinationType == typeof(string) && value is double)
-                return AngleText.Format((double)value, 'E', 'W', culture);
-            return base.ConvertTo(context, culture, value, destinationType);
+            return Dms(value, 'N', 'S', culture);
+        }
+    }
+
+    public class LongitudeConverter : UnitConverter
+    {
+        protected override string Format(double value, CultureInfo culture)
+        {
+            return Dms(value, 'E', 'W', culture);
         }
     }
 
     /// <summary>
     /// Writes a distance that is already in the program's linear unit, with that unit's symbol.
     /// </summary>
-    public class DistanceConverter : TypeConverter
+    public class DistanceConverter : UnitConverter
     {
-        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        protected override string Format(double value, CultureInfo culture)
         {
-            if (destinationType == typeof(string) && value is double)
-            {
-                string symbol = Application.Units.LinearUnit == LinearUnit.SurveyFeet ? "ft" : "m";
-                return ((double)value).ToString("0.000", culture) + " " + symbol;
-            }
-            return base.ConvertTo(context, culture, value, destinationType);
-        }
-    }
-
-    static class AngleText
-    {
-        /// <summary>
-        /// Degrees in DMS, the angular unit of Application.Units: degrees, minutes and seconds to
-        /// 1/10000 of a second, then the hemisphere letter.
-        /// </summary>
-        public static string Format(double degrees, char positive, char negative, CultureInfo culture)
-        {
-            // Round once on the whole value so that 59.99995" carries into the minutes.
-            long tenThousandths = (long)Math.Round(Math.Abs(degrees) * 3600 * 10000);
-            long seconds = tenThousandths / 10000;
-            double second = seconds % 60 + (tenThousandths % 10000) / 10000.0;
-            return string.Format(culture, "{0}°{1:00}'{2:00.0000}\"{3}", seconds / 3600, seconds / 60 % 60, second, degrees < 0 ? negative : positive);
+            return value.ToString("0.000", culture) + (Application.Units.LinearUnit == LinearUnit.SurveyFeet ? " ft" : " m");
         }
     }
 }

@@ -19,8 +19,7 @@ namespace GNSS
         private double longitude;
 
         /// <summary>
-        /// Sets the position and keeps its geodetic latitude and longitude (radians), which orient
-        /// the east-north-up frame.
+        /// Sets the position: its geodetic latitude and longitude orient the east-north-up frame.
         /// </summary>
         public void SetXYZ(double x, double y, double z)
         {
@@ -31,44 +30,32 @@ namespace GNSS
             for (int i = 0; i < 5; i++)
             {
                 double sin = Math.Sin(latitude);
-                double n = a / Math.Sqrt(1 - e2 * sin * sin);
-                latitude = Math.Atan2(z + e2 * n * sin, p);
+                latitude = Math.Atan2(z + e2 * a / Math.Sqrt(1 - e2 * sin * sin) * sin, p);
             }
         }
 
         /// <summary>
         /// Takes the X, Y, Z standard deviations and correlation coefficients, and sets dSdE,
-        /// dSdN, dSdH to the standard deviations along east, north and up: the diagonal of
-        /// R C Rᵀ, with C the X, Y, Z covariance and R the rows east, north, up.
+        /// dSdN, dSdH to the standard deviations along east, north and up: r C rᵀ for each unit
+        /// row r, with C the X, Y, Z covariance.
         /// </summary>
         public void SetXYZCorrel(double errorX, double errorY, double errorZ, double correlXY, double correlXZ, double correlYZ)
         {
             double[] s = { errorX, errorY, errorZ };
-            double[,] c = new double[3, 3];
             double[,] rho = { { 1, correlXY, correlXZ }, { correlXY, 1, correlYZ }, { correlXZ, correlYZ, 1 } };
-            for (int i = 0; i < 3; i++)
-                for (int j = 0; j < 3; j++)
-                    c[i, j] = rho[i, j] * s[i] * s[j];
-
-            double sinLat = Math.Sin(latitude), cosLat = Math.Cos(latitude);
-            double sinLon = Math.Sin(longitude), cosLon = Math.Cos(longitude);
-            double[][] r = {
-                new double[] { -sinLon, cosLon, 0 },
-                new double[] { -sinLat * cosLon, -sinLat * sinLon, cosLat },
-                new double[] { cosLat * cosLon, cosLat * sinLon, sinLat } };
-
-            double[] sd = new double[3];
-            for (int k = 0; k < 3; k++)
+            Func<double[], double> sd = r =>
             {
                 double variance = 0;
                 for (int i = 0; i < 3; i++)
                     for (int j = 0; j < 3; j++)
-                        variance += r[k][i] * c[i, j] * r[k][j];
-                sd[k] = Math.Sqrt(Math.Max(0, variance));
-            }
-            dSdE = sd[0];
-            dSdN = sd[1];
-            dSdH = sd[2];
+                        variance += r[i] * rho[i, j] * s[i] * s[j] * r[j];
+                return Math.Sqrt(Math.Max(0, variance));
+            };
+            double sinLat = Math.Sin(latitude), cosLat = Math.Cos(latitude);
+            double sinLon = Math.Sin(longitude), cosLon = Math.Cos(longitude);
+            dSdE = sd(new[] { -sinLon, cosLon, 0 });
+            dSdN = sd(new[] { -sinLat * cosLon, -sinLat * sinLon, cosLat });
+            dSdH = sd(new[] { cosLat * cosLon, cosLat * sinLon, sinLat });
         }
     }
 }

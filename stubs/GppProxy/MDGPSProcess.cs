@@ -2,21 +2,18 @@
 // processing: it reads the two post-processing files (format in notes/PPFILE.md) and averages
 // the rover's own fixes over each stretch where the rover stood still, inside the processing
 // window and the span the reference file covers. The vector is drawn from the base coordinate
-// given by SetBaseSiteCoord to that mean.
+// given by SetBaseSiteCoord to that mean. Program path, sessions and known sites are only kept.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace GppProxy
 {
     public enum MDGpsRcvr { MDGR_Reference, MDGR_Rover }
 
-    /// <summary>
-    /// Observation settings of one receiver session; the caller fills the five fields one by one
-    /// and passes the struct by reference.
-    /// </summary>
     public struct MDGPSObsInfo
     {
         public int SiteId;
@@ -48,51 +45,31 @@ namespace GppProxy
 
     public class MDGPSProcess : IDisposable
     {
-        /// <summary>
-        /// A fix farther than this from the mean of the stretch so far ends the stretch.
-        /// </summary>
-        private const double StillRadius = 2.0;
+        // A fix farther than this (metres) from the mean of the stretch so far ends the stretch.
+        const double StillRadius = 2.0;
+        const int MinimumEpochs = 2;
+        const double SecondsPerWeek = 604800.0;
+        // Tolerance on time comparisons: the window comes through UTC DateTimes and back.
+        const double TimeTolerance = 0.001;
 
-        /// <summary>
-        /// Fewest epochs a still stretch needs to give a solution.
-        /// </summary>
-        private const int MinimumEpochs = 2;
-
-        // Completion codes: negative while running, 0 on success, else one of the failures below.
-        private const int CodeRunning = -1;
-        private const int CodeSuccess = 0;
+        // Completion codes besides -1 (running) and 0 (success).
         public const int CodeCannotReadReference = 1;
         public const int CodeCannotReadRover = 2;
         public const int CodeNoCommonEpochs = 3;
 
-        const double secondsPerWeek = 604800.0;
-        // Tolerance on time comparisons: the window comes through UTC DateTimes and back.
-        const double timeTolerance = 0.001;
-
-        private string programPath = "";
+        private string programPath;
         private readonly string[] rawFilePaths = new string[2];
-        private readonly List<MDGPSObsInfo>[] sessions = { new List<MDGPSObsInfo>(), new List<MDGPSObsInfo>() };
+        private readonly List<MDGPSObsInfo> obsInfos = new List<MDGPSObsInfo>();
         private readonly Dictionary<int, double[]> knownSites = new Dictionary<int, double[]>();
-        private double baseX, baseY, baseZ;
+        private double[] baseSite = new double[3];
         private double startTime = double.MinValue, stopTime = double.MaxValue;
 
         private Thread thread;
         private volatile int status;
-        private volatile int completCode = CodeRunning;
+        private volatile int completCode = -1;
+        // Filled by the thread before completCode is set, read after.
         private readonly Queue<MDGPSSolution> solutions = new Queue<MDGPSSolution>();
 
-        /// <summary>
-        /// One EPOCH record: absolute GPS seconds, position, dop and satellites.
-        /// </summary>
-        private struct Epoch
-        {
-            public double Time, X, Y, Z, Dop;
-            public int Sats;
-        }
-
-        /// <summary>
-        /// The engine's settings folder; the stand-in has no settings and only keeps it.
-        /// </summary>
         public void SetProgramPath(string path)
         {
             programPath = path;
@@ -103,54 +80,34 @@ namespace GppProxy
             rawFilePaths[(int)receiver] = path;
         }
 
-        /// <summary>
-        /// Keeps each session given for the receiver (sessions are not used by the averaging).
-        /// </summary>
         public void SetObsInfo(MDGpsRcvr receiver, ref MDGPSObsInfo obsInfo)
         {
-            sessions[(int)receiver].Add(obsInfo);
+            obsInfos.Add(obsInfo);
         }
 
-        /// <summary>
-        /// The base coordinate the deltas are measured from.
-        /// </summary>
         public void SetBaseSiteCoord(double x, double y, double z)
         {
-            baseX = x;
-            baseY = y;
-            baseZ = z;
+            baseSite = new[] { x, y, z };
         }
 
-        /// <summary>
-        /// Keeps the coordinate of a known site (the averaging does not use it).
-        /// </summary>
         public void SetKnownSiteCoord(int siteId, double x, double y, double z)
         {
-            knownSites[siteId] = new double[] { x, y, z };
+            knownSites[siteId] = new[] { x, y, z };
         }
 
         public void SetStartTime(int week, double secondsOfWeek)
         {
-            startTime = week * secondsPerWeek + secondsOfWeek;
+            startTime = week * SecondsPerWeek + secondsOfWeek;
         }
 
         public void SetStopTime(int week, double secondsOfWeek)
         {
-            stopTime = week * secondsPerWeek + secondsOfWeek;
+            stopTime = week * SecondsPerWeek + secondsOfWeek;
         }
 
-        /// <summary>
-        /// Starts the processing on a background thread; GetCompletCode stays negative until it
-        /// ends.
-        /// </summary>
         public void StartAsync()
         {
-            status = 0;
-            completCode = CodeRunning;
-            lock (solutions)
-                solutions.Clear();
-            thread = new Thread(Process);
-            thread.IsBackground = true;
+            thread = new Thread(Process) { IsBackground = true };
             thread.Start();
         }
 
@@ -170,58 +127,35 @@ namespace GppProxy
             return completCode;
         }
 
-        /// <summary>
-        /// Hands out the next solution; false when none is left.
-        /// </summary>
         public bool GetSolution(out MDGPSSolution solution)
         {
-            lock (solutions)
-            {
-                if (solutions.Count > 0)
-                {
-                    solution = solutions.Dequeue();
-                    return true;
-                }
-            }
-            solution = new MDGPSSolution();
-            return false;
+            bool any = solutions.Count > 0;
+            solution = any ? solutions.Dequeue() : new MDGPSSolution();
+            return any;
         }
 
         public void Dispose()
         {
-            if (thread != null)
-                thread.Join();
-            lock (solutions)
-                solutions.Clear();
+            thread?.Join();
         }
 
         private void Process()
         {
-            List<Epoch> reference = ReadFile(rawFilePaths[(int)MDGpsRcvr.MDGR_Reference]);
-            if (reference == null)
+            // An epoch is { absolute GPS seconds, X, Y, Z, dop, satellites }.
+            List<double[]> reference = ReadFile(rawFilePaths[(int)MDGpsRcvr.MDGR_Reference]);
+            List<double[]> rover = ReadFile(rawFilePaths[(int)MDGpsRcvr.MDGR_Rover]);
+            status = 50;
+            if (reference == null || rover == null)
             {
-                Finish(CodeCannotReadReference);
+                Finish(reference == null ? CodeCannotReadReference : CodeCannotReadRover);
                 return;
             }
-            status = 30;
-
-            List<Epoch> rover = ReadFile(rawFilePaths[(int)MDGpsRcvr.MDGR_Rover]);
-            if (rover == null)
-            {
-                Finish(CodeCannotReadRover);
-                return;
-            }
-            status = 60;
-
-            // Rover epochs in common: inside the processing window and the reference's span.
-            List<Epoch> common = new List<Epoch>();
+            List<double[]> common = new List<double[]>();
             if (reference.Count > 0)
             {
-                double first = Math.Max(startTime, reference[0].Time) - timeTolerance;
-                double last = Math.Min(stopTime, reference[reference.Count - 1].Time) + timeTolerance;
-                foreach (Epoch epoch in rover)
-                    if (epoch.Time >= first && epoch.Time <= last)
-                        common.Add(epoch);
+                double first = Math.Max(startTime, reference[0][0]) - TimeTolerance;
+                double last = Math.Min(stopTime, reference[reference.Count - 1][0]) + TimeTolerance;
+                common = rover.FindAll(e => e[0] >= first && e[0] <= last);
             }
             if (common.Count == 0)
             {
@@ -232,25 +166,22 @@ namespace GppProxy
             // A stretch grows while each next fix lies within StillRadius of the mean of the
             // stretch so far; a farther fix ends it and starts the next one.
             int start = 0;
-            double sumX = 0, sumY = 0, sumZ = 0;
+            double[] sum = new double[4];
             for (int i = 0; i < common.Count; i++)
             {
                 int n = i - start;
-                if (n > 0 && Distance(common[i], sumX / n, sumY / n, sumZ / n) > StillRadius)
+                if (n > 0 && Math.Sqrt(Enumerable.Range(1, 3).Sum(k => Math.Pow(common[i][k] - sum[k] / n, 2))) > StillRadius)
                 {
-                    if (n >= MinimumEpochs)
-                        AddSolution(common.GetRange(start, n));
+                    AddSolution(common.GetRange(start, n));
                     start = i;
-                    sumX = sumY = sumZ = 0;
+                    sum = new double[4];
                 }
-                sumX += common[i].X;
-                sumY += common[i].Y;
-                sumZ += common[i].Z;
-                status = 60 + 39 * (i + 1) / common.Count;
+                for (int k = 1; k < 4; k++)
+                    sum[k] += common[i][k];
+                status = 50 + 49 * (i + 1) / common.Count;
             }
-            if (common.Count - start >= MinimumEpochs)
-                AddSolution(common.GetRange(start, common.Count - start));
-            Finish(CodeSuccess);
+            AddSolution(common.GetRange(start, common.Count - start));
+            Finish(0);
         }
 
         private void Finish(int code)
@@ -259,113 +190,65 @@ namespace GppProxy
             completCode = code;
         }
 
-        private static double Distance(Epoch epoch, double x, double y, double z)
-        {
-            double dx = epoch.X - x, dy = epoch.Y - y, dz = epoch.Z - z;
-            return Math.Sqrt(dx * dx + dy * dy + dz * dz);
-        }
-
         /// <summary>
-        /// The solution of one still stretch: the mean, the population standard deviations and
-        /// correlations of its fixes (0 when a deviation is 0), the mean dop and fewest satellites.
+        /// The solution of a still stretch of at least MinimumEpochs fixes: the mean, the population
+        /// standard deviations and correlations of its fixes (0 when a deviation is 0), the mean
+        /// dop and fewest satellites.
         /// </summary>
-        private void AddSolution(List<Epoch> stretch)
+        private void AddSolution(List<double[]> stretch)
         {
             int n = stretch.Count;
-            double mx = 0, my = 0, mz = 0, dop = 0;
-            int sats = int.MaxValue;
-            foreach (Epoch e in stretch)
+            if (n < MinimumEpochs)
+                return;
+            double[] m = new double[5];
+            double[,] c = new double[4, 4];
+            foreach (double[] e in stretch)
+                for (int i = 1; i < 5; i++)
+                    m[i] += e[i] / n;
+            foreach (double[] e in stretch)
+                for (int i = 1; i < 4; i++)
+                    for (int j = 1; j < 4; j++)
+                        c[i, j] += (e[i] - m[i]) * (e[j] - m[j]) / n;
+            Func<int, int, double> correl = (i, j) => c[i, i] * c[j, j] > 0 ? c[i, j] / Math.Sqrt(c[i, i] * c[j, j]) : 0;
+
+            double first = stretch[0][0], last = stretch[n - 1][0], middle = (first + last) / 2;
+            int week = (int)Math.Floor(middle / SecondsPerWeek);
+            solutions.Enqueue(new MDGPSSolution
             {
-                mx += e.X / n;
-                my += e.Y / n;
-                mz += e.Z / n;
-                dop += e.Dop / n;
-                sats = Math.Min(sats, e.Sats);
-            }
-            double cxx = 0, cyy = 0, czz = 0, cxy = 0, cxz = 0, cyz = 0;
-            foreach (Epoch e in stretch)
-            {
-                double dx = e.X - mx, dy = e.Y - my, dz = e.Z - mz;
-                cxx += dx * dx / n;
-                cyy += dy * dy / n;
-                czz += dz * dz / n;
-                cxy += dx * dy / n;
-                cxz += dx * dz / n;
-                cyz += dy * dz / n;
-            }
-
-            MDGPSSolution solution = new MDGPSSolution();
-            solution.X = mx;
-            solution.Y = my;
-            solution.Z = mz;
-            solution.ErrorX = Math.Sqrt(cxx);
-            solution.ErrorY = Math.Sqrt(cyy);
-            solution.ErrorZ = Math.Sqrt(czz);
-            solution.CorrelXY = Correlation(cxy, cxx, cyy);
-            solution.CorrelXZ = Correlation(cxz, cxx, czz);
-            solution.CorrelYZ = Correlation(cyz, cyy, czz);
-            solution.DeltaX = mx - baseX;
-            solution.DeltaY = my - baseY;
-            solution.DeltaZ = mz - baseZ;
-            solution.PDOP = dop;
-            solution.Epoch = n;
-            solution.Sats = sats;
-
-            double first = stretch[0].Time, last = stretch[n - 1].Time;
-            double middle = (first + last) / 2;
-            solution.Week = (int)Math.Floor(middle / secondsPerWeek);
-            solution.SecOfWeek = middle - solution.Week * secondsPerWeek;
-            solution.Span = (last - first) / 2;
-
-            lock (solutions)
-                solutions.Enqueue(solution);
-        }
-
-        private static double Correlation(double covariance, double variance1, double variance2)
-        {
-            double product = variance1 * variance2;
-            return product > 0 ? covariance / Math.Sqrt(product) : 0;
+                X = m[1], Y = m[2], Z = m[3],
+                ErrorX = Math.Sqrt(c[1, 1]), ErrorY = Math.Sqrt(c[2, 2]), ErrorZ = Math.Sqrt(c[3, 3]),
+                CorrelXY = correl(1, 2), CorrelXZ = correl(1, 3), CorrelYZ = correl(2, 3),
+                DeltaX = m[1] - baseSite[0], DeltaY = m[2] - baseSite[1], DeltaZ = m[3] - baseSite[2],
+                PDOP = m[4],
+                Week = week,
+                SecOfWeek = middle - week * SecondsPerWeek,
+                Span = (last - first) / 2,
+                Epoch = n,
+                Sats = (int)stretch.Min(e => e[5])
+            });
         }
 
         /// <summary>
         /// The EPOCH records of a post-processing file, or null when it is missing or not in the
         /// format (no MMOPP header, or an EPOCH line that does not parse).
         /// </summary>
-        private static List<Epoch> ReadFile(string path)
+        private static List<double[]> ReadFile(string path)
         {
             try
             {
                 string[] lines = File.ReadAllLines(path);
-                if (lines.Length == 0 || !lines[0].StartsWith("MMOPP "))
+                if (!lines[0].StartsWith("MMOPP "))
                     return null;
-                List<Epoch> epochs = new List<Epoch>();
-                foreach (string line in lines)
+                return lines.Where(line => line.StartsWith("EPOCH ")).Select(line =>
                 {
-                    string[] parts = line.Split(' ');
-                    if (parts[0] != "EPOCH")
-                        continue;
-                    if (parts.Length != 8)
-                        return null;
-                    Epoch epoch = new Epoch();
-                    epoch.Time = Parse(parts[1]) * secondsPerWeek + Parse(parts[2]);
-                    epoch.X = Parse(parts[3]);
-                    epoch.Y = Parse(parts[4]);
-                    epoch.Z = Parse(parts[5]);
-                    epoch.Dop = Parse(parts[6]);
-                    epoch.Sats = int.Parse(parts[7], CultureInfo.InvariantCulture);
-                    epochs.Add(epoch);
-                }
-                return epochs;
+                    double[] p = line.Split(' ').Skip(1).Select(text => double.Parse(text, CultureInfo.InvariantCulture)).ToArray();
+                    return new[] { p[0] * SecondsPerWeek + p[1], p[2], p[3], p[4], p[5], p[6] };
+                }).ToList();
             }
             catch (Exception)
             {
                 return null;
             }
-        }
-
-        private static double Parse(string text)
-        {
-            return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the commercial shapefile storage library: the geometry, attribute and storage types
-// the program works with. ShapeStorage.cs keeps them in ESRI shapefiles through
-// NetTopologySuite.IO.Esri.Shapefile.
+// the program works with (ShapeStorage.cs keeps them in shapefiles).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,21 +16,15 @@ namespace MapData
     /// </summary>
     public enum AttributeType { Text, Number, Boolean, String = Text, Double = Number }
 
-    /// <summary>
-    /// Three keeps a height (Z) with every vertex.
-    /// </summary>
     public enum Dimension { Two, Three }
 
     public struct MapPoint
     {
-        public double x;
-        public double y;
+        public double x, y;
     }
 
     /// <summary>
-    /// A rectangle in map coordinates, north up: top is the largest y and bottom the smallest. An
-    /// empty storage gives an inverted rectangle (left greater than right, bottom greater than
-    /// top), so that taking minima and maxima over several rectangles ignores it.
+    /// North up: top is the largest y. An empty storage gives left greater than right.
     /// </summary>
     public struct MapRectangle
     {
@@ -39,19 +32,14 @@ namespace MapData
     }
 
     /// <summary>
-    /// The vertices of one line or polygon feature. A polygon holds its ring without the closing
-    /// vertex: the storage closes the ring when it writes it. A feature made of several parts in
-    /// a file written by another program reads as all its vertices in one list, and is written
-    /// back as one part.
+    /// The vertices (x, y, z) of a line or polygon feature; a polygon ring comes without its
+    /// closing vertex.
     /// </summary>
     public class Line
     {
-        private List<double[]> points = new List<double[]>();
+        internal List<double[]> points = new List<double[]>();
 
-        public void AddPoint(double x, double y, double z)
-        {
-            points.Add(new double[] { x, y, z });
-        }
+        public void AddPoint(double x, double y, double z) { points.Add(new[] { x, y, z }); }
 
         public bool GetPoint(int index, ref double x, ref double y, ref double z)
         {
@@ -73,30 +61,20 @@ namespace MapData
         {
             if (index < 0 || index >= points.Count)
                 return false;
-            points[index] = new double[] { x, y, z };
+            points[index] = new[] { x, y, z };
             return true;
         }
 
-        public int GetPointCount()
-        {
-            return points.Count;
-        }
-
-        internal void Clear()
-        {
-            points.Clear();
-        }
+        public int GetPointCount() { return points.Count; }
     }
 
     /// <summary>
-    /// The attribute values of one feature, by field index. Setting a value past the end grows the
-    /// collection; values never set are empty (0, false, "").
+    /// The values of one feature by field index: string, double, bool or DateTime, null when
+    /// empty. Setting a value past the end grows the collection.
     /// </summary>
     public class AttributeCollection
     {
-        private List<object> values = new List<object>();
-
-        public int Count { get { return values.Count; } }
+        internal List<object> values = new List<object>();
 
         public void SetNumber(int index, double value) { Set(index, value); }
 
@@ -105,53 +83,36 @@ namespace MapData
         public void SetTrue(int index, bool value) { Set(index, value); }
 
         /// <summary>
-        /// A text value is read as an invariant-culture number; anything else that is no number
-        /// gives 0.
+        /// Text is read as an invariant-culture number; true is 1; anything else 0.
         /// </summary>
         public double GetNumber(int index)
         {
             object value = Get(index);
-            if (value is string)
-            {
-                double number;
-                return double.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : 0;
-            }
-            if (value is double)
-                return (double)value;
-            if (value is bool)
-                return (bool)value ? 1 : 0;
-            return 0;
+            double number;
+            if (value is double || value is bool)
+                return Convert.ToDouble(value);
+            return double.TryParse(value as string, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : 0;
         }
 
         /// <summary>
-        /// Numbers are written in the invariant culture, booleans as True/False, dates as
-        /// yyyy-MM-dd.
+        /// Numbers in the invariant culture, booleans as True/False, dates as yyyy-MM-dd.
         /// </summary>
         public string GetText(int index)
         {
             object value = Get(index);
-            if (value is DateTime)
-                return ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
+            return value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
-        /// A text value is true when it starts with T or Y (any case); a number when it is not 0.
+        /// Text is true when it starts with T or Y (any case), a number when it is not 0.
         /// </summary>
         public bool IsTrue(int index)
         {
             object value = Get(index);
-            if (value is bool)
-                return (bool)value;
-            string text = value as string;
-            if (text != null)
-                return text.Trim().ToUpperInvariant().StartsWith("T") || text.Trim().ToUpperInvariant().StartsWith("Y");
-            return value is double && (double)value != 0;
+            string text = (value as string ?? "").Trim().ToUpperInvariant();
+            return value is bool ? (bool)value : value is double ? (double)value != 0 : text.StartsWith("T") || text.StartsWith("Y");
         }
 
-        /// <summary>
-        /// The raw value (string, double, bool or DateTime), null when empty.
-        /// </summary>
         internal object Get(int index)
         {
             return index >= 0 && index < values.Count ? values[index] : null;
@@ -163,16 +124,10 @@ namespace MapData
                 values.Add(null);
             values[index] = value;
         }
-
-        internal void Clear()
-        {
-            values.Clear();
-        }
     }
 
     /// <summary>
-    /// One attribute field of a storage. Width and precision follow dBASE: a width of 0 takes the
-    /// default of the type (50 characters for text, 18 digits for numbers).
+    /// One attribute field; a width of 0 takes the default of the type.
     /// </summary>
     public class AttributeField
     {
@@ -191,8 +146,8 @@ namespace MapData
     }
 
     /// <summary>
-    /// Features of one geometry type with their attributes, by feature index. Every change is
-    /// written to disk before the call returns, and no file stays open between calls.
+    /// Features of one geometry type with their attributes, by feature index. Every change is on
+    /// disk when the call returns, and no file stays open between calls.
     /// </summary>
     public abstract class VectorStorage
     {
@@ -201,7 +156,6 @@ namespace MapData
         public abstract Dimension GetDimension();
         public abstract string GetFilePath();
         public abstract bool GetPoint(int index, ref double x, ref double y, ref double z);
-        public abstract bool GetPoint(int index, ref MapPoint point);
         public abstract bool SetPoint(int index, double x, double y, double z);
         public abstract bool AddPoint(double x, double y, double z, AttributeCollection attributes);
         public abstract bool GetLine(int index, Line line);
@@ -213,12 +167,17 @@ namespace MapData
         public abstract AttributeField GetField(int index);
 
         /// <summary>
-        /// Replaces the field definitions; each feature keeps the value of a field whose name is
-        /// still there (case-insensitive), converted to the field's new type.
+        /// Replaces the fields; a feature keeps the value of a field whose name stays
+        /// (case-insensitive), converted to the new type.
         /// </summary>
         public abstract bool SetFields(IList<AttributeField> fields);
 
         public abstract bool Open();
-        public abstract void Close();
+
+        public bool GetPoint(int index, ref MapPoint point)
+        {
+            double z = 0;
+            return GetPoint(index, ref point.x, ref point.y, ref z);
+        }
     }
 }

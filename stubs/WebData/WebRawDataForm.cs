@@ -9,108 +9,54 @@ namespace WebData
     public class WebRawDataForm : Form
     {
         private WebRawDataManager manager;
-        private ListView observationListView = new ListView();
-        private ListView stationListView = new ListView();
-        private Label statusLabel = new Label();
-        private Button downloadButton = new Button();
-        private Button cancelButton = new Button();
+        private ListView observationListView = NewListView("Rover file", "Start (UTC)", "End (UTC)");
+        private ListView stationListView = NewListView("Station", "Distance");
+        private Label statusLabel = new Label { Dock = DockStyle.Bottom, Height = 40, AutoEllipsis = true };
+        private Button downloadButton = new Button { Text = "Download" };
 
         public WebRawDataForm(WebRawDataManager manager)
         {
             this.manager = manager;
-
             Text = "Download Reference Data";
             ClientSize = new Size(560, 420);
+            Padding = new Padding(6);
             StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = false;
-            MaximizeBox = false;
-            ShowInTaskbar = false;
-
-            InitializeListView(observationListView, "Rover file", 220, "Start (UTC)", 150, "End (UTC)", 150);
-            InitializeListView(stationListView, "Station", 220, "Distance", 150);
-            statusLabel.Dock = DockStyle.Fill;
-            statusLabel.AutoEllipsis = true;
-            downloadButton.Text = "Download";
-            downloadButton.Click += downloadButton_Click;
-            cancelButton.Text = "Cancel";
-            cancelButton.DialogResult = DialogResult.Cancel;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            Button cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             AcceptButton = downloadButton;
             CancelButton = cancelButton;
-
-            FlowLayoutPanel buttonPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
-            buttonPanel.Controls.Add(cancelButton);
-            buttonPanel.Controls.Add(downloadButton);
-
-            TableLayoutPanel layout = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1, Padding = new Padding(6) };
-            layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-            layout.RowStyles.Add(new RowStyle(SizeType.Percent, 40));
-            layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-            layout.RowStyles.Add(new RowStyle(SizeType.Percent, 60));
-            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 40));
-            layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-            layout.Controls.Add(new Label { Text = "Rover observations:", AutoSize = true });
-            layout.Controls.Add(observationListView);
-            layout.Controls.Add(new Label { Text = "Nearest reference stations:", AutoSize = true });
-            layout.Controls.Add(stationListView);
-            layout.Controls.Add(statusLabel);
-            layout.Controls.Add(buttonPanel);
-            Controls.Add(layout);
+            downloadButton.Click += downloadButton_Click;
+            FlowLayoutPanel buttonPanel = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+            buttonPanel.Controls.AddRange(new Control[] { cancelButton, downloadButton });
+            observationListView.Dock = DockStyle.Top;
+            observationListView.Height = 150;
+            // Docking goes from the last control added to the first: the station list fills the rest.
+            Controls.AddRange(new Control[] { stationListView, observationListView, statusLabel, buttonPanel });
 
             observationListView.SelectedIndexChanged += observationListView_SelectedIndexChanged;
-            stationListView.SelectedIndexChanged += (sender, e) => UpdateDownloadButton();
-
-            // The selected observation comes first in the dialog, else the first one.
-            WebRawDataObservation selected = manager.SubmittedObservations.Find(observation => observation.Selected);
             foreach (WebRawDataObservation observation in manager.SubmittedObservations)
-            {
-                ListViewItem item = new ListViewItem(new string[] { observation.FileName, observation.StartTime.ToString("yyyy-MM-dd HH:mm:ss"), observation.EndTime.ToString("yyyy-MM-dd HH:mm:ss") });
-                item.Tag = observation;
-                observationListView.Items.Add(item);
-            }
-            int index = selected != null ? manager.SubmittedObservations.IndexOf(selected) : 0;
-            if (observationListView.Items.Count > 0)
-                observationListView.Items[index].Selected = true;
-            UpdateDownloadButton();
+                observationListView.Items.Add(new ListViewItem(new[] { observation.FileName, observation.StartTime.ToString("yyyy-MM-dd HH:mm:ss"), observation.EndTime.ToString("yyyy-MM-dd HH:mm:ss") }) { Tag = observation });
+            // The observation marked Selected is chosen first, else the first one.
+            observationListView.Items[Math.Max(0, manager.SubmittedObservations.FindIndex(observation => observation.Selected))].Selected = true;
         }
 
-        /// <summary>
-        /// Metres per short distance unit: distances under one long unit are shown in it.
-        /// </summary>
-        public double ShortDistanceToMeters { get; set; } = 1.0;
-        public string ShortDistanceUnitSymbol { get; set; } = "m";
-
-        /// <summary>
-        /// Metres per long distance unit, the unit station distances are shown in.
-        /// </summary>
+        // The short units are not used: station distances are shown in the long units.
+        public double ShortDistanceToMeters { get; set; }
+        public string ShortDistanceUnitSymbol { get; set; }
         public double LongDistanceToMeters { get; set; } = 1000.0;
         public string LongDistanceUnitSymbol { get; set; } = "km";
 
-        static void InitializeListView(ListView listView, params object[] columns)
+        static ListView NewListView(params string[] columns)
         {
-            listView.Dock = DockStyle.Fill;
-            listView.View = View.Details;
-            listView.FullRowSelect = true;
-            listView.MultiSelect = false;
-            listView.HideSelection = false;
-            for (int i = 0; i < columns.Length; i += 2)
-                listView.Columns.Add((string)columns[i], (int)columns[i + 1]);
+            ListView listView = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+            foreach (string column in columns)
+                listView.Columns.Add(column, 170);
+            return listView;
         }
 
-        WebRawDataObservation SelectedObservation
+        static object SelectedTag(ListView listView)
         {
-            get { return observationListView.SelectedItems.Count > 0 ? (WebRawDataObservation)observationListView.SelectedItems[0].Tag : null; }
-        }
-
-        WebReferenceStation SelectedStation
-        {
-            get { return stationListView.SelectedItems.Count > 0 ? (WebReferenceStation)stationListView.SelectedItems[0].Tag : null; }
-        }
-
-        string FormatDistance(double meters)
-        {
-            if (meters < LongDistanceToMeters)
-                return string.Format("{0:0.0} {1}", meters / ShortDistanceToMeters, ShortDistanceUnitSymbol);
-            return string.Format("{0:0.0} {1}", meters / LongDistanceToMeters, LongDistanceUnitSymbol);
+            return listView.SelectedItems.Count > 0 ? listView.SelectedItems[0].Tag : null;
         }
 
         /// <summary>
@@ -118,28 +64,15 @@ namespace WebData
         /// </summary>
         private void observationListView_SelectedIndexChanged(object sender, EventArgs e)
         {
-            WebRawDataObservation observation = SelectedObservation;
             stationListView.Items.Clear();
-            statusLabel.Text = "";
-            if (observation != null)
-            {
-                foreach (WebReferenceStation station in manager.GetNearestStations(observation))
-                {
-                    ListViewItem item = new ListViewItem(new string[] { station.Name, FormatDistance(station.Position.GetDistance(observation.Position)) });
-                    item.Tag = station;
-                    stationListView.Items.Add(item);
-                }
-                if (stationListView.Items.Count > 0)
-                    stationListView.Items[0].Selected = true;
-                else
-                    statusLabel.Text = "No reference stations are listed.";
-            }
-            UpdateDownloadButton();
-        }
-
-        void UpdateDownloadButton()
-        {
-            downloadButton.Enabled = SelectedObservation != null && SelectedStation != null;
+            WebRawDataObservation observation = SelectedTag(observationListView) as WebRawDataObservation;
+            if (observation == null)
+                return;
+            foreach (WebReferenceStation station in manager.GetNearestStations(observation))
+                stationListView.Items.Add(new ListViewItem(new[] { station.Name, string.Format("{0:0.0} {1}", station.Position.GetDistance(observation.Position) / LongDistanceToMeters, LongDistanceUnitSymbol) }) { Tag = station });
+            if (stationListView.Items.Count > 0)
+                stationListView.Items[0].Selected = true;
+            statusLabel.Text = stationListView.Items.Count > 0 ? "" : "No reference stations are listed.";
         }
 
         /// <summary>
@@ -148,15 +81,13 @@ namespace WebData
         /// </summary>
         private void downloadButton_Click(object sender, EventArgs e)
         {
-            if (!downloadButton.Enabled)
+            WebReferenceStation station = SelectedTag(stationListView) as WebReferenceStation;
+            if (station == null)
                 return;
             statusLabel.Text = "Downloading...";
             statusLabel.Refresh();
             string message;
-            Cursor = Cursors.WaitCursor;
-            bool downloaded = manager.Download(SelectedObservation, SelectedStation, out message);
-            Cursor = Cursors.Default;
-            if (downloaded)
+            if (manager.Download((WebRawDataObservation)SelectedTag(observationListView), station, out message))
                 DialogResult = DialogResult.OK;
             else
                 statusLabel.Text = message;

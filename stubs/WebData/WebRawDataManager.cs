@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using GNSS;
 using TransfoProxy;
@@ -19,18 +20,16 @@ namespace WebData
         public WebRawDataObservation(string fileName, string stationName, Position position, DateTime startTime, DateTime endTime)
         {
             FileName = fileName;
-            StationName = stationName;
             Position = position;
             // Times read back from XML may come as local times; the daily files go by UTC days.
             StartTime = startTime.Kind == DateTimeKind.Local ? startTime.ToUniversalTime() : startTime;
             EndTime = endTime.Kind == DateTimeKind.Local ? endTime.ToUniversalTime() : endTime;
         }
 
-        public string FileName { get; private set; }
-        public string StationName { get; private set; }
-        public Position Position { get; private set; }
-        public DateTime StartTime { get; private set; }
-        public DateTime EndTime { get; private set; }
+        public string FileName { get; }
+        public Position Position { get; }
+        public DateTime StartTime { get; }
+        public DateTime EndTime { get; }
 
         /// <summary>
         /// The observation the download dialog starts with.
@@ -43,26 +42,17 @@ namespace WebData
     /// </summary>
     public class WebRawDataOutputFile
     {
-        public WebRawDataOutputFile(string fileName, Position position)
-        {
-            FileName = fileName;
-            Position = position;
-        }
-
-        public string FileName { get; private set; }
-        public Position Position { get; private set; }
+        public string FileName { get; set; }
+        public Position Position { get; set; }
     }
 
     public class WebRawDataManager
     {
         private WebReferenceStationNetwork network;
         private string rawDataFolderPath;
-        private List<WebRawDataObservation> submittedObservations = new List<WebRawDataObservation>();
-        private List<WebRawDataOutputFile> outputFiles = new List<WebRawDataOutputFile>();
 
         /// <summary>
-        /// Positions and distances are Earth-centred, so the map's coordinate system is not needed
-        /// here.
+        /// Positions and distances are Earth-centred, so the map's coordinate system is not needed.
         /// </summary>
         public WebRawDataManager(WebReferenceStationNetwork network, MCoordSystemEx coordSystem, string rawDataFolderPath)
         {
@@ -72,21 +62,16 @@ namespace WebData
 
         public void AddSubmittedObservation(WebRawDataObservation observation)
         {
-            submittedObservations.Add(observation);
+            SubmittedObservations.Add(observation);
         }
 
-        public List<WebRawDataObservation> SubmittedObservations { get { return submittedObservations; } }
+        public List<WebRawDataObservation> SubmittedObservations { get; } = new List<WebRawDataObservation>();
 
-        public List<WebRawDataOutputFile> OutputFiles { get { return outputFiles; } }
+        public List<WebRawDataOutputFile> OutputFiles { get; } = new List<WebRawDataOutputFile>();
 
-        /// <summary>
-        /// The stations of the network, nearest to the observation first.
-        /// </summary>
         public List<WebReferenceStation> GetNearestStations(WebRawDataObservation observation)
         {
-            List<WebReferenceStation> stations = new List<WebReferenceStation>(network.Stations);
-            stations.Sort((a, b) => a.Position.GetDistance(observation.Position).CompareTo(b.Position.GetDistance(observation.Position)));
-            return stations;
+            return network.Stations.OrderBy(station => station.Position.GetDistance(observation.Position)).ToList();
         }
 
         /// <summary>
@@ -99,7 +84,6 @@ namespace WebData
             List<string> addresses = network.GetFileAddresses(station, observation.StartTime, observation.EndTime);
             List<byte[]> contents = new List<byte[]>();
             using (WebClient client = new WebClient())
-            {
                 foreach (string address in addresses)
                 {
                     try
@@ -112,13 +96,11 @@ namespace WebData
                         return false;
                     }
                 }
-            }
-
             for (int i = 0; i < addresses.Count; i++)
             {
-                string filePath = Path.Combine(rawDataFolderPath, Path.GetFileName(Uri.UnescapeDataString(new Uri(addresses[i]).AbsolutePath)));
+                string filePath = Path.Combine(rawDataFolderPath, Path.GetFileName(new Uri(addresses[i]).LocalPath));
                 File.WriteAllBytes(filePath, contents[i]);
-                outputFiles.Add(new WebRawDataOutputFile(filePath, station.Position));
+                OutputFiles.Add(new WebRawDataOutputFile { FileName = filePath, Position = station.Position });
             }
             message = null;
             return true;

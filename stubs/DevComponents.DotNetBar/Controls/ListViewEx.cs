@@ -1,7 +1,5 @@
 // Stand-in for the commercial DevComponents DotNetBar ribbon library: its list view, a Windows
-// Forms ListView that draws its rows itself. Each cell's own content (background, selection,
-// the first column's icon, text) is drawn first, then DrawSubItem is raised so the owner can
-// draw over it.
+// Forms ListView drawing its rows itself; each cell is drawn, then DrawSubItem lets the owner draw over it.
 
 using System.Drawing;
 using System.Windows.Forms;
@@ -23,13 +21,6 @@ namespace DevComponents.DotNetBar.Controls
             base.OnDrawColumnHeader(e);
         }
 
-        protected override void OnDrawItem(DrawListViewItemEventArgs e)
-        {
-            // In the details view the cells are drawn one by one in OnDrawSubItem
-            e.DrawDefault = View != View.Details;
-            base.OnDrawItem(e);
-        }
-
         protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
         {
             Rectangle bounds = e.Bounds;
@@ -39,17 +30,15 @@ namespace DevComponents.DotNetBar.Controls
             bool selected = e.Item.Selected && (FullRowSelect || e.ColumnIndex == 0) && (Focused || !HideSelection);
             using (SolidBrush brush = new SolidBrush(selected ? (Focused ? SystemColors.Highlight : SystemColors.Control) : BackColor))
                 e.Graphics.FillRectangle(brush, bounds);
-            Rectangle textBounds = bounds;
-            if (e.ColumnIndex == 0 && SmallImageList != null && e.Item.ImageIndex >= 0 && e.Item.ImageIndex < SmallImageList.Images.Count)
+            if (e.ColumnIndex == 0 && SmallImageList != null && e.Item.ImageIndex >= 0)
             {
-                Size imageSize = SmallImageList.ImageSize;
-                e.Graphics.DrawImage(SmallImageList.Images[e.Item.ImageIndex], bounds.Left + 2, bounds.Top + (bounds.Height - imageSize.Height) / 2, imageSize.Width, imageSize.Height);
-                textBounds.X += imageSize.Width + 4;
-                textBounds.Width -= imageSize.Width + 4;
+                Size size = SmallImageList.ImageSize;
+                e.Graphics.DrawImage(SmallImageList.Images[e.Item.ImageIndex], bounds.Left + 2, bounds.Top + (bounds.Height - size.Height) / 2, size.Width, size.Height);
+                bounds.X += size.Width + 4;
+                bounds.Width -= size.Width + 4;
             }
-            Color textColor = selected && Focused ? SystemColors.HighlightText : ForeColor;
-            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, Font, textBounds, textColor,
-                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
+            TextRenderer.DrawText(e.Graphics, e.SubItem.Text, Font, bounds, selected && Focused ? SystemColors.HighlightText : ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
             base.OnDrawSubItem(e);
         }
     }
