@@ -44,6 +44,7 @@ namespace MMO
 	/// status goes to the manager set by SetRawDataManager. The property grid shows it read-only,
 	/// with local times and the position as latitude, longitude and height.
 	/// </summary>
+	[TypeConverter(typeof(MapPropertiesConverter))]
 	public class RawDataFile : IRawDataManager
 	{
 		public enum DataType {Rover, Reference}
@@ -84,13 +85,13 @@ namespace MMO
 		/// <summary>
 		/// A full path until RemoveAbsolutePath, then the name in the raw data folder.
 		/// </summary>
-		[ResourceDisplayName("FileName"), ResourceCategory("RawDataFile"), ReadOnly(true)]
+		[ReadOnly(true)]
 		public string FileName { get; set; }
 
 		[Browsable(false)]
 		public string PostProcessingFileName { get; set; }
 
-		[ResourceDisplayName("StationName"), ResourceCategory("RawDataFile"), ReadOnly(true)]
+		[ReadOnly(true)]
 		public string StationName { get; set; }
 
 		/// <summary>
@@ -109,36 +110,36 @@ namespace MMO
 		/// <summary>
 		/// UTC; a local time given is converted and any other kind is taken as UTC.
 		/// </summary>
-		[ResourceDisplayName("StartTime"), ResourceCategory("RawDataFile"), ReadOnly(true), TypeConverter(typeof(LocalTimeConverter))]
+		[ReadOnly(true), TypeConverter(typeof(LocalTimeConverter))]
 		public DateTime StartTime
 		{
 			get { return startTime; }
 			set { startTime = ToUtc(value); }
 		}
 
-		[ResourceDisplayName("EndTime"), ResourceCategory("RawDataFile"), ReadOnly(true), TypeConverter(typeof(LocalTimeConverter))]
+		[ReadOnly(true), TypeConverter(typeof(LocalTimeConverter))]
 		public DateTime EndTime
 		{
 			get { return endTime; }
 			set { endTime = ToUtc(value); }
 		}
 
-		[ResourceDisplayName("Measurements"), ResourceCategory("RawDataFile"), ReadOnly(true)]
+		[ReadOnly(true)]
 		public string Measurements { get; set; }
 
-		[ResourceDisplayName("FileType"), ResourceCategory("RawDataFile"), ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<DataType>))]
+		[ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<DataType>))]
 		public DataType FileType { get; set; }
 
-		[ResourceDisplayName("SourceFileFormat"), ResourceCategory("RawDataFile"), ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<FileFormatType>))]
+		[ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<FileFormatType>))]
 		public FileFormatType SourceFileFormat { get; set; }
 
-		[ResourceDisplayName("Latitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LatitudeConverter))]
+		[TypeConverter(typeof(LatitudeConverter))]
 		public double Latitude
 		{
 			get { return Geodetic()[0]; }
 		}
 
-		[ResourceDisplayName("Longitude"), ResourceCategory("RawDataFile"), TypeConverter(typeof(LongitudeConverter))]
+		[TypeConverter(typeof(LongitudeConverter))]
 		public double Longitude
 		{
 			get { return Geodetic()[1]; }
@@ -147,7 +148,7 @@ namespace MMO
 		/// <summary>
 		/// Height above the WGS 84 ellipsoid in the map's linear unit, which DistanceConverter names.
 		/// </summary>
-		[ResourceDisplayName("Height"), ResourceCategory("RawDataFile"), TypeConverter(typeof(DistanceConverter))]
+		[TypeConverter(typeof(DistanceConverter))]
 		public double Height
 		{
 			get { return MainForm.coordSystem.MetersToUnits(Geodetic()[2]); }
@@ -420,25 +421,5 @@ namespace MMO
 			}
 		}
 
-		class ResourceDisplayNameAttribute : DisplayNameAttribute
-		{
-			public ResourceDisplayNameAttribute(string resourceName)
-				: base(Resources.ResourceManager.GetString(resourceName))
-			{
-			}
-		}
-
-		class ResourceCategoryAttribute : CategoryAttribute
-		{
-			public ResourceCategoryAttribute(string resourceName)
-				: base(resourceName)
-			{
-			}
-
-			protected override string GetLocalizedString(string value)
-			{
-				return Resources.ResourceManager.GetString(value);
-			}
-		}
 	}
 }

@@ -87,6 +87,9 @@ namespace MMO.Tests
             Ui.Answer(() => Ui.Call(mainForm, "downloadReferenceDataButton_Click", null, EventArgs.Empty),
                 Ui.Dialog<WebRawDataForm>(form =>
                 {
+                    // The nearest station first, its distance (1732 m) in the map's long units.
+                    ListViewItem nearest = ((ListView)Ui.Field(form, "stationListView")).Items[0];
+                    Assert.Equal(string.Format("{0:0.0} {1}", Map.MetersToLongDistUnits(1732.05), Map.GetLongDistUnitName()), nearest.SubItems[1].Text);
                     ((Button)Ui.Field(form, "downloadButton")).PerformClick();
                     Assert.True(form.DialogResult == DialogResult.OK, ((Label)Ui.Field(form, "statusLabel")).Text);
                 }));

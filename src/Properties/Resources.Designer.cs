@@ -912,12 +912,6 @@ namespace MMO.Properties {
             }
         }
         
-        internal static string RawDataFile {
-            get {
-                return ResourceManager.GetString("RawDataFile", resourceCulture);
-            }
-        }
-        
         internal static string RawDataImport {
             get {
                 return ResourceManager.GetString("RawDataImport", resourceCulture);

@@ -36,15 +36,22 @@ namespace WebData
             observationListView.SelectedIndexChanged += observationListView_SelectedIndexChanged;
             foreach (WebRawDataObservation observation in manager.SubmittedObservations)
                 observationListView.Items.Add(new ListViewItem(new[] { observation.FileName, observation.StartTime.ToString("yyyy-MM-dd HH:mm:ss"), observation.EndTime.ToString("yyyy-MM-dd HH:mm:ss") }) { Tag = observation });
-            // The observation marked Selected is chosen first, else the first one.
-            observationListView.Items[Math.Max(0, manager.SubmittedObservations.FindIndex(observation => observation.Selected))].Selected = true;
         }
 
-        // The short units are not used: station distances are shown in the long units.
-        public double ShortDistanceToMeters { get; set; }
-        public string ShortDistanceUnitSymbol { get; set; }
+        public double ShortDistanceToMeters { get; set; } = 1.0;
+        public string ShortDistanceUnitSymbol { get; set; } = "m";
         public double LongDistanceToMeters { get; set; } = 1000.0;
         public string LongDistanceUnitSymbol { get; set; } = "km";
+
+        /// <summary>
+        /// The units are set after construction, so the stations are listed when the dialog
+        /// shows: the observation marked Selected is chosen first, else the first one.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            observationListView.Items[Math.Max(0, manager.SubmittedObservations.FindIndex(observation => observation.Selected))].Selected = true;
+        }
 
         static ListView NewListView(params string[] columns)
         {
@@ -69,7 +76,12 @@ namespace WebData
             if (observation == null)
                 return;
             foreach (WebReferenceStation station in manager.GetNearestStations(observation))
-                stationListView.Items.Add(new ListViewItem(new[] { station.Name, string.Format("{0:0.0} {1}", station.Position.GetDistance(observation.Position) / LongDistanceToMeters, LongDistanceUnitSymbol) }) { Tag = station });
+            {
+                // A station closer than one long unit is given in the short units.
+                double meters = station.Position.GetDistance(observation.Position);
+                string distance = meters < LongDistanceToMeters ? string.Format("{0:0} {1}", meters / ShortDistanceToMeters, ShortDistanceUnitSymbol) : string.Format("{0:0.0} {1}", meters / LongDistanceToMeters, LongDistanceUnitSymbol);
+                stationListView.Items.Add(new ListViewItem(new[] { station.Name, distance }) { Tag = station });
+            }
             if (stationListView.Items.Count > 0)
                 stationListView.Items[0].Selected = true;
             statusLabel.Text = stationListView.Items.Count > 0 ? "" : "No reference stations are listed.";
