@@ -1365,8 +1365,9 @@ namespace MMO
                 }
                 else
                 {
-                    // Calling the handler directly shows the only point's coordinates, since
-                    // pointIndex was reset to 0 above.
+                    // Calling the handler directly shows the only point's coordinates, once the
+                    // slider it reads pointIndex from is back at 0.
+                    statusSlider.Value = 0;
                     statusSlider_ValueChanged(this, EventArgs.Empty);
                     statusSlider.Visible = false;
                     statusBar.Refresh();
@@ -1648,6 +1649,8 @@ namespace MMO
                         }
                     }
                 }
+                else
+                    progressForm.OnProcessFileError(new RawDataProcessFileStatus(roverRawDataFile.FileName, "", RawDataProcessFileStatus.StatusCode.NoReference));
             }
             
             // Layers are updated, vectors created and QC run only when at least one baseline

@@ -40,12 +40,18 @@ namespace MMO
             string name = nameTextBox.Text.Trim();
             if (name.Length == 0)
             {
-                // The dialog stays open until a name is given or it is cancelled.
+                // The dialog stays open until a new name is given or it is cancelled.
                 MessageBox.Show(this, Resources.MapNameIsEmpty, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             mapFolderPath = Path.Combine(rootFolderPath, name);
             mapFilePath = Path.Combine(mapFolderPath, name + ".map");
+            // Saving a new map over an existing one would empty it.
+            if (File.Exists(mapFilePath))
+            {
+                MessageBox.Show(this, string.Format(Resources.MapExistsFormat, name), Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             DialogResult = DialogResult.OK;
         }
     }

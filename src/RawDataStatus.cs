@@ -53,7 +53,7 @@ namespace MMO
 
     public class RawDataProcessFileStatus : RawDataStatus
     {
-        public enum StatusCode { Failed, NoVectors }
+        public enum StatusCode { Failed, NoVectors, NoReference }
 
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, int percentage)
             : base(Resources.RawDataPostProcessing, percentage, string.Format(Resources.ProcessingFileFormat, roverFileName, referenceFileName))
@@ -61,7 +61,7 @@ namespace MMO
         }
 
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, StatusCode statusCode)
-            : base(Resources.RawDataPostProcessing, string.Format(statusCode == StatusCode.Failed ? Resources.ProcessFailedFormat : Resources.ProcessNoVectorsFormat,
+            : base(Resources.RawDataPostProcessing, string.Format(new[] { Resources.ProcessFailedFormat, Resources.ProcessNoVectorsFormat, Resources.ProcessNoReferenceFormat }[(int)statusCode],
                 roverFileName, referenceFileName))
         {
         }

@@ -44,11 +44,13 @@ namespace MMO.Tests
             var slider = (SliderItem)Ui.Field(mainForm, "statusSlider");
             Assert.True(slider.Visible);
             Assert.Equal(2, slider.Maximum);
+            var status = (LabelItem)Ui.Field(mainForm, "statusLabel");
+            Assert.Contains(Resources.Height, status.Text);
             slider.Value = 2;
             double x = 0, y = 0, z = 0;
             Assert.True(mainForm.selectedFeature.GetCurrentPoint(ref x, ref y, ref z));
             Assert.Equal(new[] { 10.0, 10 }, new[] { x, y });
-            Assert.Contains(Resources.Height, ((LabelItem)Ui.Field(mainForm, "statusLabel")).Text);
+            Assert.Contains(Resources.Height, status.Text);
 
             PropertyDescriptor kind = Property(mainForm.selectedFeature, "Kind");
             Assert.Equal(new[] { "A", "B" }, kind.Converter.GetStandardValues());
@@ -60,6 +62,10 @@ namespace MMO.Tests
             Ui.Answer(() => Ui.Call(mainForm, "deleteButton_Click", null, EventArgs.Empty), Ui.Message(DialogResult.Yes));
             Assert.Equal(0, new ShapeStorage(roads.GetFilePath()).GetFeatureCount());
             Assert.False(mainForm.selectedFeature.IsValid);
+
+            // A point shows its coordinates although the slider was left at the line's last vertex.
+            mainForm.SelectFeature(Layer("Wells", GeometryType.Point, 5, 7), 0);
+            Assert.Contains(new GNSS.DistanceConverter().ConvertToString(7.0), status.Text);
         }
 
         [Fact]

@@ -155,11 +155,16 @@ namespace MMO.Tests
         }
 
         [Fact]
-        public void AFailedRunIsReportedAndChangesNothing()
+        public void AFailedRunOrARoverWithoutReferenceIsReportedAndChangesNothing()
         {
             Scene(("base0150.24o", 495000, -30, 30, 3));
             File.Delete(Path.Combine(mainForm.RawDataFolderPath, "rover.bin.pp"));
             Assert.False(Call("startProcessButton_Click", Ui.Message(DialogResult.OK, string.Format(Resources.ProcessFailedFormat, "rover.bin", "base0150.24o"))));
+            Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
+
+            // The reference starts an hour after the rover.
+            Scene(("late0150.24o", 495000, 3600, 30, 3));
+            Assert.False(Call("startProcessButton_Click", Ui.Message(DialogResult.OK, string.Format(Resources.ProcessNoReferenceFormat, "rover.bin"))));
             Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
         }
     }

@@ -112,12 +112,12 @@ namespace MMO.Tests
             slider.Maximum = 9;
             slider.Value = 4;
             slider.Value = 4;
-            Assert.Equal(1, changes);
+            Assert.Equal(2, changes);
             var trackBar = (TrackBar)View<ToolStripControlHost>(bar, slider).Control;
             Assert.Equal(new[] { 0, 9, 4 }, new[] { trackBar.Minimum, trackBar.Maximum, trackBar.Value });
             trackBar.Value = 7;
             Assert.Equal(7, slider.Value);
-            Assert.Equal(2, changes);
+            Assert.Equal(3, changes);
         }
 
         [Fact]

@@ -95,12 +95,21 @@ namespace MMO.Tests
             AttributeCollection values = null;
             new ShapeStorage(path).GetAttributes(1, ref values);
             Assert.Equal(new[] { "", "Moved" }, new[] { values.GetText(0), values.GetText(1) });
+            // Text is cut to its field's width alike in the storage and on disk.
+            values.SetText(0, "Longer than five");
+            Assert.True(storage.SetAttributes(1, values) && storage.GetAttributes(1, ref values));
+            Assert.Equal("Longe", values.GetText(0));
 
             // A value too wide for its field fails and leaves the file as it was.
             Assert.True(storage.SetFields(new List<AttributeField> { new AttributeField("N", AttributeType.Number, 3, 0) }));
             values.SetNumber(0, 123456);
             Assert.False(storage.SetAttributes(0, values));
             Assert.Equal(2, new ShapeStorage(path).GetFeatureCount());
+
+            // A layer without fields shows none once it holds features.
+            Assert.True(ShapeStorage.Create(Path.Combine(folder, "E.shp"), GeometryType.Point, Dimension.Two, ""));
+            Assert.True(new ShapeStorage(Path.Combine(folder, "E.shp")).AddPoint(1, 1, 0, new AttributeCollection()));
+            Assert.Equal(0, new ShapeStorage(Path.Combine(folder, "E.shp")).GetFieldCount());
 
             ShapeStorage lines = Create(folder, "L", GeometryType.Line);
             lines.AddLine(NewLine(0, 0, 0, 1, 1, 1), Values("L", 0, false));

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -8,10 +10,38 @@ namespace MMO.Tests
 {
     public class StartTests
     {
+        const string Key = "Software\\Fentera\\MMO";
+
+        static Dictionary<string, object> Read(string path)
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(path))
+                return key?.GetValueNames().ToDictionary(name => name, name => key.GetValue(name)) ?? new Dictionary<string, object>();
+        }
+
+        static void Write(string path, Dictionary<string, object> values)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(path))
+                foreach (var value in values)
+                    key.SetValue(value.Key, value.Value);
+        }
+
         [Fact]
         public void StartShowsNewMapDialogAndCreatesTheMapAndItsRawDataList()
         {
-            Registry.CurrentUser.DeleteSubKeyTree("Software\\Fentera\\MMO", false);
+            // The start reads, and Exit writes, the user's settings: they are put back afterwards.
+            Dictionary<string, object> settings = Read(Key), recentFiles = Read(Key + "\\MRU");
+            Registry.CurrentUser.DeleteSubKeyTree(Key, false);
+            try { StartNewMapAboutAndExit(); }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(Key, false);
+                Write(Key, settings);
+                Write(Key + "\\MRU", recentFiles);
+            }
+        }
+
+        static void StartNewMapAboutAndExit()
+        {
             string root = Ui.NewFolder();
             var mainForm = new MainForm();
             Ui.Answer(() =>
@@ -37,26 +67,29 @@ namespace MMO.Tests
             // Exit closes the window and writes the recent-file list.
             Ui.Call(mainForm, "exitButton_Click", null, EventArgs.Empty);
             Assert.True(mainForm.IsDisposed || !mainForm.Visible);
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Fentera\\MMO\\MRU"))
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Key + "\\MRU"))
                 Assert.Equal(Path.Combine(root, "Survey", "Survey.map"), key.GetValue("file0"));
         }
 
         [Fact]
-        public void EmptyMapNameIsRefused()
+        public void EmptyOrExistingMapNameIsRefused()
         {
             string root = Ui.NewFolder();
-            var mainForm = new MainForm();
-            mainForm.CreateControl();
-            Ui.Answer(() => Ui.Call(mainForm, "newButton_Click", null, EventArgs.Empty),
-                Ui.Dialog<NewMapForm>(form =>
-                {
-                    form.RootFolderPath = root;
-                    ((Button)Ui.Field(form, "okButton")).PerformClick();
-                    Assert.True(form.Visible);
-                    form.DialogResult = DialogResult.Cancel;
-                }),
-                Ui.Message(DialogResult.OK, Properties.Resources.MapNameIsEmpty));
-            Assert.Empty(Directory.GetFileSystemEntries(root));
+            var mainForm = Ui.NewMap(root, "Survey");
+            string map = File.ReadAllText(Path.Combine(root, "Survey", "Survey.map"));
+            foreach (string name in new[] { "", "Survey" })
+                Ui.Answer(() => Ui.Call(mainForm, "newButton_Click", null, EventArgs.Empty),
+                    Ui.Dialog<NewMapForm>(form =>
+                    {
+                        form.RootFolderPath = root;
+                        ((TextBox)Ui.Field(form, "nameTextBox")).Text = name;
+                        ((Button)Ui.Field(form, "okButton")).PerformClick();
+                        Assert.True(form.Visible);
+                        form.DialogResult = DialogResult.Cancel;
+                    }),
+                    Ui.Message(DialogResult.OK, name == "" ? Properties.Resources.MapNameIsEmpty : string.Format(Properties.Resources.MapExistsFormat, name)));
+            Assert.Single(Directory.GetFileSystemEntries(root));
+            Assert.Equal(map, File.ReadAllText(Path.Combine(root, "Survey", "Survey.map")));
         }
     }
 }

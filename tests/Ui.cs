@@ -137,9 +137,18 @@ namespace MMO.Tests
         /// <summary>
         /// A new empty folder for one test's maps and files.
         /// </summary>
+        static readonly string testsFolder = Path.Combine(Path.GetTempPath(), "mmo-tests");
+
+        static Ui()
+        {
+            // The folders of an earlier run go first.
+            if (Directory.Exists(testsFolder))
+                Directory.Delete(testsFolder, true);
+        }
+
         public static string NewFolder()
         {
-            string path = Path.Combine(Path.GetTempPath(), "mmo-tests", Guid.NewGuid().ToString("N").Substring(0, 8));
+            string path = Path.Combine(testsFolder, Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(path);
             return path;
         }

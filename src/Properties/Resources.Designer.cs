@@ -588,6 +588,12 @@ namespace MMO.Properties {
             }
         }
         
+        internal static string MapExistsFormat {
+            get {
+                return ResourceManager.GetString("MapExistsFormat", resourceCulture);
+            }
+        }
+        
         internal static string MapFilesFilter {
             get {
                 return ResourceManager.GetString("MapFilesFilter", resourceCulture);
@@ -801,6 +807,12 @@ namespace MMO.Properties {
         internal static string ProcessingFileFormat {
             get {
                 return ResourceManager.GetString("ProcessingFileFormat", resourceCulture);
+            }
+        }
+        
+        internal static string ProcessNoReferenceFormat {
+            get {
+                return ResourceManager.GetString("ProcessNoReferenceFormat", resourceCulture);
             }
         }
         

@@ -415,8 +415,8 @@ namespace DevComponents.DotNetBar
             get { return value; }
             set
             {
-                if (this.value == value)
-                    return;
+                // Every set is reported, the same value included: MainForm sets 0 to show the
+                // first vertex of a newly selected feature.
                 this.value = value;
                 UpdateViews();
                 ValueChanged?.Invoke(this, EventArgs.Empty);

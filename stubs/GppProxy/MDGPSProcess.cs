@@ -2,7 +2,8 @@
 // processing: it reads the two post-processing files (format in notes/PPFILE.md) and averages
 // the rover's own fixes over each stretch where the rover stood still, inside the processing
 // window and the span the reference file covers. The vector is drawn from the base coordinate
-// given by SetBaseSiteCoord to that mean. Program path, sessions and known sites are only kept.
+// given by SetBaseSiteCoord to that mean. It has no settings folder, and the observation
+// sessions and known sites PostProcessing passes do not change its averages.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -57,10 +58,7 @@ namespace GppProxy
         public const int CodeCannotReadRover = 2;
         public const int CodeNoCommonEpochs = 3;
 
-        private string programPath;
         private readonly string[] rawFilePaths = new string[2];
-        private readonly List<MDGPSObsInfo> obsInfos = new List<MDGPSObsInfo>();
-        private readonly Dictionary<int, double[]> knownSites = new Dictionary<int, double[]>();
         private double[] baseSite = new double[3];
         private double startTime = double.MinValue, stopTime = double.MaxValue;
 
@@ -70,9 +68,9 @@ namespace GppProxy
         // Filled by the thread before completCode is set, read after.
         private readonly Queue<MDGPSSolution> solutions = new Queue<MDGPSSolution>();
 
+        // The stand-in reads no settings, so the settings folder is not needed.
         public void SetProgramPath(string path)
         {
-            programPath = path;
         }
 
         public void SetRawFilePath(MDGpsRcvr receiver, string path)
@@ -80,9 +78,9 @@ namespace GppProxy
             rawFilePaths[(int)receiver] = path;
         }
 
+        // Sessions and antenna heights do not enter the averages of the rover's own fixes.
         public void SetObsInfo(MDGpsRcvr receiver, ref MDGPSObsInfo obsInfo)
         {
-            obsInfos.Add(obsInfo);
         }
 
         public void SetBaseSiteCoord(double x, double y, double z)
@@ -90,9 +88,9 @@ namespace GppProxy
             baseSite = new[] { x, y, z };
         }
 
+        // The one known site PostProcessing gives is the base coordinate set above.
         public void SetKnownSiteCoord(int siteId, double x, double y, double z)
         {
-            knownSites[siteId] = new[] { x, y, z };
         }
 
         public void SetStartTime(int week, double secondsOfWeek)

@@ -264,8 +264,9 @@ namespace MapData
                     records.Add(reader.Fields.Select(field => field.Value != null && IsNumber(field) ? Convert.ToDouble(field.Value) : field.Value).ToArray());
                 }
             }
-            // The library gives a table without fields an empty "Id" field: leave it out.
-            if (fields.Count == 1 && fields[0].Name == "Id" && records.All(record => record[0] == null))
+            // The library gives a table without fields an "Id" field, empty or numbering the
+            // records: leave it out.
+            if (fields.Count == 1 && fields[0].Name == "Id" && records.Select((record, i) => record[0] == null || record[0].Equals(i + 1.0)).All(id => id))
             {
                 fields.Clear();
                 records = records.Select(record => new object[0]).ToList();
@@ -389,8 +390,9 @@ namespace MapData
                 return converter.GetNumber(0);
             if (field.FieldType == DbfType.Logical)
                 return converter.IsTrue(0);
+            // Text is cut to the field's width here, so what is kept matches what is written.
             if (field.FieldType != DbfType.Date)
-                return converter.GetText(0);
+                return new string(converter.GetText(0).Take(field.Length).ToArray());
             return value is DateTime ? value : DateTime.TryParse(converter.GetText(0), CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : null;
         }
 
