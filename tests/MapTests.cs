@@ -44,7 +44,11 @@ namespace MMO.Tests
 
             string noMap = Path.Combine(folder, "NoMap.map");
             File.WriteAllText(noMap, "not a map");
+            // A recent file that is no map (any longer) leaves the recent files.
+            var recentFiles = (RecentFileList)Ui.Field(mainForm, "mruList");
+            recentFiles.Add(noMap);
             Ui.Answer(() => Ui.Call(mainForm, "OpenFile", noMap), Ui.Message(DialogResult.OK, string.Format(Resources.FailedToOpenMapFormat, noMap)));
+            Assert.Equal(mapPath, recentFiles.GetFilePath(0));
             Assert.Equal(0, MainForm.map.GetLayerCount());
             Assert.False(((ButtonItem)Ui.Field(mainForm, "addLayersButton")).Enabled);
         }
