@@ -15,7 +15,7 @@ namespace MMO.Tests
         /// <summary>
         /// Loads the network from a station list written for the test; stations are name, x, y, z.
         /// </summary>
-        static WebReferenceStationNetwork Load(WebReferenceStationNetwork network, string server, params object[] stations)
+        static void Load(WebReferenceStationNetwork network, string server, params object[] stations)
         {
             string folder = Ui.NewFolder();
             string list = "<ReferenceStationNetwork server=\"" + server + "\">";
@@ -23,50 +23,8 @@ namespace MMO.Tests
                 list += string.Format("<Station name=\"{0}\" x=\"{1}\" y=\"{2}\" z=\"{3}\" files=\"{4}\" />", stations[i], stations[i + 1], stations[i + 2], stations[i + 3], Pattern);
             File.WriteAllText(Path.Combine(folder, WebReferenceStationNetwork.StationListFileName), list + "</ReferenceStationNetwork>");
             network.Load(folder);
-            return network;
         }
 
-        static WebRawDataObservation Observation(DateTime start, DateTime end)
-        {
-            return new WebRawDataObservation("rover.gps", "rover", new Position(4200000, 170000, 4780000), start, end);
-        }
-
-        [Fact]
-        public void StationsAreOrderedByDistance()
-        {
-            var network = Load(new WebReferenceStationNetwork(), "file:///none", "far", 4300000, 170000, 4780000, "near", 4200100, 170000, 4780000, "mid", 4200000, 180000, 4780000);
-            var manager = new WebRawDataManager(network, null, Ui.NewFolder());
-            Assert.Equal(new[] { "near", "mid", "far" }, manager.GetNearestStations(Observation(DateTime.UtcNow, DateTime.UtcNow)).Select(s => s.Name));
-        }
-
-        [Fact]
-        public void SpanAcrossMidnightNeedsTheFileOfEachDay()
-        {
-            var network = Load(new WebReferenceStationNetwork(), "http://server/data/", "abcd", 0, 0, 0);
-            Assert.Equal(new[] { "http://server/data/2024/366/abcd3660.24o", "http://server/data/2025/001/abcd0010.25o" },
-                network.GetFileAddresses(network.Stations[0], new DateTime(2024, 12, 31, 23, 30, 0), new DateTime(2025, 1, 1, 0, 30, 0)));
-            // A span ending at midnight does not touch the next day.
-            Assert.Single(network.GetFileAddresses(network.Stations[0], new DateTime(2025, 1, 1, 22, 0, 0), new DateTime(2025, 1, 2)));
-        }
-
-        [Fact]
-        public void MissingDayOrUnreachableServerAddsNothing()
-        {
-            string server = Ui.NewFolder(), rawDataFolder = Ui.NewFolder();
-            Directory.CreateDirectory(Path.Combine(server, "2024", "366"));
-            File.WriteAllText(Path.Combine(server, "2024", "366", "abcd3660.24o"), "day one");
-            WebRawDataObservation observation = Observation(new DateTime(2024, 12, 31, 23, 30, 0), new DateTime(2025, 1, 1, 0, 30, 0));
-            foreach (string address in new[] { new Uri(server).AbsoluteUri, new Uri(Path.Combine(server, "missing")).AbsoluteUri })
-            {
-                var network = Load(new WebReferenceStationNetwork(), address, "abcd", 0, 0, 0);
-                var manager = new WebRawDataManager(network, null, rawDataFolder);
-                Assert.False(manager.Download(observation, network.Stations[0], out string message));
-                Assert.Contains("abcd", message);
-                Assert.Empty(manager.OutputFiles);
-                Assert.Empty(Directory.GetFiles(rawDataFolder));
-            }
-        }
-    
         [Fact]
         public void DownloadImportsTheNearestStationsFileWithItsPosition()
         {

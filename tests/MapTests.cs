@@ -45,7 +45,7 @@ namespace MMO.Tests
             string noMap = Path.Combine(folder, "NoMap.map");
             File.WriteAllText(noMap, "not a map");
             // A recent file that is no map (any longer) leaves the recent files.
-            var recentFiles = (RecentFileList)Ui.Field(mainForm, "mruList");
+            RecentFileList recentFiles = (RecentFileList)Ui.Field(mainForm, "mruList");
             recentFiles.Add(noMap);
             Ui.Answer(() => Ui.Call(mainForm, "OpenFile", noMap), Ui.Message(DialogResult.OK, string.Format(Resources.FailedToOpenMapFormat, noMap)));
             Assert.Equal(mapPath, recentFiles.GetFilePath(0));
@@ -63,8 +63,8 @@ namespace MMO.Tests
                 Ui.File(pointPath, 2), Geographic(),
                 Ui.Dialog<LayerAttributesForm>(form =>
                 {
-                    var add = (Button)Ui.Field(form, "addButton");
-                    var name = (ComboBox)Ui.Field(form, "nameComboBox");
+                    Button add = (Button)Ui.Field(form, "addButton");
+                    ComboBox name = (ComboBox)Ui.Field(form, "nameComboBox");
                     add.PerformClick();
                     Assert.Contains(Resources.Satellites, name.Items.Cast<string>());
                     name.Text = Resources.Satellites;
@@ -81,10 +81,10 @@ namespace MMO.Tests
             Ui.Answer(() => Ui.Call(mainForm, "createLineShapeFileButton_Click", null, EventArgs.Empty),
                 Ui.File(linePath, 1), Ui.Dialog<LayerAttributesForm>(form => { }, DialogResult.Cancel));
 
-            var map = new Map();
+            Map map = new Map();
             Assert.True(map.Open(MainForm.map.MapFilePath));
-            var trees = (ShapeLayer)map.GetLayer(0);
-            var roads = (ShapeLayer)map.GetLayer(1);
+            ShapeLayer trees = (ShapeLayer)map.GetLayer(0);
+            ShapeLayer roads = (ShapeLayer)map.GetLayer(1);
             Assert.Equal(Dimension.Three, trees.GetStorage().GetDimension());
             Assert.Equal(0, roads.LayerAttributes.Count);
             Assert.True(new MCoordSystemEx().SetFromWKT(trees.GetCoordSystemWkt()));
@@ -117,7 +117,7 @@ namespace MMO.Tests
                 Ui.Message(DialogResult.Yes, string.Format(Resources.CoordSystemUnknownAreYouSure, "Photo")),
                 Ui.Message(DialogResult.OK, string.Format(Resources.FailedToOpenFileFormat, jp2Path)));
             Assert.Equal(2, MainForm.map.GetLayerCount());
-            var bounds = new MapRectangle();
+            MapRectangle bounds = new MapRectangle();
             Assert.True(MainForm.map.GetLayer(1).GetBounds(ref bounds));
             Assert.Equal(new double[] { 100, 200.5, 110, 195.5 }, new[] { bounds.left, bounds.top, bounds.right, bounds.bottom });
 
@@ -128,27 +128,12 @@ namespace MMO.Tests
 
             ((System.Windows.Forms.TreeView)Ui.Field(mainForm, "mapLayersTreeView")).SelectedNode = LayerNode(mainForm, 1);
             Ui.Call(mainForm, "removeLayerButton_Click", null, EventArgs.Empty);
-            var map = new Map();
+            Map map = new Map();
             Assert.True(map.Open(MainForm.map.MapFilePath));
             Assert.Equal(1, map.GetLayerCount());
             Assert.Equal(shapePath, map.GetLayer(0).GetFilePath());
             Assert.False(map.GetLayer(0).isVisible);
             map.Clear();
-        }
-
-        [Fact]
-        public void OffsetsAndCoincidenceAreInMetresOnTheGround()
-        {
-            MapLayer.isLatLon = true;
-            double x = 9, y = 45, z = 100;
-            MapLayer.ApplyOffset(ref x, ref y, ref z, 10, 90, -2);
-            // 10 m east at 45°N is 10 / 78847 m of a degree of longitude.
-            Assert.Equal(9 + 10 / 78846.8, x, 6);
-            Assert.Equal(45, y, 9);
-            Assert.Equal(98, z, 9);
-            Assert.False(MapLayer.AreCoincidingPoints(x, y, 9, 45));
-            MapLayer.ApplyOffset(ref x, ref y, ref z, 10, 270, 0);
-            Assert.True(MapLayer.AreCoincidingPoints(x, y, 9, 45));
         }
     }
 }

@@ -19,11 +19,11 @@ namespace MMO.Tests
         {
             string path = Path.Combine(Path.GetDirectoryName(MainForm.map.MapFilePath), name + ".shp");
             Assert.True(ShapeStorage.Create(path, type, Dimension.Two, ""));
-            var storage = new ShapeStorage(path);
+            ShapeStorage storage = new ShapeStorage(path);
             storage.SetFields(new List<AttributeField> { new AttributeField("Kind", AttributeType.Text, 10, 0) });
             File.WriteAllLines(Path.ChangeExtension(path, ".mnd"), new[] { "Kind" });
             File.WriteAllLines(Path.ChangeExtension(path, null) + "Kind.mnu", new[] { "A", "B" });
-            var line = new Line();
+            Line line = new Line();
             for (int i = 0; i < xy.Length; i += 2) line.AddPoint(xy[i], xy[i + 1], 0);
             Assert.True(type == GeometryType.Point ? storage.AddPoint(xy[0], xy[1], 0, new AttributeCollection()) : storage.AddLine(line, new AttributeCollection()));
             return (VectorLayer)MainForm.map.AddLayer(path);
@@ -41,10 +41,10 @@ namespace MMO.Tests
             VectorLayer roads = Layer("Roads", GeometryType.Line, 0, 0, 10, 0, 10, 10);
             mainForm.SelectFeature(roads, 0);
             Assert.Same(mainForm.selectedFeature, ((PropertyGrid)Ui.Field(mainForm, "propertyGrid")).SelectedObject);
-            var slider = (SliderItem)Ui.Field(mainForm, "statusSlider");
+            SliderItem slider = (SliderItem)Ui.Field(mainForm, "statusSlider");
             Assert.True(slider.Visible);
             Assert.Equal(2, slider.Maximum);
-            var status = (LabelItem)Ui.Field(mainForm, "statusLabel");
+            LabelItem status = (LabelItem)Ui.Field(mainForm, "statusLabel");
             Assert.Contains(Resources.Height, status.Text);
             slider.Value = 2;
             double x = 0, y = 0, z = 0;
@@ -55,7 +55,7 @@ namespace MMO.Tests
             PropertyDescriptor kind = Property(mainForm.selectedFeature, "Kind");
             Assert.Equal(new[] { "A", "B" }, kind.Converter.GetStandardValues());
             kind.SetValue(mainForm.selectedFeature, "B");
-            var values = new AttributeCollection();
+            AttributeCollection values = new AttributeCollection();
             new ShapeStorage(roads.GetFilePath()).GetAttributes(0, ref values);
             Assert.Equal("B", values.GetText(0));
 
@@ -89,10 +89,10 @@ namespace MMO.Tests
             VectorLayer parks = Layer("Parks", GeometryType.Polygon, 0, 0, 0, 100, 100, 100, 100, 0);
             VectorLayer roads = Layer("Roads", GeometryType.Line, 200, 0, 200, 100);
             VectorLayer trees = Layer("Trees", GeometryType.Point, 50, 50);
-            var view = (MapView)Ui.Field(mainForm, "mapView");
+            MapView view = (MapView)Ui.Field(mainForm, "mapView");
             MapLayer.isLatLon = false;
             view.ZoomToFit();
-            var point = new MapPoint();
+            MapPoint point = new MapPoint();
             MapLayer.ScreenToLayer(Point.Round(MapLayer.LayerToScreen(200, 0)), ref point);
             Assert.True(Math.Abs(point.x - 200) < 1 && Math.Abs(point.y) < 1);
             PointF topLeft = MapLayer.LayerToScreen(0, 100), bottomRight = MapLayer.LayerToScreen(200, 0);
@@ -102,7 +102,7 @@ namespace MMO.Tests
             Action<double, double, float, VectorLayer> click = (mapX, mapY, offset, expected) =>
             {
                 PointF p = MapLayer.LayerToScreen(mapX, mapY);
-                var args = new MouseEventArgs(MouseButtons.Left, 1, (int)(p.X + offset), (int)(p.Y + offset), 0);
+                MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, (int)(p.X + offset), (int)(p.Y + offset), 0);
                 Ui.Call(view, "OnMouseDown", args);
                 Ui.Call(view, "OnMouseUp", args);
                 Assert.Same(expected, mainForm.selectedFeature.layer);

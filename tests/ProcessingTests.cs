@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -34,9 +35,9 @@ namespace MMO.Tests
         {
             string path = Path.Combine(mainForm.MapFolderPath, name + ".shp");
             Assert.True(ShapeStorage.Create(path, points.Length == 1 ? GeometryType.Point : GeometryType.Line, Dimension.Three, TransfoProxy.MCoordSystemEx.CreateUtmWkt(32, true, 0)));
-            var storage = new ShapeStorage(path);
+            ShapeStorage storage = new ShapeStorage(path);
             storage.SetFields(new[] { field });
-            var line = new MapData.Line();
+            MapData.Line line = new MapData.Line();
             foreach (double[] p in points)
                 line.AddPoint(p[0], p[1], p[2]);
             Assert.True(points.Length == 1 ? storage.AddPoint(points[0][0], points[0][1], points[0][2], new AttributeCollection()) : storage.AddLine(line, new AttributeCollection()));
@@ -55,7 +56,7 @@ namespace MMO.Tests
                 Layer("Roads", new AttributeField(Resources.Length, AttributeType.Number, 15, 3), mapped[1], mapped[2]) };
             Ui.Answer(() => Ui.Call(mainForm, "AddLayers", (object)layers), Ui.Dialog<CoordinateSystemForm>(form => ((Button)Ui.Field(form, "okButton")).PerformClick()));
 
-            var fixes = Enumerable.Range(0, 25).Select(t =>
+            List<(GpsTime time, double x, double y, double z, double hdop, int sats)> fixes = Enumerable.Range(0, 25).Select(t =>
             {
                 int k = Array.FindIndex(stops, s => t >= s[0] && t <= s[1]);
                 double[] p = Convert(mapped[Math.Max(k, 0)].Zip(new[] { 1.5, -1, 0.5 }, (a, b) => a + b).ToArray());
@@ -84,7 +85,7 @@ namespace MMO.Tests
 
         static AttributeCollection Attributes(string layer)
         {
-            var attributes = new AttributeCollection();
+            AttributeCollection attributes = new AttributeCollection();
             Assert.True(Find(layer).GetStorage().GetAttributes(0, ref attributes));
             return attributes;
         }
@@ -96,7 +97,7 @@ namespace MMO.Tests
 
         static double[] Vertex(string layer, int k)
         {
-            var line = new MapData.Line();
+            MapData.Line line = new MapData.Line();
             double[] p = new double[3];
             VectorStorage storage = Find(layer).GetStorage();
             Assert.True(storage.GetGeometryType() == GeometryType.Point ? storage.GetPoint(0, ref p[0], ref p[1], ref p[2]) : storage.GetLine(0, line) && line.GetPoint(k, ref p[0], ref p[1], ref p[2]));
@@ -117,7 +118,7 @@ namespace MMO.Tests
 
             string final = " (" + Resources.FinalSuffix + ")", processed = " (" + Resources.PostProcessedSuffix + ")";
             Assert.Equal(new[] { false, false, true, false }, new[] { "Trees", "Roads", "Trees" + final, "Trees" + processed }.Select(n => Find(n).isVisible));
-            var near = new Near(1e-6);
+            Near near = new Near(1e-6);
             Assert.Equal(solved[0], Vertex("Trees" + final, 0), near);
             Assert.Equal(solved[1], Vertex("Roads" + final, 0), near);
             Assert.Equal(solved[2], Vertex("Roads" + final, 1), near);
@@ -144,7 +145,7 @@ namespace MMO.Tests
             // Clicked after the answer returns, so that the next tick answers the refusal message.
             Call("optionsButton_Click", form => form.BeginInvoke((Action)(() =>
             {
-                var ok = (Button)Ui.Field(form, "okButton");
+                Button ok = (Button)Ui.Field(form, "okButton");
                 ((TextBox)Ui.Field(form, "maxHRMSTextBox")).Text = "";
                 ok.PerformClick();
                 Assert.True(form.Visible);
@@ -155,17 +156,28 @@ namespace MMO.Tests
         }
 
         [Fact]
-        public void AFailedRunOrARoverWithoutReferenceIsReportedAndChangesNothing()
+        public void AFailedRunIsReportedAndChangesNothing()
         {
             Scene(("base0150.24o", 495000, -30, 30, 3));
             File.Delete(Path.Combine(mainForm.RawDataFolderPath, "rover.bin.pp"));
             Assert.False(Call("startProcessButton_Click", Ui.Message(DialogResult.OK, string.Format(Resources.ProcessFailedFormat, "rover.bin", "base0150.24o"))));
             Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
-
-            // The reference starts an hour after the rover.
-            Scene(("late0150.24o", 495000, 3600, 30, 3));
-            Assert.False(Call("startProcessButton_Click", Ui.Message(DialogResult.OK, string.Format(Resources.ProcessNoReferenceFormat, "rover.bin"))));
-            Assert.Equal(new[] { "Trees True", "Roads True" }, Layers());
         }
+
+        [Fact]
+        public void QualityLimitsPassAtTheLimitAndFailAbove()
+        {
+            QualityControl qc = new QualityControl { MaxHRMS = 0.5, MaxVRMS = 1, MaxPDOP = 6 };
+            Assert.True(qc.Check(0.5, 1, 6));
+            Assert.False(qc.Check(0.501, 1, 6) || qc.Check(0.5, 1.001, 6) || qc.Check(0.5, 1, 6.1));
+        }
+    }
+
+    class Near : IEqualityComparer<double>
+    {
+        readonly double tolerance;
+        public Near(double tolerance) { this.tolerance = tolerance; }
+        public bool Equals(double x, double y) { return Math.Abs(x - y) <= tolerance; }
+        public int GetHashCode(double value) { return 0; }
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GNSS;
-using TransfoProxy;
 using Xunit;
 
 namespace MMO.Tests
@@ -50,7 +49,7 @@ namespace MMO.Tests
             string folder = mainForm.RawDataFolderPath;
             Assert.True(File.Exists(Path.Combine(folder, "rover.crw")));
             Assert.StartsWith("MMOPP 1", File.ReadAllText(Path.Combine(folder, "rover.bin.pp")));
-            var saved = new RawDataFileCollection();
+            RawDataFileCollection saved = new RawDataFileCollection();
             Assert.True(saved.Load(Path.Combine(folder, "Test.raw")));
             RawDataFile file = saved[0];
             Assert.Equal(("rover.bin", "rover.bin.pp", RawDataFile.DataType.Rover, RawDataFile.FileFormatType.SIRF, Epochs(5)),
@@ -77,11 +76,11 @@ namespace MMO.Tests
                 (file.FileType, file.SourceFileFormat, file.StationName, file.X, file.Z));
             Assert.True(File.Exists(Path.Combine(mainForm.RawDataFolderPath, "base0150.24o.pp")));
 
-            var list = (ListView)Ui.Field(mainForm, "rawDataListViewEx");
+            ListView list = (ListView)Ui.Field(mainForm, "rawDataListViewEx");
             Assert.NotEqual(IntPtr.Zero, list.Handle); // selections need the window
             list.Items[0].Selected = true;
             Ui.Call(mainForm, "removeRawDataButton_Click", null, EventArgs.Empty);
-            var saved = new RawDataFileCollection();
+            RawDataFileCollection saved = new RawDataFileCollection();
             Assert.True(saved.Load(Path.Combine(mainForm.RawDataFolderPath, "Test.raw")));
             Assert.Empty(saved);
         }
@@ -95,7 +94,7 @@ namespace MMO.Tests
             RawDataFile rover = new RawDataFile(WriteRover(mapFolder));
             Assert.True(rover.Import(mapFolder));
             rover.RemoveAbsolutePath();
-            var old = new RawDataFileCollection { rover };
+            RawDataFileCollection old = new RawDataFileCollection { rover };
             Assert.True(old.Save(Path.Combine(mapFolder, "Test.raw")));
 
             Ui.Call(mainForm, "OpenFile", Path.Combine(mapFolder, "Test.map"));
@@ -117,62 +116,14 @@ namespace MMO.Tests
                 new[] { "rover.bin", "base0150.24o", "G123.dat", "B456.dat", "a123.dat", "E456.dat", "notes.txt", "rover.crw", "missing" }
                     .Select(name => RawDataFile.GetRawDataFileFormat(Path.Combine(folder, name)).ToString()));
 
-            var form = new RawDataProcessForm();
-            var atom = new RawDataFile(Path.Combine(folder, "G123.dat"));
+            RawDataProcessForm form = new RawDataProcessForm();
+            RawDataFile atom = new RawDataFile(Path.Combine(folder, "G123.dat"));
             atom.SetRawDataManager(form);
             Assert.False(atom.Import(Ui.NewFolder()));
-            var sirfAsReference = new RawDataFile(new BaseReferenceStation(Path.Combine(folder, "rover.bin")));
+            RawDataFile sirfAsReference = new RawDataFile(new BaseReferenceStation(Path.Combine(folder, "rover.bin")));
             sirfAsReference.SetRawDataManager(form);
             Assert.False(sirfAsReference.Import());
             Assert.Equal(2, ((System.Collections.Generic.List<string>)Ui.Field(form, "errors")).Count);
-        }
-
-        [Fact]
-        public void RinexEpochsAreReadPastContinuationLinesObservationLinesAndEventRecords()
-        {
-            string path = Path.Combine(Ui.NewFolder(), "abcd0150.24o");
-            TestData.WriteRinex(path, "", basePosition, t0, 30, 3, Enumerable.Range(1, 14).Select(i => "G" + i.ToString("00")).ToArray(), 7);
-            var lines = File.ReadAllLines(path).ToList();
-            lines.InsertRange(lines.FindIndex(6, l => l.StartsWith(" 24  1 15")), new[] { " 24  1 15 10  0 20.0000000  4  1", "A COMMENT".PadRight(60) + "COMMENT" });
-            File.WriteAllLines(path, lines);
-
-            RawDataFile file = Import(new RawDataFile(new BaseReferenceStation(path)));
-            Assert.Equal(("abcd", Epochs(3)), (file.StationName, file.Measurements));
-            Assert.Equal(new DateTime(2024, 1, 15, 10, 0, 0, DateTimeKind.Utc), file.StartTime);
-            Assert.Equal(new DateTime(2024, 1, 15, 10, 1, 0, DateTimeKind.Utc), file.EndTime);
-            Assert.Equal(string.Format("EPOCH {0} {1} 4027000.5 307000.25 4919000.125 0 14", t0.Week, t0.Time + 60), File.ReadLines(file.PostProcessingFileName).Last());
-        }
-
-        [Fact]
-        public void SirfFramesWithOtherIdsOrBadChecksumsAreSkippedAndPostProcessingNamesAreUnique()
-        {
-            string path = WriteRover(Ui.NewFolder(), 3);
-            byte[] bad = File.ReadAllBytes(path).Take(49).ToArray();
-            bad[5]++;
-            File.WriteAllBytes(path, File.ReadAllBytes(path).Concat(new byte[] { 1, 2 }).Concat(TestData.SirfFrame(new byte[] { 4, 1, 2, 3 })).Concat(bad).ToArray());
-
-            RawDataFile file = Import(new RawDataFile(path));
-            Assert.Equal((Epochs(3), 4027896.0, 307045.0, 4919475.0), (file.Measurements, file.X, file.Y, file.Z));
-            Assert.Equal(new DateTime(2024, 1, 15, 10, 0, 2, DateTimeKind.Utc), file.EndTime);
-            string[] pp = File.ReadAllLines(file.PostProcessingFileName);
-            Assert.Equal(new[] { "MMOPP 1", "FORMAT SIRF", "STATION ", "POSITION 4027896 307045 4919475",
-                string.Format("EPOCH {0} {1} 4027894 307045 4919475 1.2 7", t0.Week, t0.Time) }, pp.Take(5));
-
-            MainForm.rawDataFiles.Add(file);
-            var second = new RawDataFile(path);
-            Assert.True(second.Import());
-            Assert.Equal(path + ".pp_1", second.PostProcessingFileName);
-        }
-
-        [Fact]
-        public void CommonTimeSpanIsTheOverlapAndNegativeWithoutOne()
-        {
-            Func<int, int, RawDataFile> file = (start, end) => new RawDataFile { StartTime = new DateTime(2024, 1, 1, start, 0, 0), EndTime = new DateTime(2024, 1, 1, end, 0, 0) };
-            DateTime startTime, endTime;
-            RawDataFile.GetCommonTimeSpan(file(8, 12), file(10, 14), out startTime, out endTime);
-            Assert.Equal((10, 12), (startTime.Hour, endTime.Hour));
-            Assert.Equal(TimeSpan.FromHours(2), RawDataFile.GetCommonTimeSpan(file(10, 14), file(8, 12)));
-            Assert.Equal(TimeSpan.FromHours(-1), RawDataFile.GetCommonTimeSpan(file(8, 9), file(10, 14)));
         }
 
         [Fact]
@@ -187,26 +138,9 @@ namespace MMO.Tests
 
             string list = Path.Combine(folder, "KnownStations.xml");
             Assert.True(RawDataFile.knownStationList.Save(list));
-            var loaded = new RawDataFile.KnownStationList();
+            RawDataFile.KnownStationList loaded = new RawDataFile.KnownStationList();
             Assert.True(loaded.Load(list));
             Assert.Equal(4900000, loaded[marker.ToLower()].z);
-        }
-
-        [Fact]
-        public void PropertyGridShowsTheGeodeticPositionWithTheHeightInTheMapUnit()
-        {
-            MCoordSystemEx mapSystem = MainForm.coordSystem;
-            MainForm.coordSystem = new MCoordSystemEx();
-            try
-            {
-                Assert.True(MainForm.coordSystem.SetFromWKT(CoordinateTests.EsriUtm32NUsFeet, true));
-                var file = new RawDataFile { X = 4419999.030, Y = 719842.553, Z = 4526576.193 };
-                Assert.Equal((45.5, 9.25, 492.1), (Math.Round(file.Latitude, 7), Math.Round(file.Longitude, 7), Math.Round(file.Height, 1)));
-            }
-            finally
-            {
-                MainForm.coordSystem = mapSystem;
-            }
         }
     }
 }

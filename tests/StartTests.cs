@@ -21,7 +21,7 @@ namespace MMO.Tests
         static void Write(string path, Dictionary<string, object> values)
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(path))
-                foreach (var value in values)
+                foreach (KeyValuePair<string, object> value in values)
                     key.SetValue(value.Key, value.Value);
         }
 
@@ -43,7 +43,7 @@ namespace MMO.Tests
         static void StartNewMapAboutAndExit()
         {
             string root = Ui.NewFolder();
-            var mainForm = new MainForm();
+            MainForm mainForm = new MainForm();
             Ui.Answer(() =>
                 {
                     mainForm.Show();
@@ -75,7 +75,7 @@ namespace MMO.Tests
         public void EmptyOrExistingMapNameIsRefused()
         {
             string root = Ui.NewFolder();
-            var mainForm = Ui.NewMap(root, "Survey");
+            MainForm mainForm = Ui.NewMap(root, "Survey");
             string map = File.ReadAllText(Path.Combine(root, "Survey", "Survey.map"));
             foreach (string name in new[] { "", "Survey" })
                 Ui.Answer(() => Ui.Call(mainForm, "newButton_Click", null, EventArgs.Empty),

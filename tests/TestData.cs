@@ -62,7 +62,7 @@ namespace MMO.Tests
         {
             DateTime first = new DateTime(1980, 1, 6).AddSeconds(start.Week * 604800.0 + start.Time);
             string list = string.Concat(sats);
-            var lines = new List<string>
+            List<string> lines = new List<string>
             {
                 "     2.11           OBSERVATION DATA    G (GPS)".PadRight(60) + "RINEX VERSION / TYPE",
                 marker.PadRight(60) + "MARKER NAME",

@@ -24,11 +24,11 @@ namespace MMO.Tests
         /// </summary>
         public static void Answer(Action action, params Action<Form>[] answers)
         {
-            var queue = new Queue<Action<Form>>(answers);
-            var answered = new HashSet<Form>();
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
+            HashSet<Form> answered = new HashSet<Form>();
             string unexpected = null;
             Exception failure = null;
-            var timer = new Timer { Interval = 50 };
+            Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 Form dialog = null;
@@ -69,7 +69,7 @@ namespace MMO.Tests
         {
             return form =>
             {
-                var dialog = (FileDialog)Field(form, "owner");
+                FileDialog dialog = (FileDialog)Field(form, "owner");
                 ((ComboBox)Field(dialog, "fileTypeComboBox")).SelectedIndex = filterIndex - 1;
                 ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
                 Call(dialog, "OnClickOpenSaveButton", null, EventArgs.Empty);
@@ -159,7 +159,7 @@ namespace MMO.Tests
         /// </summary>
         public static MainForm NewMap(string root, string name = "Test")
         {
-            var mainForm = new MainForm();
+            MainForm mainForm = new MainForm();
             mainForm.CreateControl();
             Answer(() => Call(mainForm, "newButton_Click", null, EventArgs.Empty),
                 Dialog<NewMapForm>(form =>
