@@ -29,7 +29,16 @@ namespace MMO
                 unitComboBox.Items.Add(unit.Key);
             }
             // The system's unit, when offered: a UTM zone is recognised in it.
-            unitComboBox.SelectedIndex = Math.Max(0, MCoordSystemEx.LinearUnits.FindIndex(unit => Math.Abs(unit.Value - coordSystem.GetDefaultUnitsPerUnit()) < 1e-9));
+            int unitIndex = 0;
+            for (int i = 0; i < MCoordSystemEx.LinearUnits.Count; i++)
+            {
+                if (Math.Abs(MCoordSystemEx.LinearUnits[i].Value - coordSystem.GetDefaultUnitsPerUnit()) < 1e-9)
+                {
+                    unitIndex = i;
+                    break;
+                }
+            }
+            unitComboBox.SelectedIndex = unitIndex;
 
             if (coordSystem.Compare(MCoordSystemEx.GeographicWkt) || coordSystem.GetWkt().Length == 0)
             {

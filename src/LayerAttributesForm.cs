@@ -2,7 +2,6 @@ namespace MMO
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using System.Windows.Forms;
     using MapData;
     using MMO.Properties;
@@ -16,6 +15,7 @@ namespace MMO
     /// </summary>
     public partial class LayerAttributesForm : Form
     {
+        private VectorLayer.MapLayerAttributeCollection attributeCollection;
         private List<Definition> definitions = new List<Definition>();
         // Set while the editors are filled from a definition, so their events leave it alone.
         private bool updating;
@@ -27,7 +27,11 @@ namespace MMO
             typeComboBox.Items.AddRange(new object[] { Resources.Text, Resources.Numeric, Resources.Boolean, Resources.Menu });
         }
 
-        public VectorLayer.MapLayerAttributeCollection AttributeCollection { get; set; }
+        public VectorLayer.MapLayerAttributeCollection AttributeCollection
+        {
+            get { return attributeCollection; }
+            set { attributeCollection = value; }
+        }
 
         private Definition Selected
         {
@@ -53,7 +57,9 @@ namespace MMO
         private void ShowSelected()
         {
             bool selected = Selected != null;
-            Definition definition = Selected ?? new Definition();
+            Definition definition = Selected;
+            if (definition == null)
+                definition = new Definition();
             updating = true;
             nameComboBox.Text = definition.name;
             typeComboBox.SelectedIndex = selected ? (int)definition.LayerAttributeType : -1;
@@ -129,8 +135,16 @@ namespace MMO
 
         private void menuTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (!updating)
-                Selected.menuItems = menuTextBox.Lines.Select(line => line.Trim()).Where(line => line.Length > 0).ToList();
+            if (updating)
+                return;
+            List<string> menuItems = new List<string>();
+            foreach (string line in menuTextBox.Lines)
+            {
+                string item = line.Trim();
+                if (item.Length > 0)
+                    menuItems.Add(item);
+            }
+            Selected.menuItems = menuItems;
         }
 
         /// <summary>
@@ -142,12 +156,22 @@ namespace MMO
             int number = definitions.Count;
             do
                 definition.name = string.Format(Resources.NewAttributeFormat, ++number);
-            while (definitions.Any(other => other.name == definition.name));
+            while (IsNameUsed(definition.name));
             definitions.Add(definition);
             attributesListBox.Items.Add(definition.name);
             attributesListBox.SelectedIndex = definitions.Count - 1;
             nameComboBox.Focus();
             nameComboBox.SelectAll();
+        }
+
+        private bool IsNameUsed(string name)
+        {
+            foreach (Definition other in definitions)
+            {
+                if (other.name == name)
+                    return true;
+            }
+            return false;
         }
 
         private void removeButton_Click(object sender, EventArgs e)
@@ -166,14 +190,22 @@ namespace MMO
         /// </summary>
         private void okButton_Click(object sender, EventArgs e)
         {
-            if (definitions.Any(definition => definition.name.Length == 0) ||
-                definitions.Select(definition => definition.name.ToUpperInvariant()).Distinct().Count() < definitions.Count)
+            List<string> names = new List<string>();
+            foreach (Definition definition in definitions)
             {
-                MessageBox.Show(this, Resources.AttributeNamesInvalid, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
+                string name = definition.name.ToUpperInvariant();
+                if (name.Length == 0 || names.Contains(name))
+                {
+                    MessageBox.Show(this, Resources.AttributeNamesInvalid, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+                names.Add(name);
             }
             AttributeCollection.Clear();
-            definitions.ForEach(AttributeCollection.Add);
+            foreach (Definition definition in definitions)
+            {
+                AttributeCollection.Add(definition);
+            }
             DialogResult = DialogResult.OK;
         }
     }

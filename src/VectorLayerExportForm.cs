@@ -4,7 +4,6 @@ namespace MMO
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
-    using System.Linq;
     using System.Text;
     using System.Windows.Forms;
     using System.Xml;
@@ -24,6 +23,8 @@ namespace MMO
 
         private VectorLayerCollection layers;
         private string fileName;
+        private ExportType exportFormat;
+        private List<string> exportFileNames = new List<string>();
         // Earth-centred WGS 84 to WGS 84 longitude, latitude and height.
         private MCoordSystemEx wgs84 = new MCoordSystemEx();
 
@@ -35,12 +36,16 @@ namespace MMO
             wgs84.SetFromWKT(MCoordSystemEx.GeographicWkt);
         }
 
-        public ExportType ExportFormat { get; set; }
+        public ExportType ExportFormat
+        {
+            get { return exportFormat; }
+            set { exportFormat = value; }
+        }
 
         /// <summary>
         /// The files written, once OK wrote them.
         /// </summary>
-        public List<string> ExportFileNames { get; } = new List<string>();
+        public List<string> ExportFileNames { get { return exportFileNames; } }
 
         private void VectorLayerExportForm_Load(object sender, EventArgs e)
         {
@@ -125,8 +130,12 @@ namespace MMO
                     {
                         writer.WriteStartElement(element);
                     }
-                    writer.WriteElementString("coordinates", string.Join(" ", points.Select(point =>
-                        string.Format(CultureInfo.InvariantCulture, "{0:0.000000000},{1:0.000000000},{2:0.000}", point[0], point[1], point[2]))));
+                    List<string> coordinates = new List<string>();
+                    foreach (double[] point in points)
+                    {
+                        coordinates.Add(string.Format(CultureInfo.InvariantCulture, "{0:0.000000000},{1:0.000000000},{2:0.000}", point[0], point[1], point[2]));
+                    }
+                    writer.WriteElementString("coordinates", string.Join(" ", coordinates.ToArray()));
                     for (int k = 0; k <= geometry.Length; k++)
                     {
                         writer.WriteEndElement();
@@ -158,7 +167,12 @@ namespace MMO
                     if (isPoint)
                         WritePosition(writer, points[0]);
                     writer.WriteElementString("name", layer.GetName() + " " + (j + 1));
-                    writer.WriteElementString("desc", string.Join("; ", GetAttributes(layer, j).Select(attribute => attribute.Key + "=" + attribute.Value)));
+                    List<string> description = new List<string>();
+                    foreach (KeyValuePair<string, string> attribute in GetAttributes(layer, j))
+                    {
+                        description.Add(attribute.Key + "=" + attribute.Value);
+                    }
+                    writer.WriteElementString("desc", string.Join("; ", description.ToArray()));
                     if (!isPoint)
                     {
                         writer.WriteStartElement("trkseg");
@@ -194,11 +208,20 @@ namespace MMO
             string row = isLatLon ? "{0}\t{1}\t{2:0.000000000}\t{3:0.000000000}\t{4:0.000}{5}" : "{0}\t{1}\t{2:0.000}\t{3:0.000}\t{4:0.000}{5}";
             using (StreamWriter writer = new StreamWriter(filePath))
             {
-                writer.WriteLine(string.Join("\t", new[] { Resources.Feature, Resources.Vertex, isLatLon ? Resources.Longitude : Resources.Easting,
-                    isLatLon ? Resources.Latitude : Resources.Northing, Resources.Height }.Concat(layer.LayerAttributes.Select(definition => definition.LayerAttributeName))));
+                List<string> header = new List<string>(new string[] { Resources.Feature, Resources.Vertex, isLatLon ? Resources.Longitude : Resources.Easting,
+                    isLatLon ? Resources.Latitude : Resources.Northing, Resources.Height });
+                foreach (VectorLayer.MapLayerAttributeDefinition definition in layer.LayerAttributes)
+                {
+                    header.Add(definition.LayerAttributeName);
+                }
+                writer.WriteLine(string.Join("\t", header.ToArray()));
                 for (int j = 0; j < layer.GetStorage().GetFeatureCount(); j++)
                 {
-                    string values = string.Concat(GetAttributes(layer, j).Select(attribute => "\t" + attribute.Value.Replace('\t', ' ')));
+                    string values = "";
+                    foreach (KeyValuePair<string, string> attribute in GetAttributes(layer, j))
+                    {
+                        values += "\t" + attribute.Value.Replace('\t', ' ');
+                    }
                     List<double[]> points = GetPoints(layer, j);
                     for (int k = 0; k < points.Count; k++)
                     {
@@ -260,10 +283,17 @@ namespace MMO
         /// </summary>
         private static List<KeyValuePair<string, string>> GetAttributes(VectorLayer layer, int index)
         {
+            List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>();
             AttributeCollection attributes = new AttributeCollection();
             if (!layer.GetStorage().GetAttributes(index, ref attributes))
-                return new List<KeyValuePair<string, string>>();
-            return layer.LayerAttributes.Select((definition, k) => new KeyValuePair<string, string>(definition.LayerAttributeName, attributes.GetText(k))).ToList();
+                return values;
+            int k = 0;
+            foreach (VectorLayer.MapLayerAttributeDefinition definition in layer.LayerAttributes)
+            {
+                values.Add(new KeyValuePair<string, string>(definition.LayerAttributeName, attributes.GetText(k)));
+                k++;
+            }
+            return values;
         }
     }
 }
