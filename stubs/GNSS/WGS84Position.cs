@@ -43,19 +43,20 @@ namespace GNSS
         {
             double[] s = { errorX, errorY, errorZ };
             double[,] rho = { { 1, correlXY, correlXZ }, { correlXY, 1, correlYZ }, { correlXZ, correlYZ, 1 } };
-            Func<double[], double> sd = r =>
-            {
-                double variance = 0;
-                for (int i = 0; i < 3; i++)
-                    for (int j = 0; j < 3; j++)
-                        variance += r[i] * rho[i, j] * s[i] * s[j] * r[j];
-                return Math.Sqrt(Math.Max(0, variance));
-            };
             double sinLat = Math.Sin(latitude), cosLat = Math.Cos(latitude);
             double sinLon = Math.Sin(longitude), cosLon = Math.Cos(longitude);
-            dSdE = sd(new[] { -sinLon, cosLon, 0 });
-            dSdN = sd(new[] { -sinLat * cosLon, -sinLat * sinLon, cosLat });
-            dSdH = sd(new[] { cosLat * cosLon, cosLat * sinLon, sinLat });
+            dSdE = StandardDeviation(new double[] { -sinLon, cosLon, 0 }, s, rho);
+            dSdN = StandardDeviation(new double[] { -sinLat * cosLon, -sinLat * sinLon, cosLat }, s, rho);
+            dSdH = StandardDeviation(new double[] { cosLat * cosLon, cosLat * sinLon, sinLat }, s, rho);
+        }
+
+        private static double StandardDeviation(double[] r, double[] s, double[,] rho)
+        {
+            double variance = 0;
+            for (int i = 0; i < 3; i++)
+                for (int j = 0; j < 3; j++)
+                    variance += r[i] * rho[i, j] * s[i] * s[j] * r[j];
+            return Math.Sqrt(Math.Max(0, variance));
         }
     }
 }

@@ -109,7 +109,10 @@ namespace MapData
         public bool IsTrue(int index)
         {
             object value = Get(index);
-            string text = (value as string ?? "").Trim().ToUpperInvariant();
+            string text = value as string;
+            if (text == null)
+                text = "";
+            text = text.Trim().ToUpperInvariant();
             return value is bool ? (bool)value : value is double ? (double)value != 0 : text.StartsWith("T") || text.StartsWith("Y");
         }
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO.Esri;
@@ -52,8 +51,6 @@ namespace MapData
             {
                 if (!new ShapeStorage { filePath = fileName, shapeType = types[(int)geometryType - 1] }.Save())
                     return false;
-                // A .cpg left from an older file would override the encoding of the .dbf.
-                File.Delete(Path.ChangeExtension(fileName, ".cpg"));
                 string prjPath = Path.ChangeExtension(fileName, ".prj");
                 if (string.IsNullOrEmpty(wkt))
                     File.Delete(prjPath);
@@ -85,7 +82,19 @@ namespace MapData
         /// </summary>
         public bool GotMeasurments()
         {
-            return Loaded() && shapeType.HasM() && (!shapeType.HasZ() || geometries.Any(geometry => geometry.Coordinates.Any(c => !double.IsNaN(c.M))));
+            if (!Loaded() || !shapeType.HasM())
+                return false;
+            if (!shapeType.HasZ())
+                return true;
+            foreach (Geometry geometry in geometries)
+            {
+                foreach (Coordinate c in geometry.Coordinates)
+                {
+                    if (!double.IsNaN(c.M))
+                        return true;
+                }
+            }
+            return false;
         }
 
         public Line NewLine() { return new Line(); }
@@ -104,7 +113,10 @@ namespace MapData
             // An empty envelope is inverted: MinX 0, MaxX -1.
             Envelope envelope = new Envelope();
             if (Loaded())
-                geometries.ForEach(geometry => envelope.ExpandToInclude(geometry.EnvelopeInternal));
+            {
+                foreach (Geometry geometry in geometries)
+                    envelope.ExpandToInclude(geometry.EnvelopeInternal);
+            }
             bounds.left = envelope.MinX;
             bounds.right = envelope.MaxX;
             bounds.bottom = envelope.MinY;
@@ -128,7 +140,10 @@ namespace MapData
         {
             if (!Has(index))
                 return false;
-            line.points = GetVertices(geometries[index]).Select(c => new[] { c.X, c.Y, double.IsNaN(c.Z) ? 0 : c.Z }).ToList();
+            List<double[]> points = new List<double[]>();
+            foreach (Coordinate c in GetVertices(geometries[index]))
+                points.Add(new double[] { c.X, c.Y, double.IsNaN(c.Z) ? 0 : c.Z });
+            line.points = points;
             return true;
         }
 
@@ -164,7 +179,7 @@ namespace MapData
                 return false;
             if (attributes == null)
                 attributes = new AttributeCollection();
-            attributes.values = records[index].ToList();
+            attributes.values = new List<object>(records[index]);
             return true;
         }
 
@@ -202,22 +217,42 @@ namespace MapData
             if (!Loaded())
                 return false;
             List<DbfField> oldFields = fields;
+            List<DbfField> dbfFields = new List<DbfField>();
             try
             {
                 // The library refuses a name longer than 10 characters. Default widths: 18 digits, 50 characters.
-                fields = newFields.Select(field => NewField(field.Name,
-                    field.Type == AttributeType.Number ? DbfType.Numeric : field.Type == AttributeType.Boolean ? DbfType.Logical : DbfType.Character,
-                    field.Type == AttributeType.Boolean ? 1 : field.Width > 0 ? field.Width : field.Type == AttributeType.Number ? 18 : 50, field.Precision)).ToList();
+                foreach (AttributeField field in newFields)
+                {
+                    DbfType type = field.Type == AttributeType.Number ? DbfType.Numeric : field.Type == AttributeType.Boolean ? DbfType.Logical : DbfType.Character;
+                    int width = field.Type == AttributeType.Boolean ? 1 : field.Width > 0 ? field.Width : field.Type == AttributeType.Number ? 18 : 50;
+                    dbfFields.Add(NewField(field.Name, type, width, field.Precision));
+                }
             }
             catch (ArgumentException)
             {
                 return false;
             }
-            records = records.Select(record => fields.Select(field =>
+            fields = dbfFields;
+            // The index of each new field among the old ones, -1 for a new name.
+            int[] oldIndex = new int[fields.Count];
+            for (int i = 0; i < fields.Count; i++)
             {
-                int k = oldFields.FindIndex(old => string.Equals(old.Name, field.Name, StringComparison.OrdinalIgnoreCase));
-                return k < 0 ? null : ToFieldValue(field, record[k]);
-            }).ToArray()).ToList();
+                oldIndex[i] = -1;
+                for (int k = 0; k < oldFields.Count && oldIndex[i] < 0; k++)
+                {
+                    if (string.Equals(oldFields[k].Name, fields[i].Name, StringComparison.OrdinalIgnoreCase))
+                        oldIndex[i] = k;
+                }
+            }
+            List<object[]> newRecords = new List<object[]>();
+            foreach (object[] record in records)
+            {
+                object[] values = new object[fields.Count];
+                for (int i = 0; i < fields.Count; i++)
+                    values[i] = oldIndex[i] < 0 ? null : ToFieldValue(fields[i], record[oldIndex[i]]);
+                newRecords.Add(values);
+            }
+            records = newRecords;
             return Save();
         }
 
@@ -254,38 +289,57 @@ namespace MapData
                 if (!shapeType.IsPoint() && !shapeType.IsPolyLine() && !shapeType.IsPolygon())
                     throw new ShapefileException("Unsupported shape type " + shapeType + ": " + filePath);
                 encoding = reader.Encoding;
-                fields = reader.Fields.ToList();
+                fields = new List<DbfField>(reader.Fields);
                 bool deleted;
                 while (reader.Read(out deleted))
                 {
                     if (deleted)
                         continue;
-                    geometries.Add(reader.Geometry ?? EmptyGeometry());
-                    records.Add(reader.Fields.Select(field => field.Value != null && IsNumber(field) ? Convert.ToDouble(field.Value) : field.Value).ToArray());
+                    Geometry geometry = reader.Geometry;
+                    if (geometry == null)
+                        geometry = EmptyGeometry();
+                    geometries.Add(geometry);
+                    List<object> values = new List<object>();
+                    foreach (DbfField field in reader.Fields)
+                        values.Add(field.Value != null && IsNumber(field) ? Convert.ToDouble(field.Value) : field.Value);
+                    records.Add(values.ToArray());
                 }
             }
             // The library gives a table without fields an "Id" field, empty or numbering the
             // records: leave it out.
-            if (fields.Count == 1 && fields[0].Name == "Id" && records.Select((record, i) => record[0] == null || record[0].Equals(i + 1.0)).All(id => id))
+            if (fields.Count == 1 && fields[0].Name == "Id")
             {
-                fields.Clear();
-                records = records.Select(record => new object[0]).ToList();
+                bool numbering = true;
+                for (int i = 0; i < records.Count; i++)
+                {
+                    if (records[i][0] != null && !records[i][0].Equals(i + 1.0))
+                        numbering = false;
+                }
+                if (numbering)
+                {
+                    fields.Clear();
+                    for (int i = 0; i < records.Count; i++)
+                        records[i] = new object[0];
+                }
             }
         }
 
         /// <summary>
-        /// Writes into memory first, so a write that fails (a value too wide for its field) leaves
-        /// the files as they were; the storage then reads them again and returns false. Through
-        /// streams no .cpg is written (MainForm copies none): reading then takes the encoding from
-        /// the .dbf header, UTF-8 by default, as written.
+        /// Returns false when the write fails (a value too wide for its field). Through streams no
+        /// .cpg is written (MainForm copies none): reading then takes the encoding from the .dbf
+        /// header, UTF-8 by default, as written.
         /// </summary>
         private bool Save()
         {
-            MemoryStream shp = new MemoryStream(), shx = new MemoryStream(), dbf = new MemoryStream();
             try
             {
-                ShapefileWriterOptions options = new ShapefileWriterOptions(shapeType, fields.Select(field => NewField(field.Name, field.FieldType, field.Length, field.NumericScale)).ToArray());
-                options.Encoding = encoding ?? options.Encoding;
+                List<DbfField> writerFields = new List<DbfField>();
+                foreach (DbfField field in fields)
+                    writerFields.Add(NewField(field.Name, field.FieldType, field.Length, field.NumericScale));
+                ShapefileWriterOptions options = new ShapefileWriterOptions(shapeType, writerFields.ToArray());
+                if (encoding != null)
+                    options.Encoding = encoding;
+                using (FileStream shp = File.Create(filePath), shx = File.Create(Path.ChangeExtension(filePath, ".shx")), dbf = File.Create(Path.ChangeExtension(filePath, ".dbf")))
                 using (ShapefileWriter writer = Shapefile.OpenWrite(shp, shx, dbf, null, options))
                 {
                     for (int i = 0; i < geometries.Count; i++)
@@ -296,14 +350,10 @@ namespace MapData
                         writer.Write();
                     }
                 }
-                File.WriteAllBytes(filePath, shp.ToArray());
-                File.WriteAllBytes(Path.ChangeExtension(filePath, ".shx"), shx.ToArray());
-                File.WriteAllBytes(Path.ChangeExtension(filePath, ".dbf"), dbf.ToArray());
                 return true;
             }
             catch (Exception)
             {
-                Open();
                 return false;
             }
         }
@@ -337,8 +387,17 @@ namespace MapData
                 if (polygon == null)
                     vertices.AddRange(geometry.GetGeometryN(i).Coordinates);
                 else
-                    foreach (LineString ring in new[] { polygon.ExteriorRing }.Concat(polygon.InteriorRings))
-                        vertices.AddRange(ring.Coordinates.Take(ring.NumPoints - 1));
+                {
+                    List<LineString> rings = new List<LineString>();
+                    rings.Add(polygon.ExteriorRing);
+                    rings.AddRange(polygon.InteriorRings);
+                    foreach (LineString ring in rings)
+                    {
+                        Coordinate[] coordinates = ring.Coordinates;
+                        for (int k = 0; k < ring.NumPoints - 1; k++)
+                            vertices.Add(coordinates[k]);
+                    }
+                }
             }
             return vertices;
         }
@@ -349,7 +408,12 @@ namespace MapData
         /// </summary>
         private Geometry ToGeometry(Line line, List<Coordinate> old)
         {
-            Coordinate[] c = line.points.Select((p, k) => NewCoordinate(p[0], p[1], p[2], k < old.Count ? old[k].M : double.NaN)).ToArray();
+            Coordinate[] c = new Coordinate[line.points.Count];
+            for (int k = 0; k < c.Length; k++)
+            {
+                double[] p = line.points[k];
+                c[k] = NewCoordinate(p[0], p[1], p[2], k < old.Count ? old[k].M : double.NaN);
+            }
             try
             {
                 if (c.Length == 0)
@@ -358,7 +422,10 @@ namespace MapData
                     return new Point(c[0]);
                 if (shapeType.IsPolyLine())
                     return new MultiLineString(new[] { new LineString(c) });
-                return new MultiPolygon(new[] { new Polygon(new LinearRing(c.Concat(new[] { c[0].Copy() }).ToArray())) });
+                Coordinate[] ring = new Coordinate[c.Length + 1];
+                c.CopyTo(ring, 0);
+                ring[c.Length] = c[0].Copy();
+                return new MultiPolygon(new[] { new Polygon(new LinearRing(ring)) });
             }
             catch (ArgumentException)
             {
@@ -368,7 +435,10 @@ namespace MapData
 
         private object[] ToRecord(AttributeCollection attributes)
         {
-            return fields.Select((field, i) => ToFieldValue(field, attributes.Get(i))).ToArray();
+            object[] record = new object[fields.Count];
+            for (int i = 0; i < fields.Count; i++)
+                record[i] = ToFieldValue(fields[i], attributes.Get(i));
+            return record;
         }
 
         private static bool IsNumber(DbfField field)
@@ -392,7 +462,10 @@ namespace MapData
                 return converter.IsTrue(0);
             // Text is cut to the field's width here, so what is kept matches what is written.
             if (field.FieldType != DbfType.Date)
-                return new string(converter.GetText(0).Take(field.Length).ToArray());
+            {
+                string text = converter.GetText(0);
+                return text.Length > field.Length ? text.Substring(0, field.Length) : text;
+            }
             return value is DateTime ? value : DateTime.TryParse(converter.GetText(0), CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : null;
         }
 
