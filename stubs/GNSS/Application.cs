@@ -18,25 +18,10 @@ namespace GNSS
 
     public interface IUnitSettings
     {
-        SystemType SystemType
-        {
-            get;
-        }
-
-        LinearUnit LinearUnit
-        {
-            get;
-        }
-
-        AngularUnit AngularUnit
-        {
-            get;
-        }
-
-        ConfidenceLevel ConfidenceLevel
-        {
-            get;
-        }
+        SystemType SystemType { get; }
+        LinearUnit LinearUnit { get; }
+        AngularUnit AngularUnit { get; }
+        ConfidenceLevel ConfidenceLevel { get; }
     }
 
     public enum SystemType { Geographic, Projected }
