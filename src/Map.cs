@@ -4,7 +4,6 @@ namespace MMO
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.IO;
-    using System.Linq;
     using System.Xml.Linq;
     using MapData;
     using MMO.Properties;
@@ -68,7 +67,8 @@ namespace MMO
             set
             {
                 distanceUnits = value;
-                UnitsChanged?.Invoke(this, EventArgs.Empty);
+                if (UnitsChanged != null)
+                    UnitsChanged(this, EventArgs.Empty);
             }
         }
 
@@ -79,7 +79,8 @@ namespace MMO
             set
             {
                 areaUnits = value;
-                UnitsChanged?.Invoke(this, EventArgs.Empty);
+                if (UnitsChanged != null)
+                    UnitsChanged(this, EventArgs.Empty);
             }
         }
 
@@ -107,13 +108,16 @@ namespace MMO
             if (coordSystem != null)
             {
                 coordSystemWkt = coordSystem.Value;
-                coordSystemName = (string)coordSystem.Attribute("Name") ?? "";
-                verticalDatumName = (string)coordSystem.Attribute("VerticalDatum") ?? "";
+                XAttribute nameAttribute = coordSystem.Attribute("Name");
+                coordSystemName = nameAttribute != null ? nameAttribute.Value : "";
+                XAttribute verticalDatumAttribute = coordSystem.Attribute("VerticalDatum");
+                verticalDatumName = verticalDatumAttribute != null ? verticalDatumAttribute.Value : "";
             }
             string folderPath = Path.GetDirectoryName(mapFilePath);
             foreach (XElement element in root.Elements("Layer"))
             {
-                string layerPath = Path.GetFullPath(Path.Combine(folderPath, (string)element.Attribute("Path") ?? ""));
+                XAttribute pathAttribute = element.Attribute("Path");
+                string layerPath = Path.GetFullPath(Path.Combine(folderPath, pathAttribute != null ? pathAttribute.Value : ""));
                 MapLayer layer = File.Exists(layerPath) ? AddLayer(layerPath) : null;
                 if (layer == null)
                     missingLayers.Add(layerPath);
@@ -165,12 +169,12 @@ namespace MMO
 
         public string GetCoordSystemWkt() { return coordSystemWkt; }
 
-        public void SetCoordSystemWkt(string wkt) { coordSystemWkt = wkt ?? ""; }
+        public void SetCoordSystemWkt(string wkt) { coordSystemWkt = wkt != null ? wkt : ""; }
 
         public void SetCoordSystemName(string systemName, string verticalDatumName)
         {
-            coordSystemName = systemName ?? "";
-            this.verticalDatumName = verticalDatumName ?? "";
+            coordSystemName = systemName != null ? systemName : "";
+            this.verticalDatumName = verticalDatumName != null ? verticalDatumName : "";
         }
 
         public int GetLayerCount() { return layers.Count; }
@@ -223,7 +227,14 @@ namespace MMO
 
         public IEnumerable<ShapeLayer> ShapeLayers()
         {
-            return layers.OfType<ShapeLayer>();
+            List<ShapeLayer> shapeLayers = new List<ShapeLayer>();
+            foreach (MapLayer layer in layers)
+            {
+                ShapeLayer shapeLayer = layer as ShapeLayer;
+                if (shapeLayer != null)
+                    shapeLayers.Add(shapeLayer);
+            }
+            return shapeLayers;
         }
 
         /// <summary>
@@ -231,7 +242,13 @@ namespace MMO
         /// </summary>
         public int GetExportableLayerCount()
         {
-            return layers.Count(layer => layer.isVisible && layer is VectorLayer);
+            int count = 0;
+            foreach (MapLayer layer in layers)
+            {
+                if (layer.isVisible && layer is VectorLayer)
+                    count++;
+            }
+            return count;
         }
 
         private int IndexBefore(MapLayer nextLayer)

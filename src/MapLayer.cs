@@ -50,7 +50,11 @@ namespace MMO
         public abstract bool GetBounds(ref MapRectangle bounds);
         public virtual void Close() { }
 
-        protected internal static void OnSettingsChanged(MapLayer layer) { SettingsChanged?.Invoke(layer, EventArgs.Empty); }
+        protected internal static void OnSettingsChanged(MapLayer layer)
+        {
+            if (SettingsChanged != null)
+                SettingsChanged(layer, EventArgs.Empty);
+        }
 
         /// <summary>
         /// Set by the map view whenever it zooms or pans: (left, top) are the map coordinates of

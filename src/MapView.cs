@@ -4,7 +4,6 @@ namespace MMO
     using System.Collections.Generic;
     using System.Drawing;
     using System.Drawing.Drawing2D;
-    using System.Linq;
     using System.Windows.Forms;
     using MapData;
 
@@ -24,7 +23,9 @@ namespace MMO
         private Point downPoint;
         private double downLeft, downTop;
         private bool dragging;
-        private (VectorLayer, int, int) shownSelection;
+        private VectorLayer shownLayer;
+        private int shownIndex;
+        private int shownPointIndex;
 
         public MapView()
         {
@@ -49,7 +50,12 @@ namespace MMO
                     if (outline == null)
                         path.AddEllipse(2, 2, 28, 28);
                     else
-                        path.AddPolygon(Enumerable.Range(0, outline.Length / 2).Select(i => new PointF(outline[2 * i], outline[2 * i + 1])).ToArray());
+                    {
+                        PointF[] corners = new PointF[outline.Length / 2];
+                        for (int i = 0; i < corners.Length; i++)
+                            corners[i] = new PointF(outline[2 * i], outline[2 * i + 1]);
+                        path.AddPolygon(corners);
+                    }
                     graphics.FillPath(Brushes.White, path);
                     graphics.DrawPath(pen, path);
                 }
@@ -69,7 +75,8 @@ namespace MMO
         // change whenever the program is idle.
         private void CheckSelection(object sender, EventArgs e)
         {
-            if (!Selection().Equals(shownSelection))
+            VectorFeature selected = ((MainForm)FindForm()).selectedFeature;
+            if (selected.layer != shownLayer || selected.index != shownIndex || selected.pointIndex != shownPointIndex)
                 Invalidate();
         }
 
@@ -113,14 +120,24 @@ namespace MMO
         }
 
         // The visible layers from the last of the list to the first, the order they are drawn in.
-        private static IEnumerable<MapLayer> DrawnLayers()
+        private static List<MapLayer> DrawnLayers()
         {
-            return Enumerable.Range(0, MainForm.map.GetLayerCount()).Reverse().Select(MainForm.map.GetLayer).Where(layer => layer.isVisible);
+            List<MapLayer> drawnLayers = new List<MapLayer>();
+            for (int i = MainForm.map.GetLayerCount() - 1; i >= 0; i--)
+            {
+                MapLayer layer = MainForm.map.GetLayer(i);
+                if (layer.isVisible)
+                    drawnLayers.Add(layer);
+            }
+            return drawnLayers;
         }
 
         private static PointF[] ScreenPoints(VectorLayer layer, int index)
         {
-            Line line = new VectorFeature { layer = layer, index = index }.GetLine();
+            VectorFeature feature = new VectorFeature();
+            feature.layer = layer;
+            feature.index = index;
+            Line line = feature.GetLine();
             PointF[] points = new PointF[line.GetPointCount()];
             MapPoint point = new MapPoint();
             for (int k = 0; k < points.Length; k++)
@@ -129,12 +146,6 @@ namespace MMO
                 points[k] = MapLayer.LayerToScreen(point.x, point.y);
             }
             return points;
-        }
-
-        private (VectorLayer, int, int) Selection()
-        {
-            VectorFeature selected = ((MainForm)FindForm()).selectedFeature;
-            return (selected.layer, selected.index, selected.pointIndex);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -154,18 +165,24 @@ namespace MMO
                     continue;
                 }
                 GeometryType type = layer.GetStorage().GetGeometryType();
-                IEnumerable<PointF[]> features = Enumerable.Range(0, layer.GetStorage().GetFeatureCount()).Select(i => ScreenPoints(layer, i));
+                int featureCount = layer.GetStorage().GetFeatureCount();
                 if (type == GeometryType.Point)
                 {
-                    layer.DrawSymbols(graphics, features.Select(points => points[0]).ToArray(), 12 * layer.LayerScale / 100f);
+                    PointF[] symbolPoints = new PointF[featureCount];
+                    for (int i = 0; i < featureCount; i++)
+                        symbolPoints[i] = ScreenPoints(layer, i)[0];
+                    layer.DrawSymbols(graphics, symbolPoints, 12 * layer.LayerScale / 100f);
                     continue;
                 }
                 using (Pen pen = layer.CreatePen())
                 using (Brush brush = layer.CreateFillBrush())
                 {
                     pen.Width *= layer.LayerScale / 100f;
-                    foreach (PointF[] points in features.Where(points => points.Length > 1))
+                    for (int i = 0; i < featureCount; i++)
                     {
+                        PointF[] points = ScreenPoints(layer, i);
+                        if (points.Length <= 1)
+                            continue;
                         if (type == GeometryType.Line)
                             graphics.DrawLines(pen, points);
                         else
@@ -180,7 +197,9 @@ namespace MMO
 
             // The selected feature is traced in translucent cyan, its current vertex boxed in red.
             VectorFeature selected = ((MainForm)FindForm()).selectedFeature;
-            shownSelection = Selection();
+            shownLayer = selected.layer;
+            shownIndex = selected.index;
+            shownPointIndex = selected.pointIndex;
             if (selected.IsValid)
             {
                 PointF[] points = ScreenPoints(selected.layer, selected.index);
@@ -250,8 +269,11 @@ namespace MMO
             VectorLayer bestLayer = null;
             int bestIndex = -1;
             double best = PickTolerance;
-            foreach (VectorLayer layer in DrawnLayers().OfType<VectorLayer>())
+            foreach (MapLayer mapLayer in DrawnLayers())
             {
+                VectorLayer layer = mapLayer as VectorLayer;
+                if (layer == null)
+                    continue;
                 bool polygon = layer.GetStorage().GetGeometryType() == GeometryType.Polygon;
                 for (int i = 0; i < layer.GetStorage().GetFeatureCount(); i++)
                 {

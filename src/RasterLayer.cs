@@ -1,12 +1,12 @@
 namespace MMO
 {
     using System;
+    using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Globalization;
     using System.IO;
-    using System.Linq;
     using MapData;
 
     /// <summary>
@@ -28,13 +28,26 @@ namespace MMO
         {
             filePath = Path.GetFullPath(fileName);
             string extension = Path.GetExtension(filePath).ToLowerInvariant().TrimStart('.');
-            string worldFilePath = new string[] { "" + extension[0] + extension[extension.Length - 1] + "w", extension[0] + "fw", extension + "w", "wld" }
-                .Select(worldExtension => Path.ChangeExtension(filePath, worldExtension))
-                .First(File.Exists);
+            string worldFilePath = null;
+            foreach (string worldExtension in new string[] { "" + extension[0] + extension[extension.Length - 1] + "w", extension[0] + "fw", extension + "w", "wld" })
+            {
+                string candidatePath = Path.ChangeExtension(filePath, worldExtension);
+                if (File.Exists(candidatePath))
+                {
+                    worldFilePath = candidatePath;
+                    break;
+                }
+            }
+            if (worldFilePath == null)
+                throw new FileNotFoundException();
             // A, D, B, E, C, F: pixel width, two rotation terms (not used), pixel height (negative
             // for north up), then the map coordinates of the centre of the top-left pixel.
-            double[] terms = File.ReadAllLines(worldFilePath).Where(line => line.Trim().Length > 0)
-                .Select(line => double.Parse(line, NumberStyles.Float, CultureInfo.InvariantCulture)).ToArray();
+            List<double> terms = new List<double>();
+            foreach (string line in File.ReadAllLines(worldFilePath))
+            {
+                if (line.Trim().Length > 0)
+                    terms.Add(double.Parse(line, NumberStyles.Float, CultureInfo.InvariantCulture));
+            }
             pixelWidth = terms[0];
             pixelHeight = terms[3];
             left = terms[4] - pixelWidth / 2;

@@ -3,7 +3,6 @@ namespace MMO
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using System.Linq;
     using MapData;
     using MMO.Properties;
     using AttributeCollection = MapData.AttributeCollection;
@@ -62,10 +61,17 @@ namespace MMO
         public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
             VectorFeature feature = value as VectorFeature;
-            IEnumerable<PropertyDescriptor> properties = feature != null
-                ? Enumerable.Range(0, feature.layer.LayerAttributes.Count).Select(field => (PropertyDescriptor)new AttributeDescriptor(feature, field))
-                : TypeDescriptor.GetProperties(value, attributes).Cast<PropertyDescriptor>()
-                    .Select(property => new PropertyDescriptorEx(property, Resources.ResourceManager.GetString(property.DisplayName)));
+            List<PropertyDescriptor> properties = new List<PropertyDescriptor>();
+            if (feature != null)
+            {
+                for (int field = 0; field < feature.layer.LayerAttributes.Count; field++)
+                    properties.Add(new AttributeDescriptor(feature, field));
+            }
+            else
+            {
+                foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(value, attributes))
+                    properties.Add(new PropertyDescriptorEx(property, Resources.ResourceManager.GetString(property.DisplayName)));
+            }
             return new PropertyDescriptorCollection(properties.ToArray());
         }
 

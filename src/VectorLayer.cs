@@ -8,7 +8,6 @@ namespace MMO
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
     using System.IO;
-    using System.Linq;
     using System.Windows.Forms;
     using MapData;
 
@@ -53,7 +52,12 @@ namespace MMO
         [Browsable(false)]
         public MapLayerAttributeCollection LayerAttributes
         {
-            get { return layerAttributes ?? (layerAttributes = new MapLayerAttributeCollection(this)); }
+            get
+            {
+                if (layerAttributes == null)
+                    layerAttributes = new MapLayerAttributeCollection(this);
+                return layerAttributes;
+            }
         }
 
         [TypeConverter(typeof(GlobalizedEnumConverter<LayerSymbolType>))]
@@ -134,7 +138,11 @@ namespace MMO
             using (Image image = symbols.Images[(int)LayerSymbol])
             using (ImageAttributes attributes = new ImageAttributes())
             {
-                attributes.SetColorMatrix(new ColorMatrix { Matrix00 = color.R / 255f, Matrix11 = color.G / 255f, Matrix22 = color.B / 255f });
+                ColorMatrix matrix = new ColorMatrix();
+                matrix.Matrix00 = color.R / 255f;
+                matrix.Matrix11 = color.G / 255f;
+                matrix.Matrix22 = color.B / 255f;
+                attributes.SetColorMatrix(matrix);
                 foreach (PointF point in points)
                     graphics.DrawImage(image, new Rectangle((int)(point.X - size / 2), (int)(point.Y - size / 2), (int)size, (int)size), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
             }
@@ -153,10 +161,10 @@ namespace MMO
                 switch (GetStorage().GetGeometryType())
                 {
                     case GeometryType.Point:
-                        DrawSymbols(graphics, new[] { new PointF(8, 8) }, 15);
+                        DrawSymbols(graphics, new PointF[] { new PointF(8, 8) }, 15);
                         break;
                     case GeometryType.Line:
-                        graphics.DrawLines(pen, new[] { new Point(1, 14), new Point(5, 4), new Point(10, 11), new Point(14, 1) });
+                        graphics.DrawLines(pen, new Point[] { new Point(1, 14), new Point(5, 4), new Point(10, 11), new Point(14, 1) });
                         break;
                     default:
                         Point[] outline = { new Point(2, 2), new Point(14, 4), new Point(12, 14), new Point(3, 11) };
@@ -257,7 +265,12 @@ namespace MMO
                 this.layer = layer;
                 VectorStorage storage = layer.GetStorage();
                 string menuListPath = BasePath + ".mnd";
-                List<string> menuNames = File.Exists(menuListPath) ? File.ReadAllLines(menuListPath).Select(line => line.Trim()).ToList() : new List<string>();
+                List<string> menuNames = new List<string>();
+                if (File.Exists(menuListPath))
+                {
+                    foreach (string line in File.ReadAllLines(menuListPath))
+                        menuNames.Add(line.Trim());
+                }
                 for (int i = 0; i < storage.GetFieldCount(); i++)
                 {
                     AttributeField field = storage.GetField(i);
@@ -266,10 +279,23 @@ namespace MMO
                     definition.type = field.Type;
                     definition.width = field.Width;
                     definition.precision = field.Precision;
-                    definition.isMenu = field.Type == AttributeType.Text && menuNames.Contains(field.Name, StringComparer.OrdinalIgnoreCase);
+                    if (field.Type == AttributeType.Text)
+                    {
+                        foreach (string menuName in menuNames)
+                        {
+                            if (string.Equals(menuName, field.Name, StringComparison.OrdinalIgnoreCase))
+                                definition.isMenu = true;
+                        }
+                    }
                     string menuPath = BasePath + field.Name + ".mnu";
                     if (definition.isMenu && File.Exists(menuPath))
-                        definition.menuItems = File.ReadAllLines(menuPath).Where(line => line.Length > 0).ToList();
+                    {
+                        foreach (string line in File.ReadAllLines(menuPath))
+                        {
+                            if (line.Length > 0)
+                                definition.menuItems.Add(line);
+                        }
+                    }
                     definitions.Add(definition);
                 }
             }
@@ -292,15 +318,25 @@ namespace MMO
             {
                 try
                 {
-                    bool saved = layer.GetStorage().SetFields(definitions.Select(definition =>
-                        new AttributeField(definition.name, definition.isMenu ? AttributeType.Text : definition.type, definition.width, definition.precision)).ToList());
-                    List<string> menuNames = definitions.Where(definition => definition.isMenu).Select(definition => definition.name).ToList();
+                    List<AttributeField> fields = new List<AttributeField>();
+                    foreach (MapLayerAttributeDefinition definition in definitions)
+                        fields.Add(new AttributeField(definition.name, definition.isMenu ? AttributeType.Text : definition.type, definition.width, definition.precision));
+                    bool saved = layer.GetStorage().SetFields(fields);
+                    List<string> menuNames = new List<string>();
+                    foreach (MapLayerAttributeDefinition definition in definitions)
+                    {
+                        if (definition.isMenu)
+                            menuNames.Add(definition.name);
+                    }
                     if (menuNames.Count > 0)
                         File.WriteAllLines(BasePath + ".mnd", menuNames);
                     else
                         File.Delete(BasePath + ".mnd");
-                    foreach (MapLayerAttributeDefinition definition in definitions.Where(definition => definition.isMenu))
-                        File.WriteAllLines(BasePath + definition.name + ".mnu", definition.menuItems);
+                    foreach (MapLayerAttributeDefinition definition in definitions)
+                    {
+                        if (definition.isMenu)
+                            File.WriteAllLines(BasePath + definition.name + ".mnu", definition.menuItems);
+                    }
                     return saved;
                 }
                 catch (IOException)

@@ -1,7 +1,6 @@
 namespace MMO
 {
     using System.Collections;
-    using System.Linq;
     using MapData;
 
     /// <summary>
@@ -11,15 +10,21 @@ namespace MMO
     {
         public void Add(VectorLayer layer) { List.Add(layer); }
 
-        public VectorLayer this[int index] { get { return (VectorLayer)List[index]; } }
-
         /// <summary>
         /// Puts point layers first, then line layers, then polygon layers (the order GPX wants its
         /// waypoints, routes and tracks), keeping the map order within each kind.
         /// </summary>
         public void Sort()
         {
-            VectorLayer[] sorted = InnerList.Cast<VectorLayer>().OrderBy(layer => Rank(layer.GetStorage().GetGeometryType())).ToArray();
+            ArrayList sorted = new ArrayList();
+            for (int rank = 0; rank <= 2; rank++)
+            {
+                foreach (VectorLayer layer in InnerList)
+                {
+                    if (Rank(layer.GetStorage().GetGeometryType()) == rank)
+                        sorted.Add(layer);
+                }
+            }
             InnerList.Clear();
             InnerList.AddRange(sorted);
         }
