@@ -8,14 +8,17 @@ namespace MMO
     /// </summary>
     public class BaseReferenceStation
     {
+        private string fileName;
+        private Position position;
+
         public BaseReferenceStation(string fileName, Position position = default(Position))
         {
-            FileName = fileName;
-            Position = position;
+            this.fileName = fileName;
+            this.position = position;
         }
 
-        public string FileName { get; }
+        public string FileName { get { return fileName; } }
 
-        public Position Position { get; }
+        public Position Position { get { return position; } }
     }
 }

@@ -1649,8 +1649,6 @@ namespace MMO
                         }
                     }
                 }
-                else
-                    progressForm.OnProcessFileError(new RawDataProcessFileStatus(roverRawDataFile.FileName, "", RawDataProcessFileStatus.StatusCode.NoReference));
             }
             
             // Layers are updated, vectors created and QC run only when at least one baseline

@@ -6,9 +6,13 @@ namespace MMO
     /// </summary>
     public class QualityControl
     {
-        public double MaxHRMS { get; set; } = 0.5;
-        public double MaxVRMS { get; set; } = 1.0;
-        public double MaxPDOP { get; set; } = 6.0;
+        private double maxHRMS = 0.5;
+        private double maxVRMS = 1.0;
+        private double maxPDOP = 6.0;
+
+        public double MaxHRMS { get { return maxHRMS; } set { maxHRMS = value; } }
+        public double MaxVRMS { get { return maxVRMS; } set { maxVRMS = value; } }
+        public double MaxPDOP { get { return maxPDOP; } set { maxPDOP = value; } }
 
         /// <summary>
         /// True when all three values are within their limits; a value equal to its limit passes.

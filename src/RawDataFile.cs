@@ -1,6 +1,14 @@
 using TransfoProxy;
 using MapData;
 using GNSS;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Xml.Serialization;
+using GppProxy;
+using MMO.Properties;
 
 namespace MMO
 {
@@ -24,19 +32,6 @@ namespace MMO
 		void OnUpdateShapeFile(RawDataUpdateShapeFileStatus status);
 		void OnUpdateShapeFileError(RawDataUpdateShapeFileStatus status);
 	}
-}
-
-namespace MMO
-{
-	using System;
-	using System.Collections.Generic;
-	using System.ComponentModel;
-	using System.Globalization;
-	using System.IO;
-	using System.Linq;
-	using System.Xml.Serialization;
-	using GppProxy;
-	using MMO.Properties;
 
 	/// <summary>
 	/// A rover or reference raw-data file of the map, stored as XML in the `.raw` list. Import
@@ -62,8 +57,17 @@ namespace MMO
 		static MCoordSystemEx wgs84;
 		private IRawDataManager rawDataManager;
 		private BaseReferenceStation baseStation;
+		private string fileName;
+		private string postProcessingFileName;
+		private string stationName;
+		private double x;
+		private double y;
+		private double z;
 		private DateTime startTime;
 		private DateTime endTime;
+		private string measurements;
+		private DataType fileType;
+		private FileFormatType sourceFileFormat;
 
 		public RawDataFile()
 		{
@@ -86,26 +90,26 @@ namespace MMO
 		/// A full path until RemoveAbsolutePath, then the name in the raw data folder.
 		/// </summary>
 		[ReadOnly(true)]
-		public string FileName { get; set; }
+		public string FileName { get { return fileName; } set { fileName = value; } }
 
 		[Browsable(false)]
-		public string PostProcessingFileName { get; set; }
+		public string PostProcessingFileName { get { return postProcessingFileName; } set { postProcessingFileName = value; } }
 
 		[ReadOnly(true)]
-		public string StationName { get; set; }
+		public string StationName { get { return stationName; } set { stationName = value; } }
 
 		/// <summary>
 		/// Earth-centred WGS 84 position in metres: the mean of a rover's fixes, a reference's
 		/// station position.
 		/// </summary>
 		[Browsable(false)]
-		public double X { get; set; }
+		public double X { get { return x; } set { x = value; } }
 
 		[Browsable(false)]
-		public double Y { get; set; }
+		public double Y { get { return y; } set { y = value; } }
 
 		[Browsable(false)]
-		public double Z { get; set; }
+		public double Z { get { return z; } set { z = value; } }
 
 		/// <summary>
 		/// UTC; a local time given is converted and any other kind is taken as UTC.
@@ -125,13 +129,13 @@ namespace MMO
 		}
 
 		[ReadOnly(true)]
-		public string Measurements { get; set; }
+		public string Measurements { get { return measurements; } set { measurements = value; } }
 
 		[ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<DataType>))]
-		public DataType FileType { get; set; }
+		public DataType FileType { get { return fileType; } set { fileType = value; } }
 
 		[ReadOnly(true), TypeConverter(typeof(GlobalizedEnumConverter<FileFormatType>))]
-		public FileFormatType SourceFileFormat { get; set; }
+		public FileFormatType SourceFileFormat { get { return sourceFileFormat; } set { sourceFileFormat = value; } }
 
 		[TypeConverter(typeof(LatitudeConverter))]
 		public double Latitude
@@ -206,8 +210,14 @@ namespace MMO
 				return FileFormatType.Unknown;
 			if (char.ToLower(name[0]) != 'a' && File.Exists(Path.Combine(folder, "a" + name.Substring(1))))
 				return FileFormatType.ATOM;
-			if (fenteraPrefixes.IndexOf(char.ToUpper(name[0])) < 0 && fenteraPrefixes.Any(prefix => File.Exists(Path.Combine(folder, prefix + name.Substring(1)))))
-				return FileFormatType.FENTERA;
+			if (fenteraPrefixes.IndexOf(char.ToUpper(name[0])) < 0)
+			{
+				foreach (char prefix in fenteraPrefixes)
+				{
+					if (File.Exists(Path.Combine(folder, prefix + name.Substring(1))))
+						return FileFormatType.FENTERA;
+				}
+			}
 			return FileFormatType.Unknown;
 		}
 
@@ -283,7 +293,7 @@ namespace MMO
 			RawDataSummary summary;
 			try
 			{
-				summary = RawDataReader.Convert(FileName, postProcessingFilePath, percentage => OnImportFile(new RawDataImportFileStatus(name, percentage)));
+				summary = RawDataReader.Convert(FileName, postProcessingFilePath, OnConvertProgress);
 			}
 			catch (Exception exception)
 			{
@@ -311,6 +321,11 @@ namespace MMO
 			return true;
 		}
 
+		void OnConvertProgress(int percentage)
+		{
+			OnImportFile(new RawDataImportFileStatus(Path.GetFileName(FileName), percentage));
+		}
+
 		/// <summary>
 		/// Keeps only the file names, so the list stays valid when the map folder moves.
 		/// </summary>
@@ -327,32 +342,38 @@ namespace MMO
 
 		public void OnImportFile(RawDataImportFileStatus status)
 		{
-			rawDataManager?.OnImportFile(status);
+			if (rawDataManager != null)
+				rawDataManager.OnImportFile(status);
 		}
 
 		public void OnImportFileError(RawDataImportFileStatus status)
 		{
-			rawDataManager?.OnImportFileError(status);
+			if (rawDataManager != null)
+				rawDataManager.OnImportFileError(status);
 		}
 
 		public void OnProcessFile(RawDataProcessFileStatus status)
 		{
-			rawDataManager?.OnProcessFile(status);
+			if (rawDataManager != null)
+				rawDataManager.OnProcessFile(status);
 		}
 
 		public void OnProcessFileError(RawDataProcessFileStatus status)
 		{
-			rawDataManager?.OnProcessFileError(status);
+			if (rawDataManager != null)
+				rawDataManager.OnProcessFileError(status);
 		}
 
 		public void OnUpdateShapeFile(RawDataUpdateShapeFileStatus status)
 		{
-			rawDataManager?.OnUpdateShapeFile(status);
+			if (rawDataManager != null)
+				rawDataManager.OnUpdateShapeFile(status);
 		}
 
 		public void OnUpdateShapeFileError(RawDataUpdateShapeFileStatus status)
 		{
-			rawDataManager?.OnUpdateShapeFileError(status);
+			if (rawDataManager != null)
+				rawDataManager.OnUpdateShapeFileError(status);
 		}
 
 		public class KnownStation
@@ -395,10 +416,20 @@ namespace MMO
 
 			public bool Save(string filePath)
 			{
+				List<KnownStation> stations = new List<KnownStation>();
+				foreach (KeyValuePair<string, Position> pair in this)
+				{
+					KnownStation station = new KnownStation();
+					station.Name = pair.Key;
+					station.X = pair.Value.x;
+					station.Y = pair.Value.y;
+					station.Z = pair.Value.z;
+					stations.Add(station);
+				}
 				try
 				{
 					using (StreamWriter writer = new StreamWriter(filePath))
-						serializer.Serialize(writer, this.Select(pair => new KnownStation { Name = pair.Key, X = pair.Value.x, Y = pair.Value.y, Z = pair.Value.z }).ToArray());
+						serializer.Serialize(writer, stations.ToArray());
 					return true;
 				}
 				catch (Exception)

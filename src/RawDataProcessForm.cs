@@ -40,37 +40,43 @@ namespace MMO
         public void OnImportFile(RawDataImportFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnImportFile(status);
+            if (rawDataManager != null)
+                rawDataManager.OnImportFile(status);
         }
 
         public void OnImportFileError(RawDataImportFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnImportFileError(status);
+            if (rawDataManager != null)
+                rawDataManager.OnImportFileError(status);
         }
 
         public void OnProcessFile(RawDataProcessFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnProcessFile(status);
+            if (rawDataManager != null)
+                rawDataManager.OnProcessFile(status);
         }
 
         public void OnProcessFileError(RawDataProcessFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnProcessFileError(status);
+            if (rawDataManager != null)
+                rawDataManager.OnProcessFileError(status);
         }
 
         public void OnUpdateShapeFile(RawDataUpdateShapeFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnUpdateShapeFile(status);
+            if (rawDataManager != null)
+                rawDataManager.OnUpdateShapeFile(status);
         }
 
         public void OnUpdateShapeFileError(RawDataUpdateShapeFileStatus status)
         {
             ShowStatus(status);
-            rawDataManager?.OnUpdateShapeFileError(status);
+            if (rawDataManager != null)
+                rawDataManager.OnUpdateShapeFileError(status);
         }
     }
 }

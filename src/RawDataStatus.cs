@@ -8,26 +8,31 @@ namespace MMO
     /// </summary>
     public abstract class RawDataStatus
     {
+        private string operation;
+        private int percentage;
+        private bool isError;
+        private string message;
+
         protected RawDataStatus(string operation, int percentage, string message)
         {
-            Operation = operation;
-            Percentage = percentage;
-            Message = message;
+            this.operation = operation;
+            this.percentage = percentage;
+            this.message = message;
         }
 
         protected RawDataStatus(string operation, string message)
             : this(operation, 100, message)
         {
-            IsError = true;
+            isError = true;
         }
 
-        public string Operation { get; }
+        public string Operation { get { return operation; } }
 
-        public int Percentage { get; }
+        public int Percentage { get { return percentage; } }
 
-        public bool IsError { get; }
+        public bool IsError { get { return isError; } }
 
-        public string Message { get; }
+        public string Message { get { return message; } }
     }
 
     public class RawDataImportFileStatus : RawDataStatus
@@ -53,7 +58,7 @@ namespace MMO
 
     public class RawDataProcessFileStatus : RawDataStatus
     {
-        public enum StatusCode { Failed, NoVectors, NoReference }
+        public enum StatusCode { Failed, NoVectors }
 
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, int percentage)
             : base(Resources.RawDataPostProcessing, percentage, string.Format(Resources.ProcessingFileFormat, roverFileName, referenceFileName))
@@ -61,7 +66,7 @@ namespace MMO
         }
 
         public RawDataProcessFileStatus(string roverFileName, string referenceFileName, StatusCode statusCode)
-            : base(Resources.RawDataPostProcessing, string.Format(new[] { Resources.ProcessFailedFormat, Resources.ProcessNoVectorsFormat, Resources.ProcessNoReferenceFormat }[(int)statusCode],
+            : base(Resources.RawDataPostProcessing, string.Format(new[] { Resources.ProcessFailedFormat, Resources.ProcessNoVectorsFormat }[(int)statusCode],
                 roverFileName, referenceFileName))
         {
         }

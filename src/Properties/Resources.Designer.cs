@@ -810,12 +810,6 @@ namespace MMO.Properties {
             }
         }
         
-        internal static string ProcessNoReferenceFormat {
-            get {
-                return ResourceManager.GetString("ProcessNoReferenceFormat", resourceCulture);
-            }
-        }
-        
         internal static string ProcessNoVectorsFormat {
             get {
                 return ResourceManager.GetString("ProcessNoVectorsFormat", resourceCulture);

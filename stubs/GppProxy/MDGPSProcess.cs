@@ -1,5 +1,5 @@
 // Stand-in for the commercial GNSS baseline post-processing engine. It does no carrier-phase
-// processing: it reads the two post-processing files (format in notes/PPFILE.md) and averages
+// processing: it reads the two post-processing files (format in RawDataReader.cs) and averages
 // the rover's own fixes over each stretch where the rover stood still, inside the processing
 // window and the span the reference file covers. The vector is drawn from the base coordinate
 // given by SetBaseSiteCoord to that mean. It has no settings folder, and the observation
@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Threading;
 
 namespace GppProxy
@@ -134,7 +133,8 @@ namespace GppProxy
 
         public void Dispose()
         {
-            thread?.Join();
+            if (thread != null)
+                thread.Join();
         }
 
         private void Process()
@@ -153,7 +153,11 @@ namespace GppProxy
             {
                 double first = Math.Max(startTime, reference[0][0]) - TimeTolerance;
                 double last = Math.Min(stopTime, reference[reference.Count - 1][0]) + TimeTolerance;
-                common = rover.FindAll(e => e[0] >= first && e[0] <= last);
+                foreach (double[] epoch in rover)
+                {
+                    if (epoch[0] >= first && epoch[0] <= last)
+                        common.Add(epoch);
+                }
             }
             if (common.Count == 0)
             {
@@ -168,7 +172,10 @@ namespace GppProxy
             for (int i = 0; i < common.Count; i++)
             {
                 int n = i - start;
-                if (n > 0 && Math.Sqrt(Enumerable.Range(1, 3).Sum(k => Math.Pow(common[i][k] - sum[k] / n, 2))) > StillRadius)
+                double squares = 0;
+                for (int k = 1; k < 4; k++)
+                    squares += Math.Pow(common[i][k] - sum[k] / n, 2);
+                if (n > 0 && Math.Sqrt(squares) > StillRadius)
                 {
                     AddSolution(common.GetRange(start, n));
                     start = i;
@@ -207,23 +214,38 @@ namespace GppProxy
                 for (int i = 1; i < 4; i++)
                     for (int j = 1; j < 4; j++)
                         c[i, j] += (e[i] - m[i]) * (e[j] - m[j]) / n;
-            Func<int, int, double> correl = (i, j) => c[i, i] * c[j, j] > 0 ? c[i, j] / Math.Sqrt(c[i, i] * c[j, j]) : 0;
+            double sats = stretch[0][5];
+            foreach (double[] e in stretch)
+                if (e[5] < sats)
+                    sats = e[5];
 
             double first = stretch[0][0], last = stretch[n - 1][0], middle = (first + last) / 2;
             int week = (int)Math.Floor(middle / SecondsPerWeek);
-            solutions.Enqueue(new MDGPSSolution
-            {
-                X = m[1], Y = m[2], Z = m[3],
-                ErrorX = Math.Sqrt(c[1, 1]), ErrorY = Math.Sqrt(c[2, 2]), ErrorZ = Math.Sqrt(c[3, 3]),
-                CorrelXY = correl(1, 2), CorrelXZ = correl(1, 3), CorrelYZ = correl(2, 3),
-                DeltaX = m[1] - baseSite[0], DeltaY = m[2] - baseSite[1], DeltaZ = m[3] - baseSite[2],
-                PDOP = m[4],
-                Week = week,
-                SecOfWeek = middle - week * SecondsPerWeek,
-                Span = (last - first) / 2,
-                Epoch = n,
-                Sats = (int)stretch.Min(e => e[5])
-            });
+            MDGPSSolution solution = new MDGPSSolution();
+            solution.X = m[1];
+            solution.Y = m[2];
+            solution.Z = m[3];
+            solution.ErrorX = Math.Sqrt(c[1, 1]);
+            solution.ErrorY = Math.Sqrt(c[2, 2]);
+            solution.ErrorZ = Math.Sqrt(c[3, 3]);
+            solution.CorrelXY = Correl(c, 1, 2);
+            solution.CorrelXZ = Correl(c, 1, 3);
+            solution.CorrelYZ = Correl(c, 2, 3);
+            solution.DeltaX = m[1] - baseSite[0];
+            solution.DeltaY = m[2] - baseSite[1];
+            solution.DeltaZ = m[3] - baseSite[2];
+            solution.PDOP = m[4];
+            solution.Week = week;
+            solution.SecOfWeek = middle - week * SecondsPerWeek;
+            solution.Span = (last - first) / 2;
+            solution.Epoch = n;
+            solution.Sats = (int)sats;
+            solutions.Enqueue(solution);
+        }
+
+        private static double Correl(double[,] c, int i, int j)
+        {
+            return c[i, i] * c[j, j] > 0 ? c[i, j] / Math.Sqrt(c[i, i] * c[j, j]) : 0;
         }
 
         /// <summary>
@@ -237,11 +259,18 @@ namespace GppProxy
                 string[] lines = File.ReadAllLines(path);
                 if (!lines[0].StartsWith("MMOPP "))
                     return null;
-                return lines.Where(line => line.StartsWith("EPOCH ")).Select(line =>
+                List<double[]> epochs = new List<double[]>();
+                foreach (string line in lines)
                 {
-                    double[] p = line.Split(' ').Skip(1).Select(text => double.Parse(text, CultureInfo.InvariantCulture)).ToArray();
-                    return new[] { p[0] * SecondsPerWeek + p[1], p[2], p[3], p[4], p[5], p[6] };
-                }).ToList();
+                    if (!line.StartsWith("EPOCH "))
+                        continue;
+                    string[] fields = line.Split(' ');
+                    double[] p = new double[fields.Length - 1];
+                    for (int k = 1; k < fields.Length; k++)
+                        p[k - 1] = double.Parse(fields[k], CultureInfo.InvariantCulture);
+                    epochs.Add(new double[] { p[0] * SecondsPerWeek + p[1], p[2], p[3], p[4], p[5], p[6] });
+                }
+                return epochs;
             }
             catch (Exception)
             {

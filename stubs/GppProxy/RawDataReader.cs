@@ -1,10 +1,13 @@
 // Stand-in for the GNSS engine's raw-data reader: turns a SiRF binary rover file or a RINEX 2
-// observation file into the post-processing file the engine reads (/work/notes/PPFILE.md).
+// observation file into the post-processing file the engine reads. That file is text, one record
+// to a line, fields split by single spaces, numbers in the invariant culture: the header lines
+// "MMOPP 1", "FORMAT SIRF" or "FORMAT RINEX", "STATION name" and "POSITION x y z" (Earth-centred
+// metres), then one "EPOCH week seconds x y z dop sats" line per epoch (GPS week and seconds of
+// week, the fix, its dop and satellite count; a RINEX epoch has the header position and dop 0).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
 using GNSS;
 
@@ -98,7 +101,7 @@ namespace GppProxy
             {
                 int length = (data[i + 2] << 8 | data[i + 3]) & 0x7FFF, p = i + 4, end = p + length;
                 if (data[i] != 0xA0 || data[i + 1] != 0xA2 || end + 4 > data.Length || data[end + 2] != 0xB0 || data[end + 3] != 0xB3
-                    || (new ArraySegment<byte>(data, p, length).Sum(b => b) & 0x7FFF) != (data[end] << 8 | data[end + 1]))
+                    || (Sum(data, p, length) & 0x7FFF) != (data[end] << 8 | data[end + 1]))
                 {
                     i++;
                     continue;
@@ -115,6 +118,14 @@ namespace GppProxy
                 progress((int)(100L * i / data.Length));
             }
             summary.Position = new Position(x / summary.Epochs, y / summary.Epochs, z / summary.Epochs);
+        }
+
+        static int Sum(byte[] data, int offset, int count)
+        {
+            int sum = 0;
+            for (int k = offset; k < offset + count; k++)
+                sum += data[k];
+            return sum;
         }
 
         /// <summary>

@@ -13,6 +13,10 @@ namespace WebData
         private ListView stationListView = NewListView("Station", "Distance");
         private Label statusLabel = new Label { Dock = DockStyle.Bottom, Height = 40, AutoEllipsis = true };
         private Button downloadButton = new Button { Text = "Download" };
+        private double shortDistanceToMeters = 1.0;
+        private string shortDistanceUnitSymbol = "m";
+        private double longDistanceToMeters = 1000.0;
+        private string longDistanceUnitSymbol = "km";
 
         public WebRawDataForm(WebRawDataManager manager)
         {
@@ -38,10 +42,10 @@ namespace WebData
                 observationListView.Items.Add(new ListViewItem(new[] { observation.FileName, observation.StartTime.ToString("yyyy-MM-dd HH:mm:ss"), observation.EndTime.ToString("yyyy-MM-dd HH:mm:ss") }) { Tag = observation });
         }
 
-        public double ShortDistanceToMeters { get; set; } = 1.0;
-        public string ShortDistanceUnitSymbol { get; set; } = "m";
-        public double LongDistanceToMeters { get; set; } = 1000.0;
-        public string LongDistanceUnitSymbol { get; set; } = "km";
+        public double ShortDistanceToMeters { get { return shortDistanceToMeters; } set { shortDistanceToMeters = value; } }
+        public string ShortDistanceUnitSymbol { get { return shortDistanceUnitSymbol; } set { shortDistanceUnitSymbol = value; } }
+        public double LongDistanceToMeters { get { return longDistanceToMeters; } set { longDistanceToMeters = value; } }
+        public string LongDistanceUnitSymbol { get { return longDistanceUnitSymbol; } set { longDistanceUnitSymbol = value; } }
 
         /// <summary>
         /// The units are set after construction, so the stations are listed when the dialog
@@ -50,7 +54,16 @@ namespace WebData
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            observationListView.Items[Math.Max(0, manager.SubmittedObservations.FindIndex(observation => observation.Selected))].Selected = true;
+            int index = 0;
+            for (int i = 0; i < manager.SubmittedObservations.Count; i++)
+            {
+                if (manager.SubmittedObservations[i].Selected)
+                {
+                    index = i;
+                    break;
+                }
+            }
+            observationListView.Items[index].Selected = true;
         }
 
         static ListView NewListView(params string[] columns)

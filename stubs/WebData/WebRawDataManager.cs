@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using GNSS;
 using TransfoProxy;
@@ -17,24 +16,30 @@ namespace WebData
     /// </summary>
     public class WebRawDataObservation
     {
+        private string fileName;
+        private Position position;
+        private DateTime startTime;
+        private DateTime endTime;
+        private bool selected;
+
         public WebRawDataObservation(string fileName, string stationName, Position position, DateTime startTime, DateTime endTime)
         {
-            FileName = fileName;
-            Position = position;
+            this.fileName = fileName;
+            this.position = position;
             // Times read back from XML may come as local times; the daily files go by UTC days.
-            StartTime = startTime.Kind == DateTimeKind.Local ? startTime.ToUniversalTime() : startTime;
-            EndTime = endTime.Kind == DateTimeKind.Local ? endTime.ToUniversalTime() : endTime;
+            this.startTime = startTime.Kind == DateTimeKind.Local ? startTime.ToUniversalTime() : startTime;
+            this.endTime = endTime.Kind == DateTimeKind.Local ? endTime.ToUniversalTime() : endTime;
         }
 
-        public string FileName { get; }
-        public Position Position { get; }
-        public DateTime StartTime { get; }
-        public DateTime EndTime { get; }
+        public string FileName { get { return fileName; } }
+        public Position Position { get { return position; } }
+        public DateTime StartTime { get { return startTime; } }
+        public DateTime EndTime { get { return endTime; } }
 
         /// <summary>
         /// The observation the download dialog starts with.
         /// </summary>
-        public bool Selected { get; set; }
+        public bool Selected { get { return selected; } set { selected = value; } }
     }
 
     /// <summary>
@@ -42,14 +47,19 @@ namespace WebData
     /// </summary>
     public class WebRawDataOutputFile
     {
-        public string FileName { get; set; }
-        public Position Position { get; set; }
+        private string fileName;
+        private Position position;
+
+        public string FileName { get { return fileName; } set { fileName = value; } }
+        public Position Position { get { return position; } set { position = value; } }
     }
 
     public class WebRawDataManager
     {
         private WebReferenceStationNetwork network;
         private string rawDataFolderPath;
+        private List<WebRawDataObservation> submittedObservations = new List<WebRawDataObservation>();
+        private List<WebRawDataOutputFile> outputFiles = new List<WebRawDataOutputFile>();
 
         /// <summary>
         /// Positions and distances are Earth-centred, so the map's coordinate system is not needed.
@@ -65,13 +75,23 @@ namespace WebData
             SubmittedObservations.Add(observation);
         }
 
-        public List<WebRawDataObservation> SubmittedObservations { get; } = new List<WebRawDataObservation>();
+        public List<WebRawDataObservation> SubmittedObservations { get { return submittedObservations; } }
 
-        public List<WebRawDataOutputFile> OutputFiles { get; } = new List<WebRawDataOutputFile>();
+        public List<WebRawDataOutputFile> OutputFiles { get { return outputFiles; } }
 
         public List<WebReferenceStation> GetNearestStations(WebRawDataObservation observation)
         {
-            return network.Stations.OrderBy(station => station.Position.GetDistance(observation.Position)).ToList();
+            List<WebReferenceStation> stations = new List<WebReferenceStation>();
+            foreach (WebReferenceStation station in network.Stations)
+            {
+                // After the stations as near or nearer, so equal distances keep the list's order.
+                double distance = station.Position.GetDistance(observation.Position);
+                int index = stations.Count;
+                while (index > 0 && stations[index - 1].Position.GetDistance(observation.Position) > distance)
+                    index--;
+                stations.Insert(index, station);
+            }
+            return stations;
         }
 
         /// <summary>

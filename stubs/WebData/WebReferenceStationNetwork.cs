@@ -12,25 +12,31 @@ namespace WebData
 {
     public class WebReferenceStation
     {
-        public string Name { get; set; }
+        private string name;
+        private Position position;
+        private string filePattern;
+
+        public string Name { get { return name; } set { name = value; } }
 
         /// <summary>
         /// WGS 84 Earth-centred X, Y, Z in metres.
         /// </summary>
-        public Position Position { get; set; }
+        public Position Position { get { return position; } set { position = value; } }
 
         /// <summary>
         /// Address of a daily RINEX 2 observation file, with the placeholders {server}, {station},
         /// {year}, {yy} and {doy} (UTC day of the year, three digits).
         /// </summary>
-        public string FilePattern { get; set; }
+        public string FilePattern { get { return filePattern; } set { filePattern = value; } }
     }
 
     public class WebReferenceStationNetwork
     {
         public const string StationListFileName = "ReferenceStations.xml";
 
-        public List<WebReferenceStation> Stations { get; } = new List<WebReferenceStation>();
+        private List<WebReferenceStation> stations = new List<WebReferenceStation>();
+
+        public List<WebReferenceStation> Stations { get { return stations; } }
 
         // The address {server} stands for in the file patterns.
         private string serverAddress;
@@ -49,9 +55,17 @@ namespace WebData
             serverAddress = document.DocumentElement.GetAttribute("server").TrimEnd('/');
             foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Station"))
             {
-                Func<string, double> number = name => double.Parse(element.GetAttribute(name), CultureInfo.InvariantCulture);
-                Stations.Add(new WebReferenceStation { Name = element.GetAttribute("name"), Position = new Position(number("x"), number("y"), number("z")), FilePattern = element.GetAttribute("files") });
+                WebReferenceStation station = new WebReferenceStation();
+                station.Name = element.GetAttribute("name");
+                station.Position = new Position(Number(element, "x"), Number(element, "y"), Number(element, "z"));
+                station.FilePattern = element.GetAttribute("files");
+                Stations.Add(station);
             }
+        }
+
+        private static double Number(XmlElement element, string name)
+        {
+            return double.Parse(element.GetAttribute(name), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
