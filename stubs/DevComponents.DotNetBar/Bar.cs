@@ -13,29 +13,40 @@ namespace DevComponents.DotNetBar
     public class Bar : Control, ISupportInitialize
     {
         private readonly ToolStrip strip = RibbonControl.NewStrip();
+        private readonly SubItemsCollection items;
+        private eBarType barType;
+        private eDockSide dockSide;
+        private eGrabHandleStyle grabHandleStyle;
+        private bool stretch;
+        private eDotNetBarStyle style;
 
         public Bar()
         {
-            Items = new SubItemsCollection(null) { Changed = Rebuild };
+            items = new SubItemsCollection(null) { Changed = Rebuild };
             strip.Dock = DockStyle.Fill;
             strip.AutoSize = false;
             Controls.Add(strip);
-            Office2007Palette.Follow(this, () => strip.ForeColor = Office2007Palette.Current.Text);
+            Office2007Palette.Follow(this, ApplyPalette);
         }
 
-        public SubItemsCollection Items { get; }
+        public SubItemsCollection Items { get { return items; } }
         // Accepted, no effect here
-        public eBarType BarType { get; set; }
-        public eDockSide DockSide { get; set; }
-        public eGrabHandleStyle GrabHandleStyle { get; set; }
-        public bool Stretch { get; set; }
-        public eDotNetBarStyle Style { get; set; }
+        public eBarType BarType { get { return barType; } set { barType = value; } }
+        public eDockSide DockSide { get { return dockSide; } set { dockSide = value; } }
+        public eGrabHandleStyle GrabHandleStyle { get { return grabHandleStyle; } set { grabHandleStyle = value; } }
+        public bool Stretch { get { return stretch; } set { stretch = value; } }
+        public eDotNetBarStyle Style { get { return style; } set { style = value; } }
 
         /// <summary>Space in pixels at both ends of the bar.</summary>
         public int ItemSpacing
         {
             get { return strip.Padding.Left; }
             set { strip.Padding = new Padding(value, 0, value, 0); }
+        }
+
+        private void ApplyPalette()
+        {
+            strip.ForeColor = Office2007Palette.Current.Text;
         }
 
         private void Rebuild()
@@ -62,6 +73,31 @@ namespace DevComponents.DotNetBar
         private Point dragStart;
         private Size startSize;
         private bool dragging;
+        private Control expandableControl;
+        private eSplitterStyle style;
+        private Color backColor2;
+        private eColorSchemePart backColorSchemePart;
+        private eColorSchemePart backColor2SchemePart;
+        private Color gripDarkColor;
+        private eColorSchemePart gripDarkColorSchemePart;
+        private Color gripLightColor;
+        private eColorSchemePart gripLightColorSchemePart;
+        private Color hotBackColor;
+        private eColorSchemePart hotBackColorSchemePart;
+        private Color hotBackColor2;
+        private eColorSchemePart hotBackColor2SchemePart;
+        private Color hotGripDarkColor;
+        private eColorSchemePart hotGripDarkColorSchemePart;
+        private Color hotGripLightColor;
+        private eColorSchemePart hotGripLightColorSchemePart;
+        private Color expandFillColor;
+        private eColorSchemePart expandFillColorSchemePart;
+        private Color expandLineColor;
+        private eColorSchemePart expandLineColorSchemePart;
+        private Color hotExpandFillColor;
+        private eColorSchemePart hotExpandFillColorSchemePart;
+        private Color hotExpandLineColor;
+        private eColorSchemePart hotExpandLineColorSchemePart;
 
         public ExpandableSplitter()
         {
@@ -69,34 +105,37 @@ namespace DevComponents.DotNetBar
             Office2007Palette.Follow(this, Invalidate);
         }
 
-        public Control ExpandableControl { get; set; }
+        public Control ExpandableControl { get { return expandableControl; } set { expandableControl = value; } }
         // Colours of the commercial splitter: accepted; the stand-in takes its colours from the scheme
-        public eSplitterStyle Style { get; set; }
-        public Color BackColor2 { get; set; }
-        public eColorSchemePart BackColorSchemePart { get; set; }
-        public eColorSchemePart BackColor2SchemePart { get; set; }
-        public Color GripDarkColor { get; set; }
-        public eColorSchemePart GripDarkColorSchemePart { get; set; }
-        public Color GripLightColor { get; set; }
-        public eColorSchemePart GripLightColorSchemePart { get; set; }
-        public Color HotBackColor { get; set; }
-        public eColorSchemePart HotBackColorSchemePart { get; set; }
-        public Color HotBackColor2 { get; set; }
-        public eColorSchemePart HotBackColor2SchemePart { get; set; }
-        public Color HotGripDarkColor { get; set; }
-        public eColorSchemePart HotGripDarkColorSchemePart { get; set; }
-        public Color HotGripLightColor { get; set; }
-        public eColorSchemePart HotGripLightColorSchemePart { get; set; }
-        public Color ExpandFillColor { get; set; }
-        public eColorSchemePart ExpandFillColorSchemePart { get; set; }
-        public Color ExpandLineColor { get; set; }
-        public eColorSchemePart ExpandLineColorSchemePart { get; set; }
-        public Color HotExpandFillColor { get; set; }
-        public eColorSchemePart HotExpandFillColorSchemePart { get; set; }
-        public Color HotExpandLineColor { get; set; }
-        public eColorSchemePart HotExpandLineColorSchemePart { get; set; }
+        public eSplitterStyle Style { get { return style; } set { style = value; } }
+        public Color BackColor2 { get { return backColor2; } set { backColor2 = value; } }
+        public eColorSchemePart BackColorSchemePart { get { return backColorSchemePart; } set { backColorSchemePart = value; } }
+        public eColorSchemePart BackColor2SchemePart { get { return backColor2SchemePart; } set { backColor2SchemePart = value; } }
+        public Color GripDarkColor { get { return gripDarkColor; } set { gripDarkColor = value; } }
+        public eColorSchemePart GripDarkColorSchemePart { get { return gripDarkColorSchemePart; } set { gripDarkColorSchemePart = value; } }
+        public Color GripLightColor { get { return gripLightColor; } set { gripLightColor = value; } }
+        public eColorSchemePart GripLightColorSchemePart { get { return gripLightColorSchemePart; } set { gripLightColorSchemePart = value; } }
+        public Color HotBackColor { get { return hotBackColor; } set { hotBackColor = value; } }
+        public eColorSchemePart HotBackColorSchemePart { get { return hotBackColorSchemePart; } set { hotBackColorSchemePart = value; } }
+        public Color HotBackColor2 { get { return hotBackColor2; } set { hotBackColor2 = value; } }
+        public eColorSchemePart HotBackColor2SchemePart { get { return hotBackColor2SchemePart; } set { hotBackColor2SchemePart = value; } }
+        public Color HotGripDarkColor { get { return hotGripDarkColor; } set { hotGripDarkColor = value; } }
+        public eColorSchemePart HotGripDarkColorSchemePart { get { return hotGripDarkColorSchemePart; } set { hotGripDarkColorSchemePart = value; } }
+        public Color HotGripLightColor { get { return hotGripLightColor; } set { hotGripLightColor = value; } }
+        public eColorSchemePart HotGripLightColorSchemePart { get { return hotGripLightColorSchemePart; } set { hotGripLightColorSchemePart = value; } }
+        public Color ExpandFillColor { get { return expandFillColor; } set { expandFillColor = value; } }
+        public eColorSchemePart ExpandFillColorSchemePart { get { return expandFillColorSchemePart; } set { expandFillColorSchemePart = value; } }
+        public Color ExpandLineColor { get { return expandLineColor; } set { expandLineColor = value; } }
+        public eColorSchemePart ExpandLineColorSchemePart { get { return expandLineColorSchemePart; } set { expandLineColorSchemePart = value; } }
+        public Color HotExpandFillColor { get { return hotExpandFillColor; } set { hotExpandFillColor = value; } }
+        public eColorSchemePart HotExpandFillColorSchemePart { get { return hotExpandFillColorSchemePart; } set { hotExpandFillColorSchemePart = value; } }
+        public Color HotExpandLineColor { get { return hotExpandLineColor; } set { hotExpandLineColor = value; } }
+        public eColorSchemePart HotExpandLineColorSchemePart { get { return hotExpandLineColorSchemePart; } set { hotExpandLineColorSchemePart = value; } }
 
-        private bool Vertical => Dock == DockStyle.Left || Dock == DockStyle.Right;
+        private bool Vertical
+        {
+            get { return Dock == DockStyle.Left || Dock == DockStyle.Right; }
+        }
 
         protected override void OnDockChanged(EventArgs e)
         {

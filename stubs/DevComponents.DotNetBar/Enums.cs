@@ -7,31 +7,31 @@ namespace DevComponents.DotNetBar
 
     public enum eImagePosition { Left, Top }
 
-    public enum eButtonStyle { Default, ImageAndText }
+    public enum eButtonStyle { ImageAndText }
 
     public enum eItemAlignment { Near, Far }
 
-    public enum eHotTrackingStyle { Default, Image }
+    public enum eHotTrackingStyle { Image }
 
-    public enum eOrientation { Horizontal, Vertical }
+    public enum eOrientation { Vertical }
 
-    public enum eHorizontalItemsAlignment { Left, Right }
+    public enum eHorizontalItemsAlignment { Right }
 
     public enum eBorderSide { None, Bottom }
 
-    public enum eBorderType { None, Etched }
+    public enum eBorderType { Etched }
 
-    public enum eButtonColor { Default, OrangeWithBackground }
+    public enum eButtonColor { OrangeWithBackground }
 
-    public enum eBarType { Toolbar, StatusBar }
+    public enum eBarType { StatusBar }
 
-    public enum eGrabHandleStyle { None, ResizeHandle }
+    public enum eGrabHandleStyle { ResizeHandle }
 
     public enum eMenuVisibility { VisibleAlways }
 
-    public enum eDockSide { None, Left, Right }
+    public enum eDockSide { Left, Right }
 
-    public enum eColorSchemePart { None, ItemText, BarBackground, PanelBorder, PanelBackground, ItemPressedBackground, ItemPressedBackground2 }
+    public enum eColorSchemePart { ItemText, BarBackground, PanelBorder, PanelBackground, ItemPressedBackground, ItemPressedBackground2 }
 
     public enum eSplitterStyle { Office2007 }
 }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
@@ -36,25 +35,30 @@ namespace DevComponents.DotNetBar
             base.InsertItem(index, item);
             if (owner != null)
                 item.Parent = owner;
-            Changed?.Invoke();
+            if (Changed != null)
+                Changed();
         }
 
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
-            Changed?.Invoke();
+            if (Changed != null)
+                Changed();
         }
 
         protected override void ClearItems()
         {
             base.ClearItems();
-            Changed?.Invoke();
+            if (Changed != null)
+                Changed();
         }
     }
 
     public class ElementStyle
     {
-        public string Class { get; set; }
+        private string className;
+
+        public string Class { get { return className; } set { className = value; } }
     }
 
     public class BaseItem : Component
@@ -63,23 +67,28 @@ namespace DevComponents.DotNetBar
         private string tooltip;
         private bool visible = true;
         private bool enabled = true;
+        private string name;
+        private readonly SubItemsCollection subItems;
+        private bool canCustomize = true;
+        private eItemAlignment itemAlignment;
+        private bool stretch;
         /// <summary>The strip items showing this item (menu entries are built afresh each time).</summary>
         internal readonly List<ToolStripItem> views = new List<ToolStripItem>();
         internal BaseItem Parent;
 
         public BaseItem()
         {
-            SubItems = new SubItemsCollection(this);
+            subItems = new SubItemsCollection(this);
         }
 
         public event EventHandler Click;
-        public string Name { get; set; }
-        public SubItemsCollection SubItems { get; }
+        public string Name { get { return name; } set { name = value; } }
+        public SubItemsCollection SubItems { get { return subItems; } }
         /// <summary>False keeps the item off the quick-access toolbar.</summary>
-        public bool CanCustomize { get; set; } = true;
+        public bool CanCustomize { get { return canCustomize; } set { canCustomize = value; } }
         /// <summary>Far puts the item, and the items after it, at the right end of the strip.</summary>
-        public eItemAlignment ItemAlignment { get; set; }
-        public bool Stretch { get; set; }
+        public eItemAlignment ItemAlignment { get { return itemAlignment; } set { itemAlignment = value; } }
+        public bool Stretch { get { return stretch; } set { stretch = value; } }
 
         public string Text
         {
@@ -107,7 +116,8 @@ namespace DevComponents.DotNetBar
 
         internal virtual void OnItemClick()
         {
-            Click?.Invoke(this, EventArgs.Empty);
+            if (Click != null)
+                Click(this, EventArgs.Empty);
         }
 
         internal void UpdateViews()
@@ -129,7 +139,9 @@ namespace DevComponents.DotNetBar
         /// <summary>Removes and disposes a strip's views before the strip is rebuilt.</summary>
         internal static void ReleaseViews(ToolStripItemCollection strip)
         {
-            List<ToolStripItem> old = strip.Cast<ToolStripItem>().ToList();
+            List<ToolStripItem> old = new List<ToolStripItem>();
+            foreach (ToolStripItem view in strip)
+                old.Add(view);
             strip.Clear();
             foreach (ToolStripItem view in old)
             {
@@ -164,8 +176,10 @@ namespace DevComponents.DotNetBar
         /// </summary>
         internal static void FillMenu(ToolStripItemCollection menu, IEnumerable<BaseItem> items)
         {
-            foreach (BaseItem item in items.Where(i => i.Visible))
+            foreach (BaseItem item in items)
             {
+                if (!item.Visible)
+                    continue;
                 if (item is ItemContainer)
                 {
                     AddSeparator(menu);
@@ -196,21 +210,31 @@ namespace DevComponents.DotNetBar
     {
         private Image image;
         private bool isChecked;
+        private eImagePosition imagePosition;
+        private bool showSubItems = true;
+        private string optionGroup = "";
+        private eButtonStyle buttonStyle;
+        private eButtonColor colorTable;
+        private eHotTrackingStyle hotTrackingStyle;
+        private bool autoExpandOnClick;
+        private int imagePaddingHorizontal;
+        private int imagePaddingVertical;
+        private int subItemsExpandWidth;
 
         /// <summary>Top makes a large ribbon button show its image above its text.</summary>
-        public eImagePosition ImagePosition { get; set; }
+        public eImagePosition ImagePosition { get { return imagePosition; } set { imagePosition = value; } }
         /// <summary>False hides the drop-down arrow of a button with sub-items.</summary>
-        public bool ShowSubItems { get; set; } = true;
+        public bool ShowSubItems { get { return showSubItems; } set { showSubItems = value; } }
         /// <summary>Buttons of one option group are checked one at a time, by a click.</summary>
-        public string OptionGroup { get; set; } = "";
+        public string OptionGroup { get { return optionGroup; } set { optionGroup = value; } }
         // Looks of the commercial library: accepted, no effect here
-        public eButtonStyle ButtonStyle { get; set; }
-        public eButtonColor ColorTable { get; set; }
-        public eHotTrackingStyle HotTrackingStyle { get; set; }
-        public bool AutoExpandOnClick { get; set; }
-        public int ImagePaddingHorizontal { get; set; }
-        public int ImagePaddingVertical { get; set; }
-        public int SubItemsExpandWidth { get; set; }
+        public eButtonStyle ButtonStyle { get { return buttonStyle; } set { buttonStyle = value; } }
+        public eButtonColor ColorTable { get { return colorTable; } set { colorTable = value; } }
+        public eHotTrackingStyle HotTrackingStyle { get { return hotTrackingStyle; } set { hotTrackingStyle = value; } }
+        public bool AutoExpandOnClick { get { return autoExpandOnClick; } set { autoExpandOnClick = value; } }
+        public int ImagePaddingHorizontal { get { return imagePaddingHorizontal; } set { imagePaddingHorizontal = value; } }
+        public int ImagePaddingVertical { get { return imagePaddingVertical; } set { imagePaddingVertical = value; } }
+        public int SubItemsExpandWidth { get { return subItemsExpandWidth; } set { subItemsExpandWidth = value; } }
 
         public Image Image
         {
@@ -226,9 +250,10 @@ namespace DevComponents.DotNetBar
                 isChecked = value;
                 if (value && OptionGroup != "" && Parent != null)
                 {
-                    foreach (ButtonItem button in Parent.SubItems.OfType<ButtonItem>())
+                    foreach (BaseItem item in Parent.SubItems)
                     {
-                        if (button != this && button.OptionGroup == OptionGroup)
+                        ButtonItem button = item as ButtonItem;
+                        if (button != null && button != this && button.OptionGroup == OptionGroup)
                             button.Checked = false;
                     }
                 }
@@ -261,7 +286,7 @@ namespace DevComponents.DotNetBar
                     FillMenu(menuItem.DropDownItems, SubItems);
                 }
                 else
-                    menuItem.Click += delegate { OnItemClick(); };
+                    menuItem.Click += view_Click;
                 return menuItem;
             }
             if (SubItems.Count > 0)
@@ -269,18 +294,13 @@ namespace DevComponents.DotNetBar
                 ToolStripDropDownButton dropDownButton = new ToolStripDropDownButton { ShowDropDownArrow = ShowSubItems };
                 PrepareMenu(dropDownButton.DropDown);
                 // Built when it opens, so it shows the items' current state
-                dropDownButton.DropDownOpening += delegate
-                {
-                    OnExpanding();
-                    dropDownButton.DropDownItems.Clear();
-                    FillMenu(dropDownButton.DropDownItems, SubItems);
-                };
+                dropDownButton.DropDownOpening += dropDownButton_DropDownOpening;
                 view = dropDownButton;
             }
             else
             {
                 view = new ToolStripButton();
-                view.Click += delegate { OnItemClick(); };
+                view.Click += view_Click;
             }
             if (kind == ViewKind.Small)
                 view.Padding = new Padding(0, 0, 4, 0);
@@ -290,6 +310,19 @@ namespace DevComponents.DotNetBar
                 view.ImageScaling = ToolStripItemImageScaling.None;
             }
             return view;
+        }
+
+        private void view_Click(object sender, EventArgs e)
+        {
+            OnItemClick();
+        }
+
+        private void dropDownButton_DropDownOpening(object sender, EventArgs e)
+        {
+            ToolStripDropDownButton dropDownButton = (ToolStripDropDownButton)sender;
+            OnExpanding();
+            dropDownButton.DropDownItems.Clear();
+            FillMenu(dropDownButton.DropDownItems, SubItems);
         }
 
         /// <summary>A large ribbon button shows its text on two lines, broken at the middle space.</summary>
@@ -310,9 +343,11 @@ namespace DevComponents.DotNetBar
         {
             base.UpdateView(view);
             view.Image = image;
-            if (view is ToolStripButton button)
+            ToolStripButton button = view as ToolStripButton;
+            ToolStripMenuItem menuItem = view as ToolStripMenuItem;
+            if (button != null)
                 button.Checked = isChecked;
-            else if (view is ToolStripMenuItem menuItem)
+            else if (menuItem != null)
                 menuItem.Checked = isChecked;
         }
     }
@@ -325,37 +360,50 @@ namespace DevComponents.DotNetBar
 
         internal override void OnExpanding()
         {
-            ExpandChange?.Invoke(this, EventArgs.Empty);
+            if (ExpandChange != null)
+                ExpandChange(this, EventArgs.Empty);
         }
     }
 
     /// <summary>A ribbon tab; the ribbon has one, so its panel always shows.</summary>
     public class RibbonTabItem : ButtonItem
     {
-        public RibbonPanel Panel { get; set; }
+        private RibbonPanel panel;
+
+        public RibbonPanel Panel { get { return panel; } set { panel = value; } }
     }
 
     /// <summary>Groups items; in a menu its items follow one another between separators.</summary>
     public class ItemContainer : BaseItem
     {
+        private readonly ElementStyle backgroundStyle = new ElementStyle();
+        private eOrientation layoutOrientation;
+        private eHorizontalItemsAlignment horizontalItemAlignment;
+        private Size minimumSize;
+        private int itemSpacing;
+
         // Layout of the commercial library: accepted, no effect here
-        public ElementStyle BackgroundStyle { get; } = new ElementStyle();
-        public eOrientation LayoutOrientation { get; set; }
-        public eHorizontalItemsAlignment HorizontalItemAlignment { get; set; }
-        public Size MinimumSize { get; set; }
-        public int ItemSpacing { get; set; }
+        public ElementStyle BackgroundStyle { get { return backgroundStyle; } }
+        public eOrientation LayoutOrientation { get { return layoutOrientation; } set { layoutOrientation = value; } }
+        public eHorizontalItemsAlignment HorizontalItemAlignment { get { return horizontalItemAlignment; } set { horizontalItemAlignment = value; } }
+        public Size MinimumSize { get { return minimumSize; } set { minimumSize = value; } }
+        public int ItemSpacing { get { return itemSpacing; } set { itemSpacing = value; } }
     }
 
     public class LabelItem : BaseItem
     {
         private Font font;
+        private eBorderSide borderSide;
+        private eBorderType borderType;
+        private int paddingTop;
+        private int paddingBottom;
 
         /// <summary>Bottom makes the label a bold heading in a menu.</summary>
-        public eBorderSide BorderSide { get; set; }
+        public eBorderSide BorderSide { get { return borderSide; } set { borderSide = value; } }
         // Accepted, no effect here
-        public eBorderType BorderType { get; set; }
-        public int PaddingTop { get; set; }
-        public int PaddingBottom { get; set; }
+        public eBorderType BorderType { get { return borderType; } set { borderType = value; } }
+        public int PaddingTop { get { return paddingTop; } set { paddingTop = value; } }
+        public int PaddingBottom { get { return paddingBottom; } set { paddingBottom = value; } }
 
         public Font Font
         {
@@ -392,11 +440,13 @@ namespace DevComponents.DotNetBar
         private int value;
         private int width = 136;
         private bool updating;
+        private int labelWidth;
+        private bool trackMarker;
 
         public event EventHandler ValueChanged;
 
-        public int LabelWidth { get; set; }
-        public bool TrackMarker { get; set; }
+        public int LabelWidth { get { return labelWidth; } set { labelWidth = value; } }
+        public bool TrackMarker { get { return trackMarker; } set { trackMarker = value; } }
 
         public int Minimum
         {
@@ -419,7 +469,8 @@ namespace DevComponents.DotNetBar
                 // first vertex of a newly selected feature.
                 this.value = value;
                 UpdateViews();
-                ValueChanged?.Invoke(this, EventArgs.Empty);
+                if (ValueChanged != null)
+                    ValueChanged(this, EventArgs.Empty);
             }
         }
 
@@ -432,12 +483,14 @@ namespace DevComponents.DotNetBar
         internal override ToolStripItem NewView(ViewKind kind)
         {
             TrackBar trackBar = new TrackBar { AutoSize = false, TickStyle = TickStyle.None, Height = 20 };
-            trackBar.ValueChanged += delegate
-            {
-                if (!updating)
-                    Value = trackBar.Value;
-            };
+            trackBar.ValueChanged += trackBar_ValueChanged;
             return new ToolStripControlHost(trackBar) { AutoSize = false };
+        }
+
+        private void trackBar_ValueChanged(object sender, EventArgs e)
+        {
+            if (!updating)
+                Value = ((TrackBar)sender).Value;
         }
 
         internal override void UpdateView(ToolStripItem view)
@@ -455,10 +508,14 @@ namespace DevComponents.DotNetBar
 
     public class ProgressBarItem : BaseItem
     {
+        private float chunkGradientAngle;
+        private eMenuVisibility menuVisibility;
+        private bool recentlyUsed;
+
         // Accepted, no effect here
-        public float ChunkGradientAngle { get; set; }
-        public eMenuVisibility MenuVisibility { get; set; }
-        public bool RecentlyUsed { get; set; }
+        public float ChunkGradientAngle { get { return chunkGradientAngle; } set { chunkGradientAngle = value; } }
+        public eMenuVisibility MenuVisibility { get { return menuVisibility; } set { menuVisibility = value; } }
+        public bool RecentlyUsed { get { return recentlyUsed; } set { recentlyUsed = value; } }
 
         internal override ToolStripItem NewView(ViewKind kind)
         {

@@ -41,55 +41,90 @@ namespace DevComponents.DotNetBar
         /// <summary>Renders strips and menus in the current scheme.</summary>
         public static readonly ToolStripRenderer Renderer = new ToolStripProfessionalRenderer(new PaletteColorTable()) { RoundedEdges = false };
 
-        public static Office2007Palette Current => scheme == eOffice2007ColorScheme.Black ? black : scheme == eOffice2007ColorScheme.Silver ? silver : blue;
+        public static Office2007Palette Current
+        {
+            get
+            {
+                if (scheme == eOffice2007ColorScheme.Black)
+                    return black;
+                if (scheme == eOffice2007ColorScheme.Silver)
+                    return silver;
+                return blue;
+            }
+        }
 
         public static eOffice2007ColorScheme Scheme
         {
             get { return scheme; }
-            set { scheme = value; Changed?.Invoke(null, EventArgs.Empty); }
+            set
+            {
+                scheme = value;
+                if (Changed != null)
+                    Changed(null, EventArgs.Empty);
+            }
         }
 
         /// <summary>Runs apply and repaints the control now and whenever the scheme changes, until the control is disposed.</summary>
         public static void Follow(Control control, Action apply)
         {
-            EventHandler handler = delegate
+            Follower follower = new Follower(control, apply);
+            Changed += follower.Scheme_Changed;
+            control.Disposed += follower.Control_Disposed;
+            apply();
+        }
+
+        /// <summary>A control following the scheme, with what it runs when the scheme changes.</summary>
+        private sealed class Follower
+        {
+            private readonly Control control;
+            private readonly Action apply;
+
+            public Follower(Control control, Action apply)
+            {
+                this.control = control;
+                this.apply = apply;
+            }
+
+            public void Scheme_Changed(object sender, EventArgs e)
             {
                 apply();
                 control.Invalidate(true);
-            };
-            Changed += handler;
-            control.Disposed += delegate { Changed -= handler; };
-            apply();
+            }
+
+            public void Control_Disposed(object sender, EventArgs e)
+            {
+                Changed -= Scheme_Changed;
+            }
         }
 
         /// <summary>The Windows Forms colour table read by the strip renderer.</summary>
         private sealed class PaletteColorTable : ProfessionalColorTable
         {
-            public override Color ToolStripGradientBegin => Current.Light;
-            public override Color ToolStripGradientMiddle => Current.Light;
-            public override Color ToolStripGradientEnd => Current.Dark;
-            public override Color ToolStripBorder => Current.Border;
-            public override Color SeparatorDark => Current.Border;
-            public override Color SeparatorLight => Current.Light;
-            public override Color MenuBorder => Current.Border;
-            public override Color MenuItemBorder => Pressed;
-            public override Color MenuItemSelected => Hot;
-            public override Color MenuItemSelectedGradientBegin => Hot;
-            public override Color MenuItemSelectedGradientEnd => Hot;
-            public override Color MenuItemPressedGradientBegin => Pressed2;
-            public override Color MenuItemPressedGradientMiddle => Pressed2;
-            public override Color MenuItemPressedGradientEnd => Pressed2;
-            public override Color ButtonSelectedBorder => Pressed;
-            public override Color ButtonSelectedGradientBegin => Hot;
-            public override Color ButtonSelectedGradientMiddle => Hot;
-            public override Color ButtonSelectedGradientEnd => Hot;
-            public override Color ButtonPressedGradientBegin => Pressed2;
-            public override Color ButtonPressedGradientMiddle => Pressed;
-            public override Color ButtonPressedGradientEnd => Pressed2;
-            public override Color ButtonCheckedGradientBegin => Current.Checked;
-            public override Color ButtonCheckedGradientMiddle => Current.Checked;
-            public override Color ButtonCheckedGradientEnd => Current.Checked;
-            public override Color CheckBackground => Pressed2;
+            public override Color ToolStripGradientBegin { get { return Current.Light; } }
+            public override Color ToolStripGradientMiddle { get { return Current.Light; } }
+            public override Color ToolStripGradientEnd { get { return Current.Dark; } }
+            public override Color ToolStripBorder { get { return Current.Border; } }
+            public override Color SeparatorDark { get { return Current.Border; } }
+            public override Color SeparatorLight { get { return Current.Light; } }
+            public override Color MenuBorder { get { return Current.Border; } }
+            public override Color MenuItemBorder { get { return Pressed; } }
+            public override Color MenuItemSelected { get { return Hot; } }
+            public override Color MenuItemSelectedGradientBegin { get { return Hot; } }
+            public override Color MenuItemSelectedGradientEnd { get { return Hot; } }
+            public override Color MenuItemPressedGradientBegin { get { return Pressed2; } }
+            public override Color MenuItemPressedGradientMiddle { get { return Pressed2; } }
+            public override Color MenuItemPressedGradientEnd { get { return Pressed2; } }
+            public override Color ButtonSelectedBorder { get { return Pressed; } }
+            public override Color ButtonSelectedGradientBegin { get { return Hot; } }
+            public override Color ButtonSelectedGradientMiddle { get { return Hot; } }
+            public override Color ButtonSelectedGradientEnd { get { return Hot; } }
+            public override Color ButtonPressedGradientBegin { get { return Pressed2; } }
+            public override Color ButtonPressedGradientMiddle { get { return Pressed; } }
+            public override Color ButtonPressedGradientEnd { get { return Pressed2; } }
+            public override Color ButtonCheckedGradientBegin { get { return Current.Checked; } }
+            public override Color ButtonCheckedGradientMiddle { get { return Current.Checked; } }
+            public override Color ButtonCheckedGradientEnd { get { return Current.Checked; } }
+            public override Color CheckBackground { get { return Pressed2; } }
         }
     }
 }

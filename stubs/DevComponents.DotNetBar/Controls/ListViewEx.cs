@@ -8,12 +8,14 @@ namespace DevComponents.DotNetBar.Controls
 {
     public class ListViewEx : ListView
     {
+        private readonly ElementStyle border = new ElementStyle();
+
         public ListViewEx()
         {
             OwnerDraw = true;
         }
 
-        public ElementStyle Border { get; } = new ElementStyle();
+        public ElementStyle Border { get { return border; } }
 
         protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
         {
