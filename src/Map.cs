@@ -196,6 +196,14 @@ namespace MMO
         /// </summary>
         public MapLayer AddNewLayer(string filePath, GeometryType geometryType, Dimension dimension)
         {
+            foreach (MapLayer layer in layers)
+            {
+                if (string.Equals(layer.GetFilePath(), Path.GetFullPath(filePath), StringComparison.OrdinalIgnoreCase))
+                {
+                    RemoveLayer(layer);
+                    break;
+                }
+            }
             return Insert(layers.Count, CreateLayer(filePath, geometryType, dimension));
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using MapData;
@@ -96,6 +97,14 @@ namespace MMO.Tests
             Assert.Equal(new[] { "Oak", "Pine" }, trees.LayerAttributes[1].menuItems);
             Assert.Equal(new[] { "Oak", "Pine" }, File.ReadAllLines(Path.Combine(folder, "TreesKind.mnu")));
             map.Clear();
+
+            // Creating Trees over itself (the overwrite question answered OK) replaces the layer.
+            Ui.Answer(() => Ui.Call(mainForm, "createPointShapeFile_Click", null, EventArgs.Empty),
+                Ui.File(pointPath, 2), Ui.Message(DialogResult.OK), Ui.Dialog<LayerAttributesForm>(form => { }, DialogResult.Cancel));
+            TreeNodeCollection nodes = ((System.Windows.Forms.TreeView)Ui.Field(mainForm, "mapLayersTreeView")).Nodes[0].Nodes;
+            Assert.Equal(new[] { "Roads", "Trees" }, nodes.Cast<TreeNode>().Select(node => node.Text));
+            Assert.Single(Regex.Matches(File.ReadAllText(MainForm.map.MapFilePath), "Trees.shp"));
+            Assert.Equal(0, ((ShapeLayer)MainForm.map.GetLayer(1)).LayerAttributes.Count);
         }
 
         [Fact]
