@@ -78,7 +78,8 @@ namespace MapData
         }
 
         /// <summary>
-        /// True for an M shapefile, and for a Z one when a vertex carries a measure.
+        /// True for an M shapefile, and for a Z one when a record holds a measure part with a
+        /// measure above -10^38 (lower ones mean no data).
         /// </summary>
         public bool GotMeasurments()
         {
@@ -86,13 +87,34 @@ namespace MapData
                 return false;
             if (!shapeType.HasZ())
                 return true;
-            foreach (Geometry geometry in geometries)
+            // The library makes up measures for a Z record without its optional measure part, so
+            // the records are read here: their content length tells whether that part is there.
+            byte[] shp = File.ReadAllBytes(filePath);
+            int offset = 100;
+            while (offset + 12 <= shp.Length)
             {
-                foreach (Coordinate c in geometry.Coordinates)
+                int start = offset + 8;
+                int end = start + 2 * (shp[offset + 4] << 24 | shp[offset + 5] << 16 | shp[offset + 6] << 8 | shp[offset + 7]);
+                int count = 0;
+                int measures = end;
+                if (BitConverter.ToInt32(shp, start) == (int)ShapeType.PointZM)
                 {
-                    if (!double.IsNaN(c.M))
+                    count = 1;
+                    measures = start + 28;
+                }
+                else if (end >= start + 44)
+                {
+                    // Type, box, part and point counts, parts, X and Y, Z range and Z, M range.
+                    count = BitConverter.ToInt32(shp, start + 40);
+                    measures = start + 44 + 4 * BitConverter.ToInt32(shp, start + 36) + 24 * count + 32;
+                }
+                for (int k = 0; k < count && measures + 8 * k + 8 <= end; k++)
+                {
+                    double measure = BitConverter.ToDouble(shp, measures + 8 * k);
+                    if (!double.IsNaN(measure) && measure > -1e38)
                         return true;
                 }
+                offset = end;
             }
             return false;
         }
