@@ -12,10 +12,10 @@ namespace MMO.Tests
         static readonly GpsTime t0 = new GpsTime(new DateTime(2024, 1, 15, 10, 0, 0, DateTimeKind.Utc));
         static readonly Position basePosition = new Position(4027000.5, 307000.25, 4919000.125);
 
-        static string WriteRover(string folder, int count = 5)
+        static string WriteRover(string folder)
         {
             string path = Path.Combine(folder, "rover.bin");
-            TestData.WriteSirf(path, Enumerable.Range(0, count).Select(i => (new GpsTime(t0.Week, t0.Time + i), 4027894.0 + 2 * i, 307045.0, 4919475.0, 1.2, 7)));
+            TestData.WriteSirf(path, Enumerable.Range(0, 5).Select(i => (new GpsTime(t0.Week, t0.Time + i), 4027894.0 + 2 * i, 307045.0, 4919475.0, 1.2, 7)));
             File.WriteAllText(Path.ChangeExtension(path, ".crw"), "");
             return path;
         }

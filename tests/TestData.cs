@@ -32,7 +32,7 @@ namespace MMO.Tests
         /// <summary>
         /// A0 A2, payload length, payload, 15-bit checksum, B0 B3.
         /// </summary>
-        public static byte[] SirfFrame(byte[] payload)
+        static byte[] SirfFrame(byte[] payload)
         {
             return new byte[] { 0xA0, 0xA2 }.Concat(BigEndian(payload.Length, 2)).Concat(payload)
                 .Concat(BigEndian(payload.Sum(b => b) & 0x7FFF, 2)).Concat(new byte[] { 0xB0, 0xB3 }).ToArray();
