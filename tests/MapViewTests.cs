@@ -14,13 +14,13 @@ namespace MMO.Tests
 {
     public class MapViewTests
     {
-        // A layer of the map with one feature (x, y pairs) and a menu field Kind (A, B).
+        // A layer of the map with one feature (x, y pairs), a menu field Kind (A, B) and a number field Depth of 5 digits.
         static VectorLayer Layer(string name, GeometryType type, params double[] xy)
         {
             string path = Path.Combine(Path.GetDirectoryName(MainForm.map.MapFilePath), name + ".shp");
             Assert.True(ShapeStorage.Create(path, type, Dimension.Two, ""));
             ShapeStorage storage = new ShapeStorage(path);
-            storage.SetFields(new List<AttributeField> { new AttributeField("Kind", AttributeType.Text, 10, 0) });
+            storage.SetFields(new List<AttributeField> { new AttributeField("Kind", AttributeType.Text, 10, 0), new AttributeField("Depth", AttributeType.Number, 5, 0) });
             File.WriteAllLines(Path.ChangeExtension(path, ".mnd"), new[] { "Kind" });
             File.WriteAllLines(Path.ChangeExtension(path, null) + "Kind.mnu", new[] { "A", "B" });
             Line line = new Line();
@@ -58,6 +58,18 @@ namespace MMO.Tests
             AttributeCollection values = new AttributeCollection();
             new ShapeStorage(roads.GetFilePath()).GetAttributes(0, ref values);
             Assert.Equal("B", values.GetText(0));
+
+            // A number too wide for Depth is refused: the files and the panel keep the old values, and the next edit is saved.
+            PropertyDescriptor depth = Property(mainForm.selectedFeature, "Depth");
+            depth.SetValue(mainForm.selectedFeature, 12.0);
+            depth.SetValue(mainForm.selectedFeature, 123456789.0);
+            Assert.Equal(12.0, depth.GetValue(mainForm.selectedFeature));
+            ShapeStorage onDisk = new ShapeStorage(roads.GetFilePath());
+            onDisk.GetAttributes(0, ref values);
+            Assert.Equal(new object[] { 1, "B", 12.0 }, new object[] { onDisk.GetFeatureCount(), values.GetText(0), values.GetNumber(1) });
+            kind.SetValue(mainForm.selectedFeature, "A");
+            new ShapeStorage(roads.GetFilePath()).GetAttributes(0, ref values);
+            Assert.Equal("A", values.GetText(0));
 
             Ui.Answer(() => Ui.Call(mainForm, "deleteButton_Click", null, EventArgs.Empty), Ui.Message(DialogResult.Yes));
             Assert.Equal(0, new ShapeStorage(roads.GetFilePath()).GetFeatureCount());

@@ -347,9 +347,10 @@ namespace MapData
         }
 
         /// <summary>
-        /// Returns false when the write fails (a value too wide for its field). Through streams no
-        /// .cpg is written (MainForm copies none): reading then takes the encoding from the .dbf
-        /// header, UTF-8 by default, as written.
+        /// Writes into memory first, so a write that fails (a value too wide for its field) leaves
+        /// the files as they were; the storage then drops what it holds, reads the files again at
+        /// the next call and returns false. Through streams no .cpg is written (MainForm copies
+        /// none): reading then takes the encoding from the .dbf header, UTF-8 by default, as written.
         /// </summary>
         private bool Save()
         {
@@ -361,7 +362,7 @@ namespace MapData
                 ShapefileWriterOptions options = new ShapefileWriterOptions(shapeType, writerFields.ToArray());
                 if (encoding != null)
                     options.Encoding = encoding;
-                using (FileStream shp = File.Create(filePath), shx = File.Create(Path.ChangeExtension(filePath, ".shx")), dbf = File.Create(Path.ChangeExtension(filePath, ".dbf")))
+                MemoryStream shp = new MemoryStream(), shx = new MemoryStream(), dbf = new MemoryStream();
                 using (ShapefileWriter writer = Shapefile.OpenWrite(shp, shx, dbf, null, options))
                 {
                     for (int i = 0; i < geometries.Count; i++)
@@ -372,10 +373,14 @@ namespace MapData
                         writer.Write();
                     }
                 }
+                File.WriteAllBytes(filePath, shp.ToArray());
+                File.WriteAllBytes(Path.ChangeExtension(filePath, ".shx"), shx.ToArray());
+                File.WriteAllBytes(Path.ChangeExtension(filePath, ".dbf"), dbf.ToArray());
                 return true;
             }
             catch (Exception)
             {
+                Close();
                 return false;
             }
         }
