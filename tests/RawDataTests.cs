@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GNSS;
+using MapData;
+using TransfoProxy;
 using Xunit;
 
 namespace MMO.Tests
@@ -83,6 +85,31 @@ namespace MMO.Tests
             RawDataFileCollection saved = new RawDataFileCollection();
             Assert.True(saved.Load(Path.Combine(mainForm.RawDataFolderPath, "Test.raw")));
             Assert.Empty(saved);
+        }
+
+        static void Drop(MainForm mainForm, params string[] fileNames)
+        {
+            DataObject data = new DataObject(DataFormats.FileDrop, fileNames);
+            Ui.Call(mainForm, "MainForm_DragDrop", mainForm, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+        }
+
+        [Fact]
+        public void DropImportsLayersFirstElseRawFilesByKind()
+        {
+            string root = Ui.NewFolder();
+            MainForm mainForm = Ui.NewMap(root);
+            string layer = Path.Combine(root, "Wells.shp"), rover = WriteRover(root);
+            Assert.True(ShapeStorage.Create(layer, GeometryType.Point, Dimension.Two, MCoordSystemEx.GeographicWkt));
+            Ui.Answer(() => Drop(mainForm, layer, rover),
+                Ui.Dialog<CoordinateSystemForm>(form => ((Button)Ui.Field(form, "okButton")).PerformClick()));
+            Assert.Equal("Wells", MainForm.map.GetLayer(0).GetName());
+            Assert.Empty(MainForm.rawDataFiles);
+
+            string marker = "S" + Guid.NewGuid().ToString("N").Substring(0, 7);
+            Ui.Answer(() => Drop(mainForm, rover, WriteReference(root, marker)));
+            Assert.Equal((RawDataFile.DataType.Rover, RawDataFile.DataType.Reference), (MainForm.rawDataFiles[0].FileType, MainForm.rawDataFiles[1].FileType));
+            Assert.Equal(2, ((ListView)Ui.Field(mainForm, "rawDataListViewEx")).Items.Count);
+            Assert.Equal(1, MainForm.map.GetLayerCount());
         }
 
         [Fact]

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Rendering;
 using Microsoft.Win32;
 using Xunit;
 
@@ -64,11 +66,23 @@ namespace MMO.Tests
             Ui.Answer(() => Ui.Call(mainForm, "helpButton_Click", null, EventArgs.Empty),
                 Ui.Dialog<AboutBox>(form => Assert.Contains("1.0", ((Label)Ui.Field(form, "versionLabel")).Text)));
 
-            // Exit closes the window and writes the recent-file list.
+            // The Black style is kept at Exit, and Exit closes the window and writes the recent-file list.
+            Ui.Call(Ui.Field(mainForm, "buttonStyleOffice2007Black"), "OnItemClick");
             Ui.Call(mainForm, "exitButton_Click", null, EventArgs.Empty);
             Assert.True(mainForm.IsDisposed || !mainForm.Visible);
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Key + "\\MRU"))
                 Assert.Equal(Path.Combine(root, "Survey", "Survey.map"), key.GetValue("file0"));
+
+            // The next start checks the Black button and takes the Black colour table.
+            ((RibbonControl)Ui.Field(mainForm, "ribbonControl")).Office2007ColorTable = eOffice2007ColorScheme.Blue;
+            using (MainForm next = new MainForm())
+            {
+                RibbonControl ribbon = (RibbonControl)Ui.Field(next, "ribbonControl");
+                Assert.True(((ButtonItem)Ui.Field(next, "buttonStyleOffice2007Black")).Checked);
+                Assert.False(((ButtonItem)Ui.Field(next, "buttonStyleOffice2007Blue")).Checked);
+                Assert.Equal(eOffice2007ColorScheme.Black, ribbon.Office2007ColorTable);
+                ribbon.Office2007ColorTable = eOffice2007ColorScheme.Blue;
+            }
         }
 
         [Fact]
