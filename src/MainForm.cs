@@ -925,12 +925,14 @@ namespace MMO
                         LinearGradientBrush rBrush = new LinearGradientBrush(rect, Color.Blue, Color.LightBlue, LinearGradientMode.Vertical);
                         rBrush.SetSigmaBellShape(0.5f, 0.8f);
                         e.Graphics.FillRectangle(rBrush, rect);
+                        rBrush.Dispose();
                     }
                     else
                     {
                         LinearGradientBrush rBrush = new LinearGradientBrush(rect, Color.FromArgb(255, 200, 100), Color.FromArgb(255, 255, 128), LinearGradientMode.Vertical);
                         rBrush.SetSigmaBellShape(0.5f, 0.8f);
                         e.Graphics.FillRectangle(rBrush, rect);
+                        rBrush.Dispose();
                     }
 
                     e.Graphics.DrawRectangle(Pens.Black, rect);

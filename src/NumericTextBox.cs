@@ -32,8 +32,8 @@ namespace MMO
                 // Separators and negative sign are OK
                 return;
 
-            else if (e.KeyChar == '\b')
-                // Backspace key is OK
+            else if (Char.IsControl(e.KeyChar))
+                // Backspace and the clipboard and select-all shortcuts are OK
                 return;
 
             else if (this.allowSpace && e.KeyChar == ' ')
@@ -46,7 +46,7 @@ namespace MMO
         public int IntValue
         {
             // Parses with the current culture and throws on empty text.
-            get{return Int32.Parse(this.Text);}
+            get{return Int32.Parse(this.Text, NumberStyles.Integer | NumberStyles.AllowThousands);}
         }
 
         public decimal DecimalValue

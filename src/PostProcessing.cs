@@ -103,6 +103,7 @@ namespace MMO
 			if (nRet != 0)
 			{
 				roverFile.OnProcessFileError(new RawDataProcessFileStatus(roverFile.FileName, baseFile.FileName, RawDataProcessFileStatus.StatusCode.Failed));
+				mgp.Dispose();
 				return false;
 			}
 			 
@@ -118,7 +119,6 @@ namespace MMO
 				result.Add(vector);
 			}
 			
-			// Dispose is skipped on the early return after a failed completion code.
 			mgp.Dispose();
 			
 			// A successful run that yields no distinct vectors is still a failure, reported as

@@ -101,9 +101,10 @@ namespace MMO{
             if(!File.Exists(fileName))
                 return false;
 
+            StreamReader streamReader = null;
             try{
                 XmlSerializer xmlSerializer = new XmlSerializer(this.GetType());
-                StreamReader streamReader = new StreamReader(fileName);
+                streamReader = new StreamReader(fileName);
                 // XmlSerializer builds a new collection, so its items are copied into this
                 // instance.
                 RawDataFileCollection rawDataFiles = (RawDataFileCollection)xmlSerializer.Deserialize(streamReader);
@@ -114,14 +115,17 @@ namespace MMO{
                 return true;                
             }
             catch{
+                if(streamReader != null)
+                    streamReader.Close();
                 return false;
             }
         }
 
         public bool Save(string fileName){
+            StreamWriter streamWriter = null;
             try{
                 XmlSerializer xmlSerializer = new XmlSerializer(this.GetType());
-                StreamWriter streamWriter = new StreamWriter(fileName);
+                streamWriter = new StreamWriter(fileName);
                 xmlSerializer.Serialize(streamWriter,this);
                 streamWriter.Close();
                 // RawFilePath changes only after the write has completed.
@@ -129,6 +133,8 @@ namespace MMO{
                 return true;
             }
             catch{
+                if(streamWriter != null)
+                    streamWriter.Close();
                 return false;
             }
         }

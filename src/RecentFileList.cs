@@ -77,6 +77,7 @@ namespace MMO
                         break;
                     mruList.Add(mruEntry);
                 }
+                regKey.Close();
             }
 			return mruList.Count;
 		}
@@ -97,6 +98,7 @@ namespace MMO
                 {
                     regKey.SetValue(regEntryName + i.ToString(), this.mruList[i]);
                 }
+                regKey.Close();
             }
         }
 

@@ -103,7 +103,7 @@ namespace MMO
 	internal struct SHFILEINFO
 	{
 		public IntPtr hIcon;
-		public IntPtr iIcon;
+		public int iIcon;
 		public uint dwAttributes;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 		public string szDisplayName;

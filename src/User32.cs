@@ -15,8 +15,8 @@ namespace MMO
         public struct RECT
         {
             public int left;
-            public int right;
             public int top;
+            public int right;
             public int bottom;
 
             /// <summary>

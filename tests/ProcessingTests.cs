@@ -142,6 +142,7 @@ namespace MMO.Tests
             Assert.True(Call("startProcessButton_Click"));
             Assert.Equal(495000, Vertex(Resources.GoodVectors, 0)[0], 3);
 
+            NumericTextBox pdop = null;
             // Clicked after the answer returns, so that the next tick answers the refusal message.
             Call("optionsButton_Click", form => form.BeginInvoke((Action)(() =>
             {
@@ -150,8 +151,12 @@ namespace MMO.Tests
                 ok.PerformClick();
                 Assert.True(form.Visible);
                 ((TextBox)Ui.Field(form, "maxHRMSTextBox")).Text = "5";
+                pdop = (NumericTextBox)Ui.Field(form, "maxPDOPTextBox");
+                pdop.Text = 1000.ToString("N0");
                 ok.PerformClick();
             })), Ui.Message(DialogResult.OK, Resources.QualityLimitIsInvalid));
+            // A whole number with the culture's group separator, which the box takes, reads back as a whole number.
+            Assert.Equal(1000, pdop.IntValue);
             Assert.Equal(new[] { 3, 0 }, new[] { Resources.GoodVectors, Resources.BadVectors }.Select(n => Find(n).GetStorage().GetFeatureCount()));
         }
 
