@@ -52,7 +52,7 @@ namespace MMO
 
 			obsInfo.SiteId = 0;
 			obsInfo.IsMoving = false;
-			obsInfo.Week = (int)gpsTime.Week;
+			obsInfo.Week = gpsTime.Week;
 			obsInfo.SecOfWeek = gpsTime.Time;
 			obsInfo.AntHeight = 0.0;
 			mgp.SetObsInfo(GppProxy.MDGpsRcvr.MDGR_Reference, ref obsInfo); 
@@ -63,7 +63,7 @@ namespace MMO
 
 			obsInfo.SiteId = 1;
 			obsInfo.IsMoving = true;
-			obsInfo.Week = (int)gpsTime.Week;
+			obsInfo.Week = gpsTime.Week;
 			obsInfo.SecOfWeek = gpsTime.Time;
 			obsInfo.AntHeight = 0.0;
 			mgp.SetObsInfo(GppProxy.MDGpsRcvr.MDGR_Reference, ref obsInfo);
@@ -77,7 +77,7 @@ namespace MMO
 
 			obsInfo.SiteId = 1;
 			obsInfo.IsMoving = true;
-			obsInfo.Week = (int)gpsTime.Week;
+			obsInfo.Week = gpsTime.Week;
 			obsInfo.SecOfWeek = gpsTime.Time;
 			obsInfo.AntHeight = 0.0;
 			mgp.SetObsInfo(GppProxy.MDGpsRcvr.MDGR_Rover, ref obsInfo);
@@ -87,8 +87,8 @@ namespace MMO
 			GpsTime startGpsTime = new GpsTime(startTime);
 			GpsTime endGpsTime = new GpsTime(endTime);
 
-			mgp.SetStartTime((int)startGpsTime.Week, startGpsTime.Time);
-			mgp.SetStopTime((int)endGpsTime.Week, endGpsTime.Time);
+			mgp.SetStartTime(startGpsTime.Week, startGpsTime.Time);
+			mgp.SetStopTime(endGpsTime.Week, endGpsTime.Time);
 			mgp.StartAsync(); 
 			// Busy-polls with no sleep or message pumping, so each status update is reported as
 			// fast as the loop spins and the calling thread is held until the solver finishes.
@@ -99,8 +99,8 @@ namespace MMO
 
 			// Zero means success; any other non-negative code is reported as Failed and no
 			// solutions are read.
-			int nRet = mgp.GetCompletCode();
-			if (nRet != 0)
+			int completionCode = mgp.GetCompletCode();
+			if (completionCode != 0)
 			{
 				roverFile.OnProcessFileError(new RawDataProcessFileStatus(roverFile.FileName, baseFile.FileName, RawDataProcessFileStatus.StatusCode.Failed));
 				mgp.Dispose();
@@ -110,12 +110,12 @@ namespace MMO
  			GppProxy.MDGPSSolution solution;
 			while (mgp.GetSolution(out solution))
 			{
-				WGS84Position WP = new WGS84Position();
-				WP.SetXYZ(solution.X, solution.Y, solution.Z);
-				WP.SetXYZCorrel(solution.ErrorX, solution.ErrorY, solution.ErrorZ, solution.CorrelXY, solution.CorrelXZ, solution.CorrelYZ);
+				WGS84Position wgs84Position = new WGS84Position();
+				wgs84Position.SetXYZ(solution.X, solution.Y, solution.Z);
+				wgs84Position.SetXYZCorrel(solution.ErrorX, solution.ErrorY, solution.ErrorZ, solution.CorrelXY, solution.CorrelXZ, solution.CorrelYZ);
 				// The span passed on is twice the solver's value, and the epoch count is raised to
 				// at least 1, so 0 epochs is stored as 1.
-				Vector vector = new Vector(baseFile, roverFile, solution.X, solution.Y, solution.Z,solution.DeltaX, solution.DeltaY, solution.DeltaZ, WP.dSdE, WP.dSdN, WP.dSdH, solution.PDOP, new GpsTime((ushort)solution.Week, solution.SecOfWeek), solution.Span * 2.0, Math.Max(1,solution.Epoch), solution.Sats);
+				Vector vector = new Vector(baseFile, roverFile, solution.X, solution.Y, solution.Z,solution.DeltaX, solution.DeltaY, solution.DeltaZ, wgs84Position.dSdE, wgs84Position.dSdN, wgs84Position.dSdH, solution.PDOP, new GpsTime((ushort)solution.Week, solution.SecOfWeek), solution.Span * 2.0, Math.Max(1,solution.Epoch), solution.Sats);
 				result.Add(vector);
 			}
 			
@@ -359,11 +359,11 @@ namespace MMO
 		#region Public Class EventCollection
 		public class EventCollection : System.Collections.CollectionBase
 		{
-			public void Add(Event Event) { List.Add(Event); }
+			public void Add(Event evt) { List.Add(evt); }
 			
-			public void AddRange(EventCollection Events) { InnerList.AddRange(Events); }
+			public void AddRange(EventCollection events) { InnerList.AddRange(events); }
 			
-			public void Remove(Event Event) { List.Remove(Event); }
+			public void Remove(Event evt) { List.Remove(evt); }
 
 			public Event this[int index] { get { return (Event)List[index]; } }
 			
@@ -404,25 +404,25 @@ namespace MMO
 							// in that order, and default to 0.
 							if (parts.Length >= 5)
 							{
-								ushort Week;
-								double seconds, X, Y, Z;
-								double horizontalOffset = 0, offsetBearing = 0, verticalOffset = 0, Averaging = 0;
+								ushort week;
+								double seconds, x, y, z;
+								double horizontalOffset = 0, offsetBearing = 0, verticalOffset = 0, averaging = 0;
 								// Every field is parsed with the invariant culture, so a comma can
 								// only be a separator and never a decimal mark; one bad field
 								// rejects the whole line.
-								if (ushort.TryParse(parts[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Week)
+								if (ushort.TryParse(parts[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out week)
 									&& double.TryParse(parts[1], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out seconds)
-									&& double.TryParse(parts[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out X)
-									&& double.TryParse(parts[3], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Y)
-									&& double.TryParse(parts[4], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Z)
-									&& (parts.Length <= 5 || double.TryParse(parts[5], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Averaging))
+									&& double.TryParse(parts[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out x)
+									&& double.TryParse(parts[3], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out y)
+									&& double.TryParse(parts[4], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out z)
+									&& (parts.Length <= 5 || double.TryParse(parts[5], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out averaging))
 									&& (parts.Length <= 6 || double.TryParse(parts[6], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out verticalOffset))
 									&& (parts.Length <= 7 || double.TryParse(parts[7], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out horizontalOffset))
 									&& (parts.Length <= 8 || double.TryParse(parts[8], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out offsetBearing)))
 									{
 										// Events parsed before a read error stay in the collection
 										// even though Load then returns false.
-										Add(new Event(new GpsTime(Week, seconds), X, Y, Z, Averaging, horizontalOffset, offsetBearing, verticalOffset, roverFile));
+										Add(new Event(new GpsTime(week, seconds), x, y, z, averaging, horizontalOffset, offsetBearing, verticalOffset, roverFile));
 									}
 							}
 						}
