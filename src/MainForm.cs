@@ -1808,10 +1808,10 @@ namespace MMO
                         // Menu attribute files are named "<layer><attribute>.mnu" and must be
                         // copied under the new layer name, or the clone would lose its menu
                         // choices.
-                        string sourceFilePath2 = Path.Combine(folderPath, sourceName + definition.LayerAttributeName + ".mnu");
-                        string destinationFilePath2 = Path.Combine(folderPath, name + definition.LayerAttributeName + ".mnu");
-                        if (File.Exists(sourceFilePath2))
-                            File.Copy(sourceFilePath2, destinationFilePath2, true);
+                        string sourceMenuFilePath = Path.Combine(folderPath, sourceName + definition.LayerAttributeName + ".mnu");
+                        string destinationMenuFilePath = Path.Combine(folderPath, name + definition.LayerAttributeName + ".mnu");
+                        if (File.Exists(sourceMenuFilePath))
+                            File.Copy(sourceMenuFilePath, destinationMenuFilePath, true);
                     }
                 }
 
@@ -1974,13 +1974,12 @@ namespace MMO
             ShapeLayer finalLayer = null;
             ShapeLayer postProcessedLayer = null;
             AttributeCollection attributes = new AttributeCollection();
-            PredefinedAttributesManger predefinedAttributesManger = new PredefinedAttributesManger(layer);
+            PredefinedAttributesManager predefinedAttributesManager = new PredefinedAttributesManager(layer);
             for (int i = 0; i < count; i++)
             {
                 if (layer.GetStorage().GetPoint(i, ref point))
                 {
-                    // The out values are the solution converted to the map's local coordinates,
-                    // not the names' longitude and latitude.
+                    // The out values are the solution converted to the map's local coordinates.
                     Vector vector = GetPostProcessingPoint(point, solutions, events, out x, out y, out z);
                     if (vector != null)
                     {
@@ -2003,10 +2002,10 @@ namespace MMO
                             // The final layer is a full file copy of the source, so feature index
                             // i refers to the same feature in both layers.
                             finalLayer.GetStorage().SetPoint(i, x, y, z);
-                            if (predefinedAttributesManger.GotPredefinedAttributes)
+                            if (predefinedAttributesManager.GotPredefinedAttributes)
                             {
                                 finalLayer.GetStorage().GetAttributes(i, ref attributes);
-                                predefinedAttributesManger.UpdateValues(ref attributes, vector);
+                                predefinedAttributesManager.UpdateValues(ref attributes, vector);
                                 finalLayer.GetStorage().SetAttributes(i, attributes);
                             }
 
@@ -2015,9 +2014,9 @@ namespace MMO
                             // values.
                             if (postProcessedLayer != null && layer.GetStorage().GetAttributes(i, ref attributes))
                             {
-                                if (predefinedAttributesManger.GotPredefinedAttributes)
+                                if (predefinedAttributesManager.GotPredefinedAttributes)
                                 {
-                                    predefinedAttributesManger.UpdateValues(ref attributes, vector);
+                                    predefinedAttributesManager.UpdateValues(ref attributes, vector);
                                 }
                                 postProcessedLayer.GetStorage().AddPoint(x, y, z, attributes);
                             }
@@ -2160,12 +2159,12 @@ namespace MMO
         }
 
         // Returns the matching point in the solutions vector collection
-        private Vector GetPostProcessingPoint(MapPoint point, VectorCollection solutions, EventCollection events, out double lon, out double lat, out double height)
+        private Vector GetPostProcessingPoint(MapPoint point, VectorCollection solutions, EventCollection events, out double x, out double y, out double z)
         {
             // All outputs stay zero when null is returned.
-            lon = lat = height = 0.0;
+            x = y = z = 0.0;
             Vector finalVector = null;
-            double bestLon = 0.0, bestLat = 0.0, bestHeight = 0.0;
+            double bestX = 0.0, bestY = 0.0, bestZ = 0.0;
             foreach (Event evt in events)
             {
                 // Only the first event whose real-time position coincides with the point is used.
@@ -2187,7 +2186,7 @@ namespace MMO
                             TimeSpan timePos = new TimeSpan((long)(evt.Averaging * 10000000.0));
 
                             if (solution.RoverFile == evt.RoverFile && time >= solution.Time - timeNeg && time <= solution.Time + timeNeg + timePos && 
-                                coordSystem.WgsToLocal(solution.RoverPosition.x, solution.RoverPosition.y, solution.RoverPosition.z, ref lon, ref lat, ref height)) 
+                                coordSystem.WgsToLocal(solution.RoverPosition.x, solution.RoverPosition.y, solution.RoverPosition.z, ref x, ref y, ref z)) 
                             {
                                 // Among the solutions that fall in the window, the one with more
                                 // epochs wins. On equal epochs the lower PDOP wins. Only then are
@@ -2195,9 +2194,9 @@ namespace MMO
                                 if (finalVector == null || finalVector.Epochs < solution.Epochs || (finalVector.Epochs == solution.Epochs && finalVector.PDOP > solution.PDOP))
                                 {
                                     finalVector = solution;
-                                    bestLon = lon;
-                                    bestLat = lat;
-                                    bestHeight = height;
+                                    bestX = x;
+                                    bestY = y;
+                                    bestZ = z;
                                 }
                             }
                         }
@@ -2218,16 +2217,16 @@ namespace MMO
                         // Restores the winning coordinates. The out parameters were overwritten by
                         // every WgsToLocal call in the loop, including calls for solutions that
                         // lost.
-                        lon = bestLon;
-                        lat = bestLat;
-                        height = bestHeight;
+                        x = bestX;
+                        y = bestY;
+                        z = bestZ;
 
                         if (evt.HasOffset)
                         {
                             // The field offset recorded with the event is applied to the solution
                             // and copied onto the returned vector, so the vectors layer can draw
                             // it.
-                            MapLayer.ApplyOffset(ref lon, ref lat, ref height, evt.RealTimeHorizontalOffset, evt.RealTimeOffsetBearing, evt.RealTimeVerticalOffset);
+                            MapLayer.ApplyOffset(ref x, ref y, ref z, evt.RealTimeHorizontalOffset, evt.RealTimeOffsetBearing, evt.RealTimeVerticalOffset);
                             newVector.SetRealTimeOffset(evt.RealTimeHorizontalOffset, evt.RealTimeOffsetBearing, evt.RealTimeVerticalOffset);
                             return newVector;
                         }
@@ -2827,23 +2826,23 @@ namespace MMO
                         }
                     }
 
-                    string flag = registryKey.GetValue("MaxHRMS", "").ToString();
+                    string text = registryKey.GetValue("MaxHRMS", "").ToString();
                     double value;
                     // Values are parsed in the current culture, the same culture SaveDefaults uses
                     // to write them.
-                    if (double.TryParse(flag, out value))
+                    if (double.TryParse(text, out value))
                     {
                         qc.MaxHRMS = value;
                     }
                     
-                    flag = registryKey.GetValue("MaxVRMS", "").ToString();
-                    if (double.TryParse(flag, out value))
+                    text = registryKey.GetValue("MaxVRMS", "").ToString();
+                    if (double.TryParse(text, out value))
                     {
                         qc.MaxVRMS = value;
                     }
                     
-                    flag = registryKey.GetValue("MaxPDOP", "").ToString();
-                    if (double.TryParse(flag, out value))
+                    text = registryKey.GetValue("MaxPDOP", "").ToString();
+                    if (double.TryParse(text, out value))
                     {
                         qc.MaxPDOP = value;
                     }
@@ -2957,10 +2956,10 @@ namespace MMO
 
         private void MainForm_DragDrop(object sender, DragEventArgs e)
         {
-            string[] FileNames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+            string[] fileNames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
 
             // MAP
-            foreach (string fileName in FileNames)
+            foreach (string fileName in fileNames)
             {
                 // A dropped map takes priority. Only the first one is opened, and everything else
                 // in the drop is ignored.
@@ -2973,7 +2972,7 @@ namespace MMO
 
             // Layers
             List<string> layerFileNames = new List<string>();
-            foreach (string fileName in FileNames)
+            foreach (string fileName in fileNames)
             {
                 string[] validExtensions = new string[] { ".shp", ".bmp", ".gif", ".tif", ".jpg", ".jp2", ".ecw" };
                 if (File.Exists(fileName))
@@ -2994,9 +2993,9 @@ namespace MMO
             }
 
             // Raw files
-            List<string> fromFileNames = new List<string>();
+            List<string> roverFileNames = new List<string>();
             List<string> baseFileNames = new List<string>();
-            foreach (string fileName in FileNames)
+            foreach (string fileName in fileNames)
             {
                 if (File.Exists(fileName))
                 {
@@ -3013,17 +3012,17 @@ namespace MMO
                             break;
 
                         case RawDataFile.FileFormatType.SIRF:
-                            fromFileNames.Add(fileName);
+                            roverFileNames.Add(fileName);
                             break;
 
                         case RawDataFile.FileFormatType.ATOM:
-                            fromFileNames.Add(fileName);
+                            roverFileNames.Add(fileName);
                             break;
                     }                    
                 }
             }
-            if (fromFileNames.Count > 0)
-                AddRoverFiles(fromFileNames.ToArray());
+            if (roverFileNames.Count > 0)
+                AddRoverFiles(roverFileNames.ToArray());
             if (baseFileNames.Count > 0)
                 AddBaseFiles(baseFileNames.ToArray());
         }
@@ -3032,11 +3031,11 @@ namespace MMO
         /// Collects the attributes of a layer whose name and type match a predefined quality field,
         /// so they can be refilled from a solution.
         /// </summary>
-        private class PredefinedAttributesManger
+        private class PredefinedAttributesManager
         {
             private Dictionary<int, PredefinedData> dictionary = new Dictionary<int, PredefinedData>();
 
-            public PredefinedAttributesManger(ShapeLayer layer)
+            public PredefinedAttributesManager(ShapeLayer layer)
             {
                 VectorLayer.MapLayerAttributeCollection layerAttributes = layer.LayerAttributes;
                 for (int i = 0; i < layerAttributes.Count; i++)
