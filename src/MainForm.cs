@@ -70,7 +70,7 @@ namespace MMO
             else
                 webReferenceStationNetwork.Load(System.Windows.Forms.Application.StartupPath);
             // A width of -2 makes the last column fill the remaining width of the list.
-            rawDataListViewEx.Columns[4].Width = -2;  // size of last coloum to occupy all remaining space
+            timeTagColumnHeader.Width = -2;
 
             Version v = Assembly.GetExecutingAssembly().GetName().Version;
             this.Text = string.Format("MobileMapper Office {0}.{1}", v.Major, v.Minor);
@@ -670,16 +670,16 @@ namespace MMO
             mapLayersTreeView.Nodes.Clear();
             // Image 0 is the map icon from the designer. Layer images are appended after it, so
             // layer j uses index j + 1.
-            while (1 < mapImageList.Images.Count)
-                mapImageList.Images.RemoveAt(1);
+            while ((int)LayerImageIndex.Layers < mapImageList.Images.Count)
+                mapImageList.Images.RemoveAt((int)LayerImageIndex.Layers);
             
             TreeNode node = new TreeNode();
             node.Text = LayerName(MapFileNameWithoutExtension);
             node.Checked = true;
-            node.ImageIndex = node.SelectedImageIndex = 0;
+            node.ImageIndex = node.SelectedImageIndex = (int)LayerImageIndex.Map;
             node.Tag = map;
 
-            int i = 1;
+            int i = (int)LayerImageIndex.Layers;
             for (int j = 0; j < map.GetLayerCount(); j++)
             {
                 TreeNode childNode = new TreeNode();
@@ -719,8 +719,8 @@ namespace MMO
         {
             // The images are rebuilt in layer order, so the tree nodes' fixed indices still point
             // to the right layer.
-            while (1 < mapImageList.Images.Count)
-                mapImageList.Images.RemoveAt(1);
+            while ((int)LayerImageIndex.Layers < mapImageList.Images.Count)
+                mapImageList.Images.RemoveAt((int)LayerImageIndex.Layers);
             for (int j = 0; j < map.GetLayerCount(); j++)
             {
                 mapImageList.Images.Add(map.GetLayer(j).GetLayerImage());
@@ -865,9 +865,9 @@ namespace MMO
                 item = new ListViewItem(new string[]{Path.GetFileName(rawDataFile.FileName), rawDataFile.StartTime.ToLocalTime().ToString(),
                         rawDataFile.EndTime.ToLocalTime().ToString(), rawDataFile.Measurements, " "});
                 if ( rawDataFile.FileType == RawDataFile.DataType.Rover)
-                    item.ImageIndex = 1;
+                    item.ImageIndex = (int)RawDataImageIndex.Rover;
                 else
-                    item.ImageIndex = 0;
+                    item.ImageIndex = (int)RawDataImageIndex.Reference;
                 item.Tag = rawDataFile;
                 rawDataListViewEx.Items.Add(item);
             }
@@ -888,7 +888,7 @@ namespace MMO
         private void rawDataListViewEx_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
             // Column 4 is owner-drawn as a timeline bar, and the other columns draw normally.
-            if (e.ColumnIndex == 4 && e.Item.Tag != null && e.Item.Tag.GetType() == typeof(RawDataFile))
+            if (e.ColumnIndex == timeTagColumnHeader.Index && e.Item.Tag != null && e.Item.Tag.GetType() == typeof(RawDataFile))
             {
                 RawDataFile rawDataFile = (RawDataFile)e.Item.Tag;
                 DateTime fileStartTime = rawDataFile.StartTime;
@@ -1773,7 +1773,7 @@ namespace MMO
         {
             // The presence of the vectors shape file in the map folder marks the map as
             // post-processed.
-            return (File.Exists(Path.Combine(MapFolderPath, Properties.Resources.Vectors + ".shp")));
+            return File.Exists(Path.Combine(MapFolderPath, Properties.Resources.Vectors + ".shp"));
         }
 
         private ShapeLayer CloneLayer(ShapeLayer layer, string suffix)
@@ -1838,23 +1838,19 @@ namespace MMO
             ShapeLayer newLayer = (ShapeLayer)map.InsertNewLayer(layer, destinationFilePath, layer.GetStorage().GetGeometryType(), layer.GetStorage().GetDimension());
             if (newLayer != null)
             {
-                ShapeLayer correctLayer = newLayer as ShapeLayer;
-                if (correctLayer != null)
+                foreach (VectorLayer.MapLayerAttributeDefinition definition in layer.LayerAttributes)
                 {
-                    foreach (VectorLayer.MapLayerAttributeDefinition definition in layer.LayerAttributes)
-                    {
-                        correctLayer.LayerAttributes.Add(new VectorLayer.MapLayerAttributeDefinition(definition));
-                    }
-                    correctLayer.LayerAttributes.Save();
-
-                    correctLayer.LayerSymbol = layer.LayerSymbol;
-                    correctLayer.LayerColor = layer.LayerColor;
-                    correctLayer.LayerStyle = layer.LayerStyle;
-                    correctLayer.LayerFill = layer.LayerFill;
-                    correctLayer.LayerScale = layer.LayerScale;
-
-                    return correctLayer;
+                    newLayer.LayerAttributes.Add(new VectorLayer.MapLayerAttributeDefinition(definition));
                 }
+                newLayer.LayerAttributes.Save();
+
+                newLayer.LayerSymbol = layer.LayerSymbol;
+                newLayer.LayerColor = layer.LayerColor;
+                newLayer.LayerStyle = layer.LayerStyle;
+                newLayer.LayerFill = layer.LayerFill;
+                newLayer.LayerScale = layer.LayerScale;
+
+                return newLayer;
             }
             return null;
         }
@@ -2180,10 +2176,9 @@ namespace MMO
                             // The match window runs from half the solution span (rounded up to
                             // whole seconds) before the solution time to that half span plus the
                             // event's averaging time after it. For example, Span 5 and Averaging
-                            // 10 give a window from 3 s before to 13 s after. 10000000 is the
-                            // number of TimeSpan ticks in one second.
-                            TimeSpan timeNeg = new TimeSpan((long)(Math.Ceiling(solution.Span / 2) * 10000000.0));
-                            TimeSpan timePos = new TimeSpan((long)(evt.Averaging * 10000000.0));
+                            // 10 give a window from 3 s before to 13 s after.
+                            TimeSpan timeNeg = new TimeSpan((long)(Math.Ceiling(solution.Span / 2) * TimeSpan.TicksPerSecond));
+                            TimeSpan timePos = new TimeSpan((long)(evt.Averaging * TimeSpan.TicksPerSecond));
 
                             if (solution.RoverFile == evt.RoverFile && time >= solution.Time - timeNeg && time <= solution.Time + timeNeg + timePos && 
                                 coordSystem.WgsToLocal(solution.RoverPosition.x, solution.RoverPosition.y, solution.RoverPosition.z, ref x, ref y, ref z)) 
@@ -2228,7 +2223,6 @@ namespace MMO
                             // it.
                             MapLayer.ApplyOffset(ref x, ref y, ref z, evt.RealTimeHorizontalOffset, evt.RealTimeOffsetBearing, evt.RealTimeVerticalOffset);
                             newVector.SetRealTimeOffset(evt.RealTimeHorizontalOffset, evt.RealTimeOffsetBearing, evt.RealTimeVerticalOffset);
-                            return newVector;
                         }
 
                         return newVector;
@@ -2389,7 +2383,6 @@ namespace MMO
                 // The Used flag must remain at index 14, and the other fields must keep this order
                 // to match CreatePostProcessingVectorLayer.
                 VectorLayer.MapLayerAttributeDefinition definition = new VectorLayer.MapLayerAttributeDefinition();
-                definition = new VectorLayer.MapLayerAttributeDefinition();
                 definition.name = "Length";
                 definition.type = AttributeType.Number;
                 definition.precision = 3;
@@ -3065,8 +3058,7 @@ namespace MMO
                     switch (entry.Value)
                     {
                         case PredefinedData.Satellites:
-                            double satellites = vector.SVs;
-                            text = satellites.ToString();
+                            text = vector.SVs.ToString();
                             break;
                         case PredefinedData.PDOP:
                             text = vector.PDOP.ToString("0.0");

@@ -31,7 +31,7 @@ namespace MMO
 			//Check if MRU list is full
 			if (mruList.Count == maxNumberOfFiles)
 				//Clear last item
-                mruList.RemoveAt((maxNumberOfFiles - 1));
+                mruList.RemoveAt(maxNumberOfFiles - 1);
 
 			//insert FileName to first position into the MRU list
 			mruList.Insert(0, file);
