@@ -887,7 +887,7 @@ namespace MMO
 
         private void rawDataListViewEx_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
-            // Column 4 is owner-drawn as a timeline bar, and the other columns draw normally.
+            // The time tag column is owner-drawn as a timeline bar; the others draw normally.
             if (e.ColumnIndex == timeTagColumnHeader.Index && e.Item.Tag != null && e.Item.Tag.GetType() == typeof(RawDataFile))
             {
                 RawDataFile rawDataFile = (RawDataFile)e.Item.Tag;
